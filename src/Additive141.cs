@@ -1,0 +1,43 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// 能力值下降(物攻) 戰鬥時，每 N%(addRate) 機會倒下後得到效果:我方全體 物理攻撃力泰 <AddValue> </AddValue>%
+/// </summary>
+public class Additive141 : Additive
+{
+    public Additive141()
+    {
+    }
+
+    public override void Add()
+    {
+        trigerDead = true;
+    }
+    public override void Run()
+    {
+        // With category 3 this fires only on a roll under addRate.
+        if (addCategory == 3 && addRate <= Random.value * 100)
+        {
+            return;
+        }
+
+        var team = targetActor.isEnemy ? targetActor.main.actorListManager.userList : targetActor.main.actorListManager.npcList;
+        List<IActor> aliveList = new List<IActor>();
+
+        foreach (var actor in team)
+        {
+            if (actor.isDead)
+                continue;
+
+            aliveList.Add(actor);
+        }
+
+        if (aliveList.Count <= 0)
+            return;
+
+        // One random living unit of the picked list gets effect 22 with a rate of 100.
+        var target = aliveList[(int)(aliveList.Count * Random.value)];
+        target.additive.Add(Additive.GetAdditive(22, addTurn, addValue, 1, 100, target, targetActor, true));
+    }    
+}
