@@ -347,7 +347,10 @@ public class RaidInfo
 	public enum eType
 	{
 		BOSS_RAID,
-		BOSS_CHALLENGE
+		BOSS_CHALLENGE,
+		// Older names of BOSS_RAID that the battle code still reads.
+		TEST = BOSS_RAID,
+		COMMON = BOSS_RAID
 	}
 	
 	public enum eBossDebuff

@@ -108,7 +108,7 @@ public class IntroManager : SceneManager
 
 			JsonData data = json["default"];
 			
-			if (json.Contains(versionName))
+			if (((IDictionary)json).Contains(versionName))
 				data = json[versionName];
 
 			GameInfo.Instance.CheckLineEvent();
@@ -1026,7 +1026,7 @@ public class IntroManager : SceneManager
         LGExtensionConst.AccessToken = (string)result["accessToken"];
 
         LGExtension.Instance.IsGuest = (LGExtensionConst.loginType == (int)LGExtensionConst.LoginType.guest) ?
-                                        false : true;
+                                        true : false;
         
         Connector.Instance.Url = (string)result["serverAddress"]["GAMESERVER_ADDRESS"];
         Patcher.mUrlRoot = (string)result["serverAddress"]["CDNSERVER_ADDRESS"];

@@ -12,6 +12,23 @@ public class ItemInfo
     public const int TYPE_BUNDLEBOX = 8;
     public const int TYPE_STAR = 9;
 
+    /// <summary>
+    /// Item types (item_info.item_type) that are used from the inventory, numbered as Types.ITEM_TYPE_*.
+    /// </summary>
+    public enum Type
+    {
+        RANDOMBOX = 7,
+        BUNDLEBOX = 8,
+        STAR = 9,
+        AP = 11,
+        GOLDBOX = 16,
+        HEROEXP = 17,
+        MERBOX = 18,
+        STARBOX = 20,
+        POINT = 21,
+        LIMITBREAK = 22,
+    }
+
     public ItemInfo(int itemNo, int itemInfoNo)
     {
         _itemNo = itemNo;

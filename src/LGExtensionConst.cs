@@ -142,6 +142,10 @@ public class LGExtensionConst {
     /// </summary>
     public static int loginType;
     /// <summary>
+    /// Values of loginType and of the account's login_type.
+    /// </summary>
+    public enum LoginType { guest, google, facebook, wellDone, nc }
+    /// <summary>
     /// Static, so one token is shared by the whole app. Nothing here assigns it, so it is null
     /// until set elsewhere.
     /// </summary>

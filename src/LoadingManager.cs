@@ -645,7 +645,7 @@ public class LoadingManager : SceneManager {
 
 			// dataAch.Get is used without a null check, so an unknown achieve_info_no falls to the
 			// caller's error handling.
-			DataAchieveUnit ach = dataAch.Get(infoNo);
+			DataFormAchieve ach = dataAch.Get(infoNo);
 			ach.isComplete = true;
 		}
 		mState = State.GET_MONBOOK;
@@ -675,7 +675,7 @@ public class LoadingManager : SceneManager {
 		for( int i = 0; i < count; i++ ) {
 			int infoNo = (int)list[i]["mercenary_info_no"];
 
-			DataMercenaryUnit ach = mer.GetMercenary(infoNo);
+			DataFormMercenary ach = mer.GetMercenary(infoNo);
 			ach.isHave4MonBook = true;
 		}
 

@@ -13,6 +13,8 @@ public class NullAndroidObject
         
     }
 
+    public T CallStatic<T>(string str, params object[] args) { return default(T); }
+
     public void Call(string str, params object[] args)
     {
 

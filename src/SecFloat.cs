@@ -47,7 +47,7 @@ public class SecFloat
 		return new SecFloat(i);
 	}
 
-	public static explicit operator float(SecFloat si)
+	public static implicit operator float(SecFloat si)
 	{	// 함수 explicit 형 변환
 		return i2f(si.mValue ^ mKey);
 	}

@@ -38,7 +38,7 @@ public class SecInt
 		return new SecInt(i);
 	}
 
-	public static explicit operator int(SecInt si)
+	public static implicit operator int(SecInt si)
 	{	// 함수 explicit 형 변환
 		return si.mValue ^ mKey;
 	}

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using Message;
+using static Message;
 
 public class VilliageAchieveBtn : MonoBehaviour
 {

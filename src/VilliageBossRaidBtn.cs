@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using Message;
+using static Message;
 
 /// <summary>
 /// Raid status: -1 or 2 shows the button plain, 0 ready with a countdown to start, 1 playing with a
@@ -61,7 +61,7 @@ public class VilliageBossRaidBtn : MonoBehaviour
 
         loader.onCompleteLoad = OnLoadComplete;
         loader.onBossRaidServerClosed = BossRaidServerClosed;
-        loader.Load(gameObject);
+        loader.Load(gameObject, false);
     }
 
     void BossRaidServerClosed()

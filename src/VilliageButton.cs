@@ -13,7 +13,7 @@ public class VilliageButton : MonoBehaviour
     public GameObject markNew;
 
 
-    void Avake()
+    void Awake()
     {
         if (markNew == null || Application.isEditor)
         {

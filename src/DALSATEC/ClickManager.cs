@@ -38,7 +38,7 @@ namespace DALSATEC {
         /// With closeCurrentSel, the previous selection is told to clear its highlight before it is
         /// replaced.
         /// </summary>
-        public void SetSelector(ISelectable sel, bool closeCurrentSel) {
+        public void SetSelector(ISelectable sel, bool closeCurrentSel = true) {
             if (closeCurrentSel == true && _current != null) {
                 _current.UnSelected();
             }

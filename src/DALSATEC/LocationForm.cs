@@ -184,7 +184,7 @@ namespace DALSATEC
 
                     avatarHolder.GetComponent<LocationFormAvatar>().SetData(_slot, this, _hero);
 				}
-				else if(selector.GetSelType() == ClickManager.SELECT_TYPE.SLOT)
+				else if(selector.GetSelType() == ClickManager.SELECT_TYPE.AVATAR_IN_LIST)
 				{
 					// 슬롯을 타일위치로 가져옴.
 

@@ -593,7 +593,7 @@ namespace SYVEVIO
                 return;
             }
 
-            Popup popup = PopupLimitBreakItem.Show(_currentSlot.mer);
+            PopupBase popup = PopupLimitBreakItem.Show(_currentSlot.mer, null);
             popup.clickOk = delegate ()
             {
                 RefreshByLimitBreak();

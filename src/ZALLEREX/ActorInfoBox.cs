@@ -48,7 +48,7 @@ namespace ZALLEREX
 			counter.gameObject.SetActive (false);
 		}
 		
-		public void SavePosition(bool forActionTutorial){
+		public void SavePosition(bool forActionTutorial = false){
 			defPos = transform.localPosition;
 			// upPos and downPos are copies of defPos, so the raise and lower tweens stay in place.
 			upPos = new Vector3 (defPos.x, defPos.y, defPos.z);

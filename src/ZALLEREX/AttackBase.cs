@@ -331,7 +331,7 @@ namespace ZALLEREX
             {
                 if (target != null)
                 {
-                    target.SetTargettingMode(sel);
+                    target.SetTargettingMode(sel, false);
                 }
             }
         }
@@ -377,7 +377,7 @@ namespace ZALLEREX
                 {
                     continue;
                 }
-                if (actor.ACTION_STATE != IActor.ActionState.NONE)
+                if (actor.ACTION_STATE != ActorState.STAY)
                 {
                     return false;
                 }

@@ -128,7 +128,7 @@ namespace ZALLEREX
                 new ActorMotionManager.MOTION[] { ActorMotionManager.MOTION.BACK_ALPHA, 
 													ActorMotionManager.MOTION.FRONT_ENEMY_ALPHA };
 
-                _motionManager2.Run(_currentActor, orignTarget, motion);
+                _motionManager2.Run(_currentActor, orignTarget, motion, null);
             }
 
             setState((int)ActionState.ATTACK);

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using WELDAREL;
+using LitJson;
 using System.Collections.Generic;
 
 namespace ZALLEREX{

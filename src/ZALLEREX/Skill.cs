@@ -194,7 +194,7 @@ namespace ZALLEREX {
 			if(!_currentActor.isBurringAttack) {
 				_currentActor.ShowTalk(TalkBoxManager.GetSkillUseMsg(_skill));
 			}
-			_currentActor.ActSkill(_skill.mForm.actAttack);
+			_currentActor.ActSkill(_skill.mForm.actAttack, null);
 
 			// Actors with isHogeBoss park in DAMAGE_WAIT. Damage only starts when SetState2Damage
 			// is called from outside, so a missing call would stall the action.

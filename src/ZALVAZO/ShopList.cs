@@ -86,11 +86,11 @@ namespace ZALVAZO
 			
 			grid.transform.DetachChildren ();
 			foreach( ShopItemData item in items ){
-				GameObject t = ABManager.Instans.Get<GameObject>("UI_LV1","ItemSlot");
+				GameObject t = ABManager.Instans.Get<GameObject>("UI_LV1","ItemSlot4Shop");
 				GameObject go = GameObject.Instantiate(t) as GameObject;
 				go.transform.parent = grid.transform;
 				go.transform.localScale = Vector3.one;
-				ShopItemSlot slot = go.GetComponent<ShopItemSlot>();
+				ItemSlot4Shop slot = go.GetComponent<ItemSlot4Shop>();
 				slot.eventReciver = eventReciver;
 				slot.ClickFunctionName = slotClickFunctionName;
 				slot.SetData( item );

@@ -1,0 +1,7 @@
+/// <summary>
+/// Skill aiType values (skill_info.ai_type), matching Types.SKILL_AI_TYPE_*.
+/// </summary>
+public enum AI_TYPE
+{
+	FRIENDLY = 1,		// 힐계열 : 아군에게 쓰는 스킬
+}

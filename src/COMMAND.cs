@@ -1,0 +1,4 @@
+public enum COMMAND
+{
+	M_MESSAGE_CHANGE_PW = ServerCmd.CHANGE_PASSWORD,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Item groups kept apart in UserInfo: battle passive items have their own inventory.
+/// </summary>
+public class EItem
+{
+	public enum Type
+	{
+		PASSIVE = 1,	// Types.ITEM_TYPE_BATTLE_PASSIVE
+	}
+}

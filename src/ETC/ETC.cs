@@ -1,0 +1,4 @@
+// Namespace that FieldFieldSlot and FieldStageSlot import (using ETC;); the project keeps no types in it.
+namespace ETC
+{
+}

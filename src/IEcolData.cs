@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a game-data container (DataField).
+/// </summary>
+public interface IEcolData
+{
+}

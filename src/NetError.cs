@@ -1,0 +1,4 @@
+public class NetError
+{
+	public const int GLOBAL_SUCCESS = 200;
+}

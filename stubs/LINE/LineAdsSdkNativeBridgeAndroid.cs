@@ -1,0 +1,22 @@
+// Stand-in for the LINE Ads SDK Android native bridge: install/action reports and the offerwall only log.
+using UnityEngine;
+
+public class LineAdsSdkNativeBridgeAndroid : MonoBehaviour
+{
+	public string UserId;
+
+	public void requestInstall(bool isReal)
+	{
+		Debug.Log("LineAds - requestInstall userId:" + UserId + " real:" + isReal);
+	}
+
+	public void requestAction()
+	{
+		Debug.Log("LineAds - requestAction userId:" + UserId);
+	}
+
+	public void openOfferwallLandscape()
+	{
+		Debug.Log("LineAds - openOfferwallLandscape");
+	}
+}
