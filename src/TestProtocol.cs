@@ -207,7 +207,6 @@ public class TestProtocol : MonoBehaviour {
 		private void SetCmd(int _curCmd) {
 			this.oldCmd = curcCmd;
 			this.curcCmd = _curCmd;
-			isClickBtn = true;
 		}
 		
 	private void LoginInAuto() {

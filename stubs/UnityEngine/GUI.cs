@@ -1,4 +1,5 @@
-// Stand-in for Unity's immediate-mode GUI and GUILayout: nothing is drawn and no button is ever clicked.
+// Stand-in for Unity's immediate-mode GUI and GUILayout: nothing is drawn; no button is ever clicked except the
+// GUILayout button whose text a test names in GUILayout.Click (one click, on its next OnGUI pass).
 namespace UnityEngine
 {
 	public sealed class GUILayoutOption
@@ -50,8 +51,16 @@ namespace UnityEngine
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
 		public static void Box(string text, params GUILayoutOption[] options) { }
 		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
+		// The text of the GUILayout button that reports one click on its next OnGUI pass (null = none).
+		public static string Click;
+		static bool Clicked(string text)
+		{
+			if (Click == null || text != Click) return false;
+			Click = null;
+			return true;
+		}
+		public static bool Button(string text, params GUILayoutOption[] options) { return Clicked(text); }
+		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Clicked(text); }
 		public static bool Button(Texture image, params GUILayoutOption[] options) { return false; }
 		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
 		public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
