@@ -96,18 +96,12 @@ public class BossRaidResult : SceneManager
 	/// </summary>
 	void LoadMyHistory()
 	{
-		JsonWriter jsonWriter;
-		if (GameInfo.Instance.curRaidType == RaidInfo.eType.BOSS_CHALLENGE)
+		bool isChallenge = GameInfo.Instance.curRaidType == RaidInfo.eType.BOSS_CHALLENGE;
+		JsonWriter jsonWriter = NetUtil.GetDefaultJsonWriter(isChallenge ? 40040 : 30040);
+		jsonWriter.WritePropertyName("raid_no");
+		jsonWriter.Write(_raidInfo.raidNo);
+		if (!isChallenge)
 		{
-			jsonWriter = NetUtil.GetDefaultJsonWriter(40040);
-			jsonWriter.WritePropertyName("raid_no");
-			jsonWriter.Write(_raidInfo.raidNo);
-		}
-		else
-		{
-			jsonWriter = NetUtil.GetDefaultJsonWriter(30040);
-			jsonWriter.WritePropertyName("raid_no");
-			jsonWriter.Write(_raidInfo.raidNo);
 			jsonWriter.WritePropertyName("group_id");
 			jsonWriter.Write(_raidInfo.groupId);
 		}

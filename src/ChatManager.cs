@@ -69,6 +69,8 @@ public class ChatManager : MonoBehaviour
 			_chat.transform.localPosition = CLOSE_POSITION;
 			_chat.gameObject.SetActive(true);
 		}
+		// The one-line chat display belongs to the scene.
+		_chat.FindChatOutput();
 	}
 
 	/// <summary>

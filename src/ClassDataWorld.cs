@@ -209,8 +209,8 @@ public class DataWave {
 
 	public bool Add(DataFormWave form)
 	{
-		// Dictionary.Add throws on a repeated waveNo, so the true result never signals a
-		// duplicate.
+		// A repeated waveNo is rejected and the first entry is kept.
+		if(list.ContainsKey(form.waveNo)) return false;
 		list.Add(form.waveNo, form);
 		return true;
 	}

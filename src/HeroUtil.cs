@@ -273,24 +273,7 @@ public class HeroUtil
 	/// </summary>
 	public static bool ShowFriendInviteError(int status, string myNick, string friendNick)
 	{
-		switch (status) {
-		case 403:
-			Popup.Show(DataString.Get("FRIEND_ALREADY", "<>NICK<>", friendNick));
-			return true;
-		case 404:
-			Popup.Show(DataString.Get("FRIEND_CANT_SERCH", "<>NICK<>", friendNick));
-			return true;
-		case 405:
-			Popup.Show(DataString.Get("FRIEND_FULL_MINE", "<>NICK<>", myNick));
-			return true;
-		case 406:
-			Popup.Show(DataString.Get("FRIEND_FULL_TARGET", "<>NICK<>", friendNick));
-			return true;
-		case 407:
-			Popup.Show(DataString.Get("FRIEND_INVITE_ALREADY", "<>NICK<>", friendNick));
-			return true;
-		}
-		return false;
+		return ShowFriendError(status, myNick, friendNick, "FRIEND_CANT_SERCH", "FRIEND_INVITE_ALREADY");
 	}
 
 	/// <summary>
@@ -299,20 +282,28 @@ public class HeroUtil
 	/// </summary>
 	public static bool ShowFriendAcceptError(int status, string myNick, string friendNick)
 	{
+		return ShowFriendError(status, myNick, friendNick, "FRIEND_INVITE_CANCELED", null);
+	}
+
+	/// <summary>
+	/// 403, 405 and 406 read the same for both; key404 and key407 (null: not an error of this
+	/// request) are the request's own.
+	/// </summary>
+	private static bool ShowFriendError(int status, string myNick, string friendNick, string key404, string key407)
+	{
+		string key = null;
+		string nick = friendNick;
 		switch (status) {
-		case 403:
-			Popup.Show(DataString.Get("FRIEND_ALREADY", "<>NICK<>", friendNick));
-			return true;
-		case 404:
-			Popup.Show(DataString.Get("FRIEND_INVITE_CANCELED", "<>NICK<>", friendNick));
-			return true;
-		case 405:
-			Popup.Show(DataString.Get("FRIEND_FULL_MINE", "<>NICK<>", myNick));
-			return true;
-		case 406:
-			Popup.Show(DataString.Get("FRIEND_FULL_TARGET", "<>NICK<>", friendNick));
-			return true;
+		case 403: key = "FRIEND_ALREADY"; break;
+		case 404: key = key404; break;
+		case 405: key = "FRIEND_FULL_MINE"; nick = myNick; break;
+		case 406: key = "FRIEND_FULL_TARGET"; break;
+		case 407: key = key407; break;
 		}
-		return false;
+		if (key == null) {
+			return false;
+		}
+		Popup.Show(DataString.Get(key, "<>NICK<>", nick));
+		return true;
 	}
 }

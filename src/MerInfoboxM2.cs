@@ -115,19 +115,7 @@ public class MerInfoboxM2 : MonoBehaviour
 		goMyInfo.SetActive(!_isFriend);
 		if (!_isFriend)
 		{
-			int exp = MercenaryUtil.GetExp4View(_mer.mLevel, _mer.mForm.levelUpExpRate, _mer.mExp);
-			int maxExp = MercenaryUtil.GetMaxExp4View(_mer.mLevel, _mer.mForm.levelUpExpRate);
-			if (_mer.mLevel >= _mer.mForm.maxLv || maxExp == 0)
-			{
-				txtExp.text = DataString.Get("LINE_MERC_LV_MAX");
-				statGageExp.sliderValue = 0f;
-			}
-			else
-			{
-				txtExp.text = exp + "/" + (maxExp + 1);
-				statGageExp.sliderValue = (float)exp / maxExp;
-			}
-
+			MercenaryUtil.SetExpView(txtExp, statGageExp, _mer);
 			UIUtil.SetNumber(nosLp, _mer.mLp, "ui_base_status_");
 			UIUtil.SetNumber(nosLpMax, _mer.mForm.lpMax, "ui_base_status_exp_");
 		}

@@ -25,6 +25,23 @@ public class MercenaryUtil
 	}
 
 	/// <summary>
+	/// Exp label and gauge of a mercenary: exp inside the level over the level's need, or the
+	/// max-level text and an empty gauge once no more exp counts.
+	/// </summary>
+	public static void SetExpView(UILabel txtExp, UISlider gage, MercenaryInfo mer)
+	{
+		int exp = GetExp4View(mer.mLevel, mer.mForm.levelUpExpRate, mer.mExp);
+		int maxExp = GetMaxExp4View(mer.mLevel, mer.mForm.levelUpExpRate);
+		if (mer.mLevel >= mer.mForm.maxLv || maxExp == 0) {
+			txtExp.text = DataString.Get("LINE_MERC_LV_MAX");
+			gage.sliderValue = 0f;
+		} else {
+			txtExp.text = exp + "/" + (maxExp + 1);
+			gage.sliderValue = (float)exp / maxExp;
+		}
+	}
+
+	/// <summary>
 	/// Level reached when addExp is put on top of exp4View at level. Not capped by the max level.
 	/// </summary>
 	public static int GetLvUpLv(int level, int expRate, int exp4View, int addExp)

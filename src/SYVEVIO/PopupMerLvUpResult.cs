@@ -50,18 +50,7 @@ namespace SYVEVIO
 			statTxtName.color = MercenaryUtil.GetMerColorByBattleType(_mer.mForm.battleType);
 			UIUtil.SetNumber(nosLv, _mer.mLevel, _mer.mForm.maxLv, "ui_base_status_lv_");
 
-			int exp = MercenaryUtil.GetExp4View(_mer.mLevel, _mer.mForm.levelUpExpRate, _mer.mExp);
-			int maxExp = MercenaryUtil.GetMaxExp4View(_mer.mLevel, _mer.mForm.levelUpExpRate);
-			if (_mer.mLevel >= _mer.mForm.maxLv || maxExp == 0)
-			{
-				txtExp.text = DataString.Get("LINE_MERC_LV_MAX");
-				statGageExp.sliderValue = 0f;
-			}
-			else
-			{
-				txtExp.text = exp + "/" + (maxExp + 1);
-				statGageExp.sliderValue = (float)exp / maxExp;
-			}
+			MercenaryUtil.SetExpView(txtExp, statGageExp, _mer);
 
 			if (_avatar1 != null)
 				Destroy(_avatar1.gameObject);

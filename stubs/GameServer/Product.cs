@@ -71,21 +71,24 @@ namespace GameServer
 			s[104] = new List<Product> { new Product("slot.0003", 10, 10) };
 			// inn: special skill slot, limit break reset
 			s[105] = new List<Product> { new Product("slot.0002", 10, 10), new Product("limit.0001", 20, 20) };
+			// top bar (GlobalInfoWindow): AP charge
+			s[107] = new List<Product> { new Product("ap.0001", 10, 10) };
 			// Friend: friend slot, AP charge
 			s[109] = new List<Product> { new Product("slot.0004", 10, 10), new Product("ap.0001", 10, 10) };
 			// Field: daily field opening, AP charge
 			s[110] = new List<Product> { new Product("dayfield.0001", 10, 10), new Product("ap.0001", 10, 10) };
 			// guild: guild buff reset
 			s[112] = new List<Product> { new Product("guild.0001", 50, 50) };
-			// cash shop: stars (shop type = MetaData.MARKET, 1001 for google), gold for stars
+			// cash shop: stars (shop type = MetaData.MARKET, 1001 for google), gold for stars; the icon is
+			// the target item's (10002 star pouch, 10004 gold box)
 			s[1001] = new List<Product> {
-				new Product("star.0001", 100, 100, 1) { Amount = 10, ProductType = 1 },
-				new Product("star.0002", 500, 500, 1) { Amount = 55, Bonus = 5, ProductType = 1 },
-				new Product("star.0003", 1000, 1000, 1) { Amount = 120, Bonus = 20, ProductType = 1 },
+				new Product("star.0001", 100, 100, 1) { Amount = 10, ProductType = 1, TargetNo = 10002 },
+				new Product("star.0002", 500, 500, 1) { Amount = 55, Bonus = 5, ProductType = 1, TargetNo = 10002 },
+				new Product("star.0003", 1000, 1000, 1) { Amount = 120, Bonus = 20, ProductType = 1, TargetNo = 10002 },
 			};
 			s[3] = new List<Product> {
-				new Product("gold.0001", 10, 10) { Amount = 10000, ProductType = 2 },
-				new Product("gold.0002", 50, 55) { Amount = 55000, ProductType = 2 },
+				new Product("gold.0001", 10, 10) { Amount = 10000, ProductType = 2, TargetNo = 10004 },
+				new Product("gold.0002", 50, 55) { Amount = 55000, ProductType = 2, TargetNo = 10004 },
 			};
 			// package shops (PopupLineStarterPack: 7 = starter/expert/champion, 8 = evolution)
 			s[7] = new List<Product> {

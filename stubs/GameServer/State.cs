@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace GameServer
 {
-	public class State
+	public partial class State
 	{
 		public readonly Dictionary<long, User> Users = new Dictionary<long, User>();
 		/// <summary>shop_type -> product rows of request 51030 (a type not listed answers an empty list).</summary>
@@ -63,7 +63,7 @@ namespace GameServer
 		}
 
 		/// <summary>A user who has finished registering: one hero (selected) and a session.</summary>
-		public User AddPlayer(string kakaoId, string nick, int heroInfoNo = 1000)
+		public User AddPlayer(string kakaoId, string nick, int heroInfoNo = 1001)
 		{
 			User u = AddUser(kakaoId, nick);
 			u.SelectedHeroNo = (int)AddHero(u, heroInfoNo).HeroNo;

@@ -4,7 +4,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-	public class User
+	public partial class User
 	{
 		public long UserNo;
 		public string KakaoId;
@@ -29,6 +29,8 @@ namespace GameServer
 		public int Review;
 
 		public string PushRecv = "Y";
+		/// <summary>Push id of request 340.</summary>
+		public string PushRegId;
 		public int SetPwd;
 		public int LinePush = 1;
 		/// <summary>Unix time until which login answers 403 (0 = not banned).</summary>
@@ -36,6 +38,8 @@ namespace GameServer
 
 		public readonly List<Hero> Heroes = new List<Hero>();
 		public readonly List<Item> Items = new List<Item>();
+		/// <summary>kakao ids of the LINE friends this user has invited (request 50310).</summary>
+		public readonly List<string> Invited = new List<string>();
 
 		/// <summary>The "data" of request 400.</summary>
 		public JsonObject InfoJson()
@@ -60,7 +64,7 @@ namespace GameServer
 		}
 	}
 
-	public class Hero
+	public partial class Hero
 	{
 		public long HeroNo;
 		public int HeroInfoNo;

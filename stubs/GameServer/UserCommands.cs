@@ -1,5 +1,6 @@
-// Part of the game-server stand-in: version, login, register, user info, hero creation and the
-// load tester's init (requests 100, 300, 310, 400, 515, 1100).
+// Part of the game-server stand-in: version, login, register, push registration, user info, hero
+// creation, the LINE invitation list and the load tester's init (requests 100, 300, 310, 340, 400,
+// 515, 1100, 50310).
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -33,6 +34,7 @@ namespace GameServer
 				return Server.Reply(403, new JsonObject { ["due_to"] = u.BannedUntil });
 			}
 			s.NewSession(u);
+			u.LastConnect = s.Now;
 			return Server.Ok(new JsonObject {
 				["user_no"] = u.UserNo,
 				["session"] = u.Session,
@@ -57,6 +59,28 @@ namespace GameServer
 			if (s.FindByNick(nick) != null) return Server.Reply(406);
 			User u = s.AddUser(kakaoId, nick);
 			return Server.Ok(new JsonObject { ["user_no"] = u.UserNo, ["device_pw"] = u.DevicePw });
+		}
+
+		// GCM_REGIST: the device's push id, sent after login (and after register 310, before the
+		// first hero gives the user a session)
+		[Command(340)]
+		static JsonObject GcmRegist(Request req)
+		{
+			User u = req.User;
+			if (u == null || (u.Session != null && req.SessionUser() == null)) return Server.Reply(700);
+			u.PushRegId = req.Str("reg_id", "");
+			return Server.Ok(new JsonObject());
+		}
+
+		// LG_REQ_INVITE_LIST: the LINE friends this user has invited
+		[Command(50310)]
+		static JsonObject InviteList(Request req)
+		{
+			User u = req.SessionUser();
+			if (u == null) return Server.Reply(700);
+			JsonArray list = new JsonArray();
+			foreach (string id in u.Invited) list.Add(new JsonObject { ["kakao_id"] = id });
+			return Server.Ok(new JsonObject { ["send_list"] = list });
 		}
 
 		// GET_USERINFO

@@ -6,25 +6,17 @@ public static class NGUITools
 	/// Adds an empty child object to parent, at the parent's origin with unit scale.
 	public static GameObject AddChild (GameObject parent)
 	{
-		GameObject go = new GameObject();
-
-		if (parent != null)
-		{
-			Transform t = go.transform;
-			t.parent = parent.transform;
-			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
-			t.localScale = Vector3.one;
-			go.layer = parent.layer;
-		}
-		return go;
+		return PutUnder(parent, new GameObject());
 	}
 
 	/// Adds a copy of prefab under parent, at the parent's origin with unit scale.
 	public static GameObject AddChild (GameObject parent, GameObject prefab)
 	{
-		GameObject go = Object.Instantiate(prefab) as GameObject;
+		return PutUnder(parent, Object.Instantiate(prefab) as GameObject);
+	}
 
+	static GameObject PutUnder (GameObject parent, GameObject go)
+	{
 		if (go != null && parent != null)
 		{
 			Transform t = go.transform;

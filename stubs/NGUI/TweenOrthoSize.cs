@@ -26,12 +26,7 @@ public class TweenOrthoSize : UITweener
 		TweenOrthoSize comp = UITweener.Begin<TweenOrthoSize>(go, duration);
 		comp.from = comp.orthoSize;
 		comp.to = to;
-
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
+		comp.EndIfInstant();
 		return comp;
 	}
 }

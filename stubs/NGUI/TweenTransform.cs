@@ -51,12 +51,7 @@ public class TweenTransform : UITweener
 		TweenTransform comp = UITweener.Begin<TweenTransform>(go, duration);
 		comp.from = from;
 		comp.to = to;
-
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
+		comp.EndIfInstant();
 		return comp;
 	}
 }

@@ -218,6 +218,16 @@ public abstract class UITweener : IgnoreTimeScale
 
 	protected abstract void OnUpdate (float factor, bool isFinished);
 
+	/// A tween begun with no duration jumps to its end at once and stops.
+	protected void EndIfInstant ()
+	{
+		if (duration <= 0f)
+		{
+			Sample(1f, true);
+			enabled = false;
+		}
+	}
+
 	/// Adds (or reuses) a tween of type T on go and starts it from the beginning.
 	public static T Begin<T> (GameObject go, float duration) where T : UITweener
 	{

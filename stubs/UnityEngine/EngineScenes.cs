@@ -10,7 +10,12 @@ namespace UnityEngine
 	{
 		// One line of scenes.txt: "name = RootClass[, NamedObject ...]". A named object is a name or
 		// a path "a/b", optionally followed by ":Type" parts for components it carries
-		// ("Camera:UnityEngine.Camera:UICamera").
+		// ("Camera:UnityEngine.Camera:UICamera"), "field=value" parts for inspector values of the
+		// component before them (see SetSceneField) and a "#Tag" part for its tag ("#MainCamera");
+		// the path "." is the root object itself. In a scene, a path that starts with the root
+		// class's name ("RegisterManager/goStep2/mHeroList") is built under the root object; a
+		// serialized field of the root (or of its blank objects) takes the named object of its name
+		// below its owner.
 		class SceneEntry
 		{
 			public string Name;
@@ -163,6 +168,8 @@ namespace UnityEngine
 			string rootName = template ? e.Name.Substring(e.Name.LastIndexOf('/') + 1) : (rootType != null ? rootType.Name : e.Name);
 
 			List<GameObject> built = new List<GameObject>();
+			HashSet<GameObject> outerNamed = new HashSet<GameObject>(sNamedBuilt);
+			sNamedBuilt.Clear();
 			GameObject root = new GameObject(rootName, true);
 			root.mIsAsset = template;
 			try
@@ -172,13 +179,20 @@ namespace UnityEngine
 					string[] parts = n.Split(':');
 					string path = parts[0].Trim().Trim('/');
 					if (path.Length == 0) continue;
-					GameObject named = template ? MakePath(root, path, null) : MakePath(null, path, built);
+					bool underRoot = !template && path.StartsWith(rootName + "/", StringComparison.Ordinal);
+					GameObject named = path == "." ? root : template ? MakePath(root, path, null)
+						: underRoot ? MakePath(root, path.Substring(rootName.Length + 1), null) : MakePath(null, path, built);
+					Component last = null;
+					for (Transform t = named.mTransform; t != null && t != root.mTransform; t = t.mParent) sNamedBuilt.Add(t.mGameObject);
 					for (int i = 1; i < parts.Length; i++)
 					{
+						if (parts[i].Trim().StartsWith("#")) { named.tag = parts[i].Trim().Substring(1); continue; }
+						if (parts[i].Contains("=")) { SetSceneField(last, parts[i], root, e.Name); continue; }
 						Type ct = FindType(parts[i].Trim());
 						if (ct == null) { Debug.LogError("scenes.txt: class '" + parts[i].Trim() + "' of '" + e.Name + "' not found"); continue; }
-						if (named.GetComponent(ct) != null) continue;
-						Component c = named.AddComponentInternal(ct, false);
+						last = named.GetComponent(ct);
+						if (last != null) continue;
+						Component c = last = named.AddComponentInternal(ct, false);
 						if (c != null) FillFields(c, named, 0);
 					}
 				}
@@ -190,6 +204,8 @@ namespace UnityEngine
 			}
 			finally
 			{
+				sNamedBuilt.Clear();
+				sNamedBuilt.UnionWith(outerNamed);
 				if (!template)
 				{
 					foreach (GameObject go in built) go.mHidden = false;
@@ -292,6 +308,21 @@ namespace UnityEngine
 			}
 		}
 
+		// Named objects of the entry being built (and the objects on their paths).
+		static readonly HashSet<GameObject> sNamedBuilt = new HashSet<GameObject>();
+
+		// A named object of the entry being built called name, anywhere below parent; null if none.
+		static GameObject FindNamedBelow(Transform parent, string name)
+		{
+			foreach (Transform ch in parent.mChildren)
+			{
+				if (ch.mGameObject.name == name && sNamedBuilt.Contains(ch.mGameObject)) return ch.mGameObject;
+				GameObject found = FindNamedBelow(ch, name);
+				if (found != null) return found;
+			}
+			return null;
+		}
+
 		static bool InChain(Type t, List<Type> chain)
 		{
 			if (t == typeof(GameObject) || t == typeof(Transform) || t == typeof(Component)) return false;
@@ -304,7 +335,7 @@ namespace UnityEngine
 		{
 			// A named object already there under that name is used.
 			Transform existing = owner.mTransform.Find(name);
-			GameObject go = existing != null && existing.mParent == owner.mTransform ? existing.mGameObject : null;
+			GameObject go = existing != null && existing.mParent == owner.mTransform ? existing.mGameObject : FindNamedBelow(owner.mTransform, name);
 			if (go == null)
 			{
 				go = new GameObject(name, true);

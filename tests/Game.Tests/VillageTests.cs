@@ -2,31 +2,372 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
+	/// <summary>
+	/// The village hub (issue 6): the screen and its buttons, the badges, the top bar with the AP
+	/// refill, and the notices.
+	/// </summary>
 	public class VillageTests
 	{
-		readonly ITestOutputHelper output;
-		public VillageTests(ITestOutputHelper o) { output = o; }
+		GameServer.Server server;
+		GameServer.User player;
+
+		/// <summary>A registered player (hero 1001) who has finished the tutorial.</summary>
+		GameServer.User SeedPlayer()
+		{
+			server = Boot.Server();
+			player = server.State.AddPlayer(LGExtension.LoginMid, "Villager", 1001);
+			return player;
+		}
+
+		/// <summary>
+		/// The player starts the game and logs in with LINE; the post-login load ends at its banner,
+		/// which the player taps (a tap before the banner is up is ignored), and the village opens.
+		/// </summary>
+		Villiage EnterVillage()
+		{
+			if (server == null) SeedPlayer();
+			// Kept in statics for the whole run of the game; a test run is one process.
+			VilliageMsgBtn.Reset();
+			VilliageFriendBtn.Reset();
+			Message.msgList = null;
+			GameInfo.mStartShowHelper = false;
+
+			Boot.Engine("0_logo");
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "loading", 3000));
+			LoadingManager loading = UnityEngine.Object.FindObjectOfType<LoadingManager>();
+			Assert.True(Engine.RunUntil(() => {
+				if (loading) loading.SendMessage("OnTouchScreen");
+				return Engine.CurrentScene == "village";
+			}, 1000));
+			Engine.RunSeconds(1f);
+			return UnityEngine.Object.FindObjectOfType<Villiage>();
+		}
+
+		/// <summary>Back in the village from a feature screen.</summary>
+		static Villiage ReturnToVillage()
+		{
+			Engine.LoadScene("village");
+			Engine.RunSeconds(1f);
+			return UnityEngine.Object.FindObjectOfType<Villiage>();
+		}
+
+		static Popup OpenPopup()
+		{
+			return UnityEngine.Object.FindObjectsOfType<Popup>().FirstOrDefault(p => !p.isClosed);
+		}
+
+		int Sent(int cmd)
+		{
+			lock (server.State)
+				return server.Requests.Count(r => r.Cmd == cmd);
+		}
+
+		static void AssertNoExceptions()
+		{
+			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
+		}
+
+		// ---- job 1: the village and its buttons ----
 
 		[Fact]
-		public void Scratch()
+		public void VillageOpensAndEachButtonOpensItsScreen()
 		{
-			GameServer.Server server = Boot.Server();
-			GameServer.User u = server.State.AddPlayer("kakao-v", "Villager");
-			Engine.Boot(Boot.Assets);
-			UserInfo user = GameInfo.Instance.mUserInfo;
-			user.mKakaoId = u.KakaoId; user.mUserNo = (int)u.UserNo; user.mSession = u.Session;
-			user.mGold = u.Gold; user.mStar = u.Star; user.mAp = u.Ap; user.mApMax = u.ApMax;
-			Connector.Instance.Url = server.BaseUrl;
-			Connector.Instance.Url4BossRaid = server.BaseUrl + GameServer.Server.RAID;
-			Engine.LoadScene("village");
-			Engine.RunSeconds(3f);
-			foreach (var e in Engine.Exceptions) output.WriteLine(e.ToString());
-			foreach (var r in server.Requests) output.WriteLine(r.Cmd + " " + r.Channel + " " + r.Text);
-			output.WriteLine("errors " + Engine.ErrorCount);
+			Villiage village = EnterVillage();
+			Assert.Equal("loading", Engine.SceneHistory[Engine.SceneHistory.Count - 3]);
+			Assert.True(village.avatarManager.vilAvatar[3].IsHaveAvatar());
+
+			string[][] buttons = {
+				new[] { "GoToHeroSelect", "heroSelect" }, new[] { "GoToInn", "inn" },
+				new[] { "GoToMerShop", "MerShop" }, new[] { "GoToEcolShop", "EcolShop" },
+				new[] { "GoToField", "Field" }, new[] { "GoToFriend", "Friend" },
+				new[] { "GoToGuild", "guild" }, new[] { "GoToAchieve", "achieve" },
+				new[] { "GoToQuest", "quest" }, new[] { "GoToMessage", "message" },
+				new[] { "GoToColosseum", "colosseum" }, new[] { "GoToBossRaid", "bossRaid" },
+			};
+			foreach (string[] b in buttons)
+			{
+				int before = Engine.RequestedScenes.Count;
+				village.gameObject.SendMessage(b[0]);
+				Assert.True(Engine.RunUntil(() => Engine.RequestedScenes.Count == before + 2, 300), b[0]);
+				Assert.Equal(new[] { "sceneLoader", b[1] }, Engine.RequestedScenes.Skip(before));
+				Engine.RunSeconds(0.5f);
+				// Scenes whose root is in the build open; the others are requested only.
+				if (Engine.HasEntry(b[1]))
+					Assert.Equal(b[1], Engine.CurrentScene);
+				village = ReturnToVillage();
+			}
+
+			village.gameObject.SendMessage("OnClickOption");
+			Engine.RunSeconds(0.5f);
+			Option option = UnityEngine.Object.FindObjectOfType<Option>();
+			Assert.Same(village, option.main);
+
+			village.gameObject.SendMessage("OnClickCashShop");
+			Engine.RunSeconds(0.5f);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupCashShop>());
+			lock (server.State)
+				Assert.Contains(server.Requests, r => r.Cmd == 51030 && r.Int("shop_type") == MetaData.MARKET);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void RaidButtonShowsTheRaidServersAnswerAndWantsLevelTen()
+		{
+			SeedPlayer();
+			Villiage village = EnterVillage();
+			VilliageBossRaidBtn raid = village.btnBossRaid;
+			Assert.False(raid.goPlaying.activeSelf);
+			Assert.False(raid.goReady.activeSelf);
+
+			server.State.Raid = new GameServer.Raid { Status = 1, EndDt = server.State.Now + 600 };
+			village = ReturnToVillage();
+			raid = village.btnBossRaid;
+			Assert.Equal(1, BossRaid.raidInfo.status);
+			Assert.True(raid.goPlaying.activeSelf);
+			Assert.Matches("^(09|10):[0-5][0-9]$", raid.txtTimePlaying.text);
+
+			// The player's only hero is level 1.
+			raid.SendMessage("OnClick");
+			Engine.RunSeconds(0.5f);
+			Assert.Equal("ボスレイドにはレベル10以上のヒーローが必要です。", OpenPopup().txt.text);
+			Assert.DoesNotContain("bossRaid", Engine.RequestedScenes);
+			AssertNoExceptions();
+		}
+
+		// ---- job 2: badges ----
+
+		[Fact]
+		public void BadgesShowNewMailInvitationsMercenariesAndEventMessages()
+		{
+			SeedPlayer();
+			GameServer.User friend = server.State.AddPlayer("kakao-friend", "Friendly", 1002);
+			server.State.AddMail(player, friend, "hello");
+			server.State.AddInvitation(player, friend);
+			server.State.AddEventMessage(player, friend, "Welcome back", 10003, 2);
+			server.State.AddEventMessage(player, null, "Maintenance is over");
+
+			Villiage village = EnterVillage();
+			Assert.True(village.btnMessage.markNew.activeSelf);
+			Assert.True(village.btnMenu.markNew.activeSelf);
+			Assert.True(village.btnFriend.newMark.activeSelf);
+			Assert.False(village.btnInn.markNew.activeSelf);
+
+			// The event messages come one after another; the item came with the first.
+			Popup popup = OpenPopup();
+			Assert.Equal("Friendly：Welcome back（APポーション x2）", popup.txt.text);
+			Assert.Equal(2, GameInfo.Instance.mUserInfo.GetItemByItemType(11).mCount);
+			popup.OkClick();
+			Engine.RunSeconds(0.5f);
+			popup = OpenPopup();
+			Assert.Equal("Maintenance is over", popup.txt.text);
+			popup.OkClick();
+			Engine.RunSeconds(0.5f);
+			Assert.Null(OpenPopup());
+
+			// A hire in the mercenary shop leaves the new-mercenary flag for the inn button.
+			GameInfo.Instance.hasNewMer = true;
+			village = ReturnToVillage();
+			Assert.True(village.btnInn.markNew.activeSelf);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void MailAndEventMessagesAreAskedAtMostOnceAMinute()
+		{
+			SeedPlayer();
+			Villiage village = EnterVillage();
+			Assert.Equal(1, Sent(7005));
+			Assert.Equal(1, Sent(7050));
+			Assert.False(village.btnMessage.markNew.activeSelf);
+
+			server.State.AddMail(player, null, "gift");
+			Engine.RunSeconds(30f);
+			village = ReturnToVillage();
+			Assert.Equal(1, Sent(7005));
+			Assert.Equal(1, Sent(7050));
+			Assert.False(village.btnMessage.markNew.activeSelf);
+
+			Engine.RunSeconds(31f);
+			village = ReturnToVillage();
+			Assert.Equal(2, Sent(7005));
+			Assert.Equal(2, Sent(7050));
+			Assert.True(village.btnMessage.markNew.activeSelf);
+			Assert.True(village.btnMenu.markNew.activeSelf);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void NewMailAlreadyInTheMailboxShowsItsMarkWithoutAsking()
+		{
+			SeedPlayer();
+			EnterVillage();
+			// The mailbox screen left its list with a mail not yet read.
+			Message.msgList = new MessageForm[] { new MessageForm { isNew = false }, new MessageForm { isNew = true } };
+			Engine.RunSeconds(61f);
+			Villiage village = ReturnToVillage();
+			Assert.Equal(1, Sent(7005));
+			Assert.Equal(2, Sent(7050));
+			Assert.True(village.btnMessage.markNew.activeSelf);
+			Assert.True(village.btnMenu.markNew.activeSelf);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void InvitationsAreAskedOnceAMinuteUntilOneIsFound()
+		{
+			SeedPlayer();
+			Villiage village = EnterVillage();
+			Assert.Equal(1, Sent(5015));
+			Assert.False(village.btnFriend.newMark.activeSelf);
+
+			server.State.AddInvitation(player, server.State.AddPlayer("kakao-friend", "Friendly", 1002));
+			Engine.RunSeconds(30f);
+			village = ReturnToVillage();
+			Assert.Equal(1, Sent(5015));
+			Assert.False(village.btnFriend.newMark.activeSelf);
+
+			Engine.RunSeconds(31f);
+			village = ReturnToVillage();
+			Assert.Equal(2, Sent(5015));
+			Assert.True(village.btnFriend.newMark.activeSelf);
+
+			// Once one is known the mark stays without asking again.
+			Engine.RunSeconds(61f);
+			village = ReturnToVillage();
+			Assert.Equal(2, Sent(5015));
+			Assert.True(village.btnFriend.newMark.activeSelf);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void FirstVisitAfterTheTutorialShowsTheTutorialGift()
+		{
+			SeedPlayer();
+			Villiage village = EnterVillage();
+			Assert.Equal(0, Sent(9030));
+
+			// The last tutorial step sets the flag; the gift comes after the event messages.
+			GameInfo.mStartShowHelper = true;
+			server.State.AddEventMessage(player, null, "Welcome");
+			Engine.RunSeconds(61f);
+			village = ReturnToVillage();
+			Popup popup = OpenPopup();
+			Assert.Equal("Welcome", popup.txt.text);
+			Assert.Equal(0, Sent(9030));
+			popup.OkClick();
+			Engine.RunSeconds(0.5f);
+			Assert.Equal(1, Sent(9030));
+			popup = OpenPopup();
+			Assert.Equal("チュートリアルのプレゼントが届きました！\n(APポーション x3、ポイントチケット x1)", popup.txt.text);
+			Assert.Equal(3, GameInfo.Instance.mUserInfo.GetItemByItemType(11).mCount);
+			Assert.False(GameInfo.mStartShowHelper);
+			AssertNoExceptions();
+		}
+
+		// ---- job 3: the top bar ----
+
+		[Fact]
+		public void TopBarShowsTheAccountAndRefillsApWithStars()
+		{
+			SeedPlayer();
+			player.Gold = 1234567;
+			player.Star = 10;
+			player.Ap = 4;
+			Villiage village = EnterVillage();
+			GlobalInfoWindow top = village.globalInfo;
+			Assert.Equal("1,234,567", top.noGold.text);
+			Assert.Equal("10", top.noStar.text);
+			Assert.Equal("4/30", top.noAp.text);
+
+			top.SendMessage("OnApButtonClick");
+			Engine.RunSeconds(0.5f);
+			Popup popup = OpenPopup();
+			Assert.Equal("スター10個でAPを回復しますか？", popup.txt.text);
+			popup.OkClick();
+			Engine.RunSeconds(0.5f);
+
+			Assert.Equal(1, Sent(420));
+			Assert.Equal(0, player.Star);
+			Assert.Equal(30, player.Ap);
+			Assert.Equal("0", top.noStar.text);
+			Assert.Equal("30/30", top.noAp.text);
+			Assert.Equal(1, GameInfo.Instance.mUserInfo.mAchieve.apRecovery);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void ApRefillWithoutEnoughStarsOffersTheShopAndSendsNothing()
+		{
+			SeedPlayer();
+			player.Star = 9;
+			player.Ap = 4;
+			Villiage village = EnterVillage();
+			village.globalInfo.SendMessage("OnApButtonClick");
+			Engine.RunSeconds(0.5f);
+			OpenPopup().OkClick();
+			Engine.RunSeconds(0.5f);
+
+			Popup popup = OpenPopup();
+			Assert.Equal("スターが足りません。ショップへ移動しますか？", popup.txt.text);
+			Assert.Equal(0, Sent(420));
+			Assert.Equal(9, player.Star);
+			Assert.Equal("4/30", village.globalInfo.noAp.text);
+			popup.OkClick();
+			Engine.RunSeconds(0.5f);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupCashShop>());
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void ApButtonAsksNothingWhenFullAndOffersAnApItemFirst()
+		{
+			SeedPlayer();
+			Villiage village = EnterVillage();
+			village.globalInfo.SendMessage("OnApButtonClick");
+			Engine.RunSeconds(0.5f);
+			Assert.Equal("APはすでに満タンです。", OpenPopup().txt.text);
+			lock (server.State)
+				Assert.DoesNotContain(server.Requests, r => r.Cmd == 51030 && r.Int("shop_type") == 107);
+
+			SeedPlayer();
+			player.Ap = 3;
+			server.State.AddItem(player, 10003, 1);
+			village = EnterVillage();
+			village.globalInfo.SendMessage("OnApButtonClick");
+			Engine.RunSeconds(0.5f);
+			Popup popup = OpenPopup();
+			Assert.Equal("APアイテムを使ってAPを回復しますか？", popup.txt.text);
+			popup.OkClick();
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "EcolShop", 300));
+			Assert.Equal(0, Sent(420));
+			AssertNoExceptions();
+		}
+
+		// ---- job 4: notices ----
+
+		[Fact]
+		public void NoticesShowOneAfterAnother()
+		{
+			SeedPlayer();
+			EnterVillage();
+			// Server notices reach the toast queue from the chat, as they arrive.
+			Notification notices = GameInfo.Instance.notification;
+			notices.AddMessage("Maintenance at 5:00", 100);
+			Engine.RunSeconds(0.5f);
+			notices.AddMessage("Double EXP weekend", 0);
+			Assert.True(notices.camera.enabled);
+			Assert.Equal("Maintenance at 5:00", notices.labelMessage.text);
+
+			Engine.RunSeconds(2f);
+			Assert.Equal("Maintenance at 5:00", notices.labelMessage.text);
+			Assert.True(Engine.RunUntil(() => notices.labelMessage.text == "Double EXP weekend", 150));
+			Assert.True(notices.camera.enabled);
+			Assert.True(Engine.RunUntil(() => !notices.camera.enabled, 150));
+			Assert.Equal("Double EXP weekend", notices.labelMessage.text);
+			AssertNoExceptions();
 		}
 	}
 }
