@@ -42,5 +42,28 @@ namespace Game.Tests
 			UnityEngine.Engine.Boot(Assets);
 			UnityEngine.Engine.LoadScene(scene);
 		}
+
+		/// <summary>
+		/// The player starts the game and logs in with LINE; the post-login load ends at its banner,
+		/// which the player taps, and the village opens. The player must be in the server's state.
+		/// </summary>
+		public static Villiage Village()
+		{
+			// Kept in statics for the whole run of the game; a test run is one process.
+			VilliageMsgBtn.Reset();
+			VilliageFriendBtn.Reset();
+			Message.msgList = null;
+			GameInfo.mStartShowHelper = false;
+
+			Engine("0_logo");
+			Xunit.Assert.True(UnityEngine.Engine.RunUntil(() => UnityEngine.Engine.CurrentScene == "loading", 3000));
+			LoadingManager loading = UnityEngine.Object.FindObjectOfType<LoadingManager>();
+			Xunit.Assert.True(UnityEngine.Engine.RunUntil(() => {
+				if (loading) loading.SendMessage("OnTouchScreen");
+				return UnityEngine.Engine.CurrentScene == "village";
+			}, 1000));
+			UnityEngine.Engine.RunSeconds(1f);
+			return UnityEngine.Object.FindObjectOfType<Villiage>();
+		}
 	}
 }

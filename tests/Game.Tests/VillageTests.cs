@@ -29,21 +29,7 @@ namespace Game.Tests
 		Villiage EnterVillage()
 		{
 			if (server == null) SeedPlayer();
-			// Kept in statics for the whole run of the game; a test run is one process.
-			VilliageMsgBtn.Reset();
-			VilliageFriendBtn.Reset();
-			Message.msgList = null;
-			GameInfo.mStartShowHelper = false;
-
-			Boot.Engine("0_logo");
-			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "loading", 3000));
-			LoadingManager loading = UnityEngine.Object.FindObjectOfType<LoadingManager>();
-			Assert.True(Engine.RunUntil(() => {
-				if (loading) loading.SendMessage("OnTouchScreen");
-				return Engine.CurrentScene == "village";
-			}, 1000));
-			Engine.RunSeconds(1f);
-			return UnityEngine.Object.FindObjectOfType<Villiage>();
+			return Boot.Village();
 		}
 
 		/// <summary>Back in the village from a feature screen.</summary>
