@@ -29,6 +29,7 @@ public class ActorStatCalculator
 		actor.immuneType = form.immuneType;
 		actor.tribeType = form.tribeType;
 		actor.attackType = form.attackType;
+		actor.ATTACK_TYPE = form.attackType;
 		actor.battleType = form.battleType;
 		actor.sndAttack = form.sndAttack;
 		actor.sndDead = form.sndDead;

@@ -1375,6 +1375,7 @@ public class BattleMain : SceneManager, IBattleMain
 	public void SendMerDead(int merNo)
 	{
 		_reward.saveAllMer = false;
+		netManager.SendMerDead(merNo);
 	}
 	
 	public void SendUseItem(ItemInfo item)

@@ -16,7 +16,7 @@ public class DataGuildBuff {
 	}
 
 	/// <summary>
-	/// Exp needed to reach the buff level; 0 for a level not in the table, such as 0.
+	/// Total exp at which the buff level ends (the next level is reached); 0 for a level not in the table.
 	/// </summary>
 	public int GetExp(int level)
 	{

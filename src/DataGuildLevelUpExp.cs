@@ -16,7 +16,7 @@ public class DataGuildLevelUpExp {
 	}
 
 	/// <summary>
-	/// Exp needed to reach the level; 0 for a level not in the table, such as 0.
+	/// Total exp at which the level ends (the next level is reached); 0 for a level not in the table, such as 0.
 	/// </summary>
 	public int Get(int level)
 	{

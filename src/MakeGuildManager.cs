@@ -109,6 +109,7 @@ public class MakeGuildManager : SceneManager
 			Popup.Show(DataString.Get("NET_ERROR") + " resultGuildInfo  " + status.ToString());
 			break;
 		}
+		if (status != 200) return;
 		
 		try
 		{
@@ -130,7 +131,7 @@ public class MakeGuildManager : SceneManager
 			// The gold total comes straight from the server reply.
 			info.mGold = gold;
 
-			ClosePopup();
+			OnClose();
 		}
 		catch(Exception e)
 		{

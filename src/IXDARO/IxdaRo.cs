@@ -32,7 +32,7 @@ namespace IXDARO
         [HideInInspector]
         public Message main;
 
-        UISprite face;
+        public UISprite face;
         public GameObject markNew;
         public UILabel txtNick; //이름.
         public UILabel txtMsg; // 메세지.

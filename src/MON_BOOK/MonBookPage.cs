@@ -10,6 +10,7 @@ namespace MON_BOOK
 
         [HideInInspector] public MonBook main;
         public ETMGrid grid;
+        public MonBookReciveBtn btnRecive;
 
         /// <summary>
         /// A null group is ignored. The lock is released right after StartCoroutine because
@@ -71,6 +72,7 @@ namespace MON_BOOK
             }
 
             grid.repositionNow = true;
+            btnRecive.SetData(GameData.Instance.mMonBook.Get(data.groupId), isAllHave == data.count);
 
             yield return null;
         }

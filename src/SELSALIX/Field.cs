@@ -599,7 +599,7 @@ namespace SELSALIX
 			
 			// Checked before the current energy so that a stage the player can never afford
 			// reports the cap rather than offering a refill.
-			if (GlobalPlacement.Instance().needAp > GameInfo.Instance.mUserInfo.mApMax)
+			if (_selectedStage.stageAp > GameInfo.Instance.mUserInfo.mApMax)
 			{
 				Popup.Show(DataString.Get("TOO_SMALL_AP_LIMIT"));
 				return;
@@ -936,6 +936,8 @@ namespace SELSALIX
 					}
 						
 					foreach(FieldFieldSlot f in _worldSlots[w.worldNo].fields){				
+						if(f.data == null)
+							continue;
 						// The friend badge shows only for fields present in the count map; its
 						// label is set only while visible, so the dictionary lookup cannot miss.
 						f.friendCountObj.SetActive(cnt.ContainsKey(f.data.fieldInfoNo));

@@ -89,7 +89,8 @@ namespace GameServer
 			return Server.Ok(new JsonObject { ["list"] = list });
 		}
 
-		// GET_FRIENDS: each friend with the hero or mercenary shown for them and their guild
+		// GET_FRIENDS: each friend with the hero or mercenary shown for them and their guild, and
+		// their count (friend_cnt)
 		[Command(5010)]
 		static JsonObject Friends(Request req)
 		{
@@ -101,7 +102,7 @@ namespace GameServer
 				User f = s.GetUser(no);
 				if (f != null) list.Add(FriendJson(s, f));
 			}
-			return Server.Ok(new JsonObject { ["list"] = list });
+			return Server.Ok(new JsonObject { ["list"] = list, ["friend_cnt"] = list.Count });
 		}
 
 		public static JsonObject FriendJson(State s, User f)
@@ -113,7 +114,8 @@ namespace GameServer
 				["user_no"] = f.UserNo,
 				["kakao_id"] = f.KakaoId,
 				["nick_name"] = f.Nick,
-				["last_connect"] = f.LastConnect,
+				// days since the last login, as the friend rows show it (0 = today or never)
+				["last_connect"] = f.LastConnect > 0 ? (s.Now - f.LastConnect) / 86400 : 0,
 				["hero_no"] = hero != null ? hero.HeroNo : 0,
 				["hero_info_no"] = hero != null ? hero.HeroInfoNo : 0,
 				["level"] = hero != null ? hero.Level : 1,
@@ -186,17 +188,18 @@ namespace GameServer
 			return Server.Ok(new JsonObject { ["list"] = list });
 		}
 
-		// GUILD_MY_INFO: guildYN 0 without a guild, else 1 and the guild's fields
+		// GUILD_MY_INFO: guildYN 0 without a guild, else 1 and the guild's fields (status 0 while the join request waits)
 		[Command(50005)]
 		static JsonObject MyGuild(Request req)
 		{
 			State s = req.State;
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
-			Guild g = s.GetGuild(u.GuildNo);
+			Guild g = s.MyGuild(u);
 			if (g == null) return Server.Ok(new JsonObject { ["guildYN"] = 0 });
 			JsonObject data = g.ToJson(s);
 			data["guildYN"] = 1;
+			s.AddMyGuildFields(u, g, data);
 			return Server.Ok(data);
 		}
 

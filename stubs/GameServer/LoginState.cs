@@ -121,8 +121,13 @@ namespace GameServer
 
 		public JsonObject ToJson()
 		{
-			return new JsonObject { ["hero_no"] = HeroNo, ["hero_info_no"] = HeroInfoNo, ["level"] = Level, ["exp"] = Exp };
+			JsonObject o = new JsonObject { ["hero_no"] = HeroNo, ["hero_info_no"] = HeroInfoNo, ["level"] = Level, ["exp"] = Exp };
+			AddDetails(o);
+			return o;
 		}
+
+		/// <summary>The item stats, leader skills and limit breaks of the hero screens (HeroState.cs).</summary>
+		partial void AddDetails(JsonObject o);
 	}
 
 	public class HeroSkill
@@ -169,7 +174,7 @@ namespace GameServer
 		}
 	}
 
-	public class Guild
+	public partial class Guild
 	{
 		public long GuildNo;
 		public string Name;

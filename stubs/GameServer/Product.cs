@@ -69,8 +69,12 @@ namespace GameServer
 			s[102] = new List<Product> { new Product("slot.0001", 10, 10), new Product("merc.0001", 5, 5) };
 			// battleItemShop: battle item slot
 			s[104] = new List<Product> { new Product("slot.0003", 10, 10) };
+			// battleItemShop: battle items (passive items, used up in the next battle)
+			s[5] = new List<Product> { new Product("battle.0001", 300, 300, 3) { Name = "戦士のお守り", TargetNo = 21001 } };
 			// inn: special skill slot, limit break reset
 			s[105] = new List<Product> { new Product("slot.0002", 10, 10), new Product("limit.0001", 20, 20) };
+			// limit-break reset (PopupLimitBreakItem, hero and inn)
+			s[111] = new List<Product> { new Product("limit.0001", 20, 20) };
 			// top bar (GlobalInfoWindow): AP charge
 			s[107] = new List<Product> { new Product("ap.0001", 10, 10) };
 			// Friend: friend slot, AP charge
@@ -97,6 +101,15 @@ namespace GameServer
 				new Product("package.0003", 3000, 6000, 1) { Amount = 400, PackageType = 3, ProductType = 3 },
 			};
 			s[8] = new List<Product> { new Product("package.0010", 1000, 2000, 1) { Amount = 100, PackageType = 10000, ProductType = 3 } };
+			// item shop (EcolShop, shop type 1): Amount of item TargetNo for gold (3510) or stars (3520)
+			s[1] = new List<Product> {
+				new Product("item.0001", 300, 300, 3) { Name = "APポーション", TargetNo = 10003 },
+				new Product("item.0002", 10, 15, 2) { Name = "APポーション x5", TargetNo = 10003, Amount = 5 },
+				new Product("item.0003", 400, 400, 3) { Name = "経験の書", TargetNo = 10007 },
+				new Product("item.0004", 150, 150, 3) { Name = "回復薬", TargetNo = 20001 },
+				new Product("item.0005", 500, 500, 3) { Name = "ゴールドボックス", TargetNo = 10004 },
+				new Product("item.0006", 5, 5, 2) { Name = "ランダムボックス", TargetNo = 10006 },
+			};
 			foreach (List<Product> list in s.Values)
 				for (int i = 0; i < list.Count; i++) list[i].SortNo = i + 1;
 			return s;

@@ -220,12 +220,25 @@ namespace GameServer
 		{
 			Request req = new Request(this, channel, path, text);
 			try {
-				req.Body = JsonNode.Parse(text) as JsonObject;
+				req.Body = ParseObject(text);
 			} catch (JsonException) {
 				req.Body = null;
 			}
 			if (req.Body != null && req.Has("cmd")) req.Cmd = req.Int("cmd");
 			return req;
+		}
+
+		// A request may name a field twice (a writer that starts with the default fields and writes
+		// them again); as with the real server, the last value wins.
+		static JsonObject ParseObject(string text)
+		{
+			using (JsonDocument doc = JsonDocument.Parse(text)) {
+				if (doc.RootElement.ValueKind != JsonValueKind.Object) return null;
+				JsonObject o = new JsonObject();
+				foreach (JsonProperty p in doc.RootElement.EnumerateObject())
+					o[p.Name] = JsonNode.Parse(p.Value.GetRawText());
+				return o;
+			}
 		}
 
 		// code 200 with the JSON reply, or an HTTP error code with a plain message.

@@ -104,6 +104,7 @@ namespace GameServer
 			int heroInfoNo = req.Int("hero_info_no");
 			if (heroInfoNo < 1000 || heroInfoNo > 1006) return Server.Reply(405);
 			Hero h = s.AddHero(u, heroInfoNo);
+			s.AddTableSkills(req.Server, h);
 			u.SelectedHeroNo = (int)h.HeroNo;
 			s.NewSession(u);
 			return Server.Ok(new JsonObject {

@@ -31,6 +31,11 @@ public class LGExtension : MonoBehaviour
 	public static string LoginPictureUrl = "";
 	public static int LoginType = 1;
 
+	// The account's LINE friends, as mid -> display name (empty unless a test fills them): all of
+	// them (getMyFriends) and those who play the game (getMyGameFriends).
+	public static readonly List<KeyValuePair<string, string>> LineFriends = new List<KeyValuePair<string, string>>();
+	public static readonly List<KeyValuePair<string, string>> GameFriends = new List<KeyValuePair<string, string>>();
+
 	private static LGExtension mInstance;
 
 	public static LGExtension Instance
@@ -142,26 +147,30 @@ public class LGExtension : MonoBehaviour
 	public void GetMyLineFriends(GetMyFriendsCompleteDelegate onComplete, GetMyFriendsFailDelegate onFail, int display, int start)
 	{
 		Debug.Log("LGExtension - getMyFriends start:" + start + " display:" + display);
-		JSONNode node = EmptyUserList(start, display);
+		JSONNode node = UserList(LineFriends, start, display);
 		Answer(() => { if (onComplete != null) onComplete(node); });
 	}
 
 	public void GetMyGameFriendsFromLine(GetMyGameFriendsCompleteDelegate onComplete, GetMyGameFriendsFailDelegate onFail, int display, int start)
 	{
 		Debug.Log("LGExtension - getMyGameFriends start:" + start + " display:" + display);
-		JSONNode node = EmptyUserList(start, display);
+		JSONNode node = UserList(GameFriends, start, display);
 		Answer(() => { if (onComplete != null) onComplete(node); });
 	}
 
-	private static JSONNode EmptyUserList(int start, int display)
+	// One page of friends: display of them from number start (1 = the first).
+	private static JSONNode UserList(List<KeyValuePair<string, string>> friends, int start, int display)
 	{
+		JsonArray users = new JsonArray();
+		for (int i = Math.Max(start, 1) - 1; i < friends.Count && users.Count < display; i++)
+			users.Add(new JsonObject { ["mid"] = friends[i].Key, ["displayName"] = friends[i].Value, ["pictureUrl"] = "" });
 		return JSONNode.Wrap(new JsonObject
 		{
-			["userList"] = new JsonArray(),
+			["userList"] = users,
 			["start"] = start.ToString(),
 			["display"] = display.ToString(),
-			["total"] = "0",
-			["count"] = "0",
+			["total"] = friends.Count.ToString(),
+			["count"] = users.Count.ToString(),
 		});
 	}
 

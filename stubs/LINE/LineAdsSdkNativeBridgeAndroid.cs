@@ -15,8 +15,12 @@ public class LineAdsSdkNativeBridgeAndroid : MonoBehaviour
 		Debug.Log("LineAds - requestAction userId:" + UserId);
 	}
 
+	/// <summary>How many times the offerwall was opened (tests read it).</summary>
+	public static int OfferwallOpened;
+
 	public void openOfferwallLandscape()
 	{
 		Debug.Log("LineAds - openOfferwallLandscape");
+		OfferwallOpened++;
 	}
 }

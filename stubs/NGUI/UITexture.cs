@@ -12,8 +12,8 @@ public class UITexture : UIWidget
 		{
 			if (mShader == null)
 			{
-				Material mat = material;
-				if (mat != null) mShader = mat.shader;
+				// The material field, not the property: the property makes its material with this shader.
+				if (mMat != null) mShader = mMat.shader;
 				if (mShader == null) mShader = Shader.Find("Unlit/Texture");
 			}
 			return mShader;

@@ -11,11 +11,13 @@ namespace UnityEngine
 		// One line of scenes.txt: "name = RootClass[, NamedObject ...]". A named object is a name or
 		// a path "a/b", optionally followed by ":Type" parts for components it carries
 		// ("Camera:UnityEngine.Camera:UICamera"), "field=value" parts for inspector values of the
-		// component before them (see SetSceneField) and a "#Tag" part for its tag ("#MainCamera");
-		// the path "." is the root object itself. In a scene, a path that starts with the root
-		// class's name ("RegisterManager/goStep2/mHeroList") is built under the root object; a
-		// serialized field of the root (or of its blank objects) takes the named object of its name
-		// below its owner.
+		// component before them (see SetSceneField; "active=false" before any component leaves the
+		// object inactive, as a panel saved hidden) and a "#Tag" part for its tag ("#MainCamera");
+		// the path "." is the root object itself; a type named twice gives the object two such
+		// components ("TweenAlpha:TweenAlpha"). In a scene, a path that starts with
+		// the root class's name ("RegisterManager/goStep2/mHeroList") is built under the root
+		// object; a serialized field of the root (or of its blank objects) takes the named object of
+		// its name below its owner.
 		class SceneEntry
 		{
 			public string Name;
@@ -183,20 +185,33 @@ namespace UnityEngine
 					GameObject named = path == "." ? root : template ? MakePath(root, path, null)
 						: underRoot ? MakePath(root, path.Substring(rootName.Length + 1), null) : MakePath(null, path, built);
 					Component last = null;
+					// A component added here gets its blank objects after its "field=value" parts, so a
+					// field set there (a back reference "main=.") leaves no blank behind.
+					Component toFill = null;
+					Dictionary<Type, int> listed = new Dictionary<Type, int>();
 					for (Transform t = named.mTransform; t != null && t != root.mTransform; t = t.mParent) sNamedBuilt.Add(t.mGameObject);
 					for (int i = 1; i < parts.Length; i++)
 					{
 						if (parts[i].Trim().StartsWith("#")) { named.tag = parts[i].Trim().Substring(1); continue; }
+						if (last == null && parts[i].Trim() == "active=false") { named.mActiveSelf = false; continue; }
 						if (parts[i].Contains("=")) { SetSceneField(last, parts[i], root, e.Name); continue; }
 						Type ct = FindType(parts[i].Trim());
 						if (ct == null) { Debug.LogError("scenes.txt: class '" + parts[i].Trim() + "' of '" + e.Name + "' not found"); continue; }
-						last = named.GetComponent(ct);
+						if (toFill != null) FillFields(toFill, named, 0, RootChain(root, rootType));
+						toFill = null;
+						// The Nth mention of a type on one object is its Nth component of that type.
+						int nth;
+						listed.TryGetValue(ct, out nth);
+						listed[ct] = nth + 1;
+						Component[] have = named.GetComponents(ct);
+						last = have.Length > nth ? have[nth] : null;
 						if (last != null) continue;
-						Component c = last = named.AddComponentInternal(ct, false);
-						if (c != null) FillFields(c, named, 0);
+						toFill = last = named.AddComponentInternal(ct, false);
 					}
+					if (toFill != null) FillFields(toFill, named, 0, RootChain(root, rootType));
 				}
-				if (rootType != null)
+				// The root class named on "." already (to be referred to by "field=." parts) is not added twice.
+				if (rootType != null && root.GetComponent(rootType) == null)
 				{
 					Component c = root.AddComponentInternal(rootType, false);
 					if (c != null) FillFields(c, root, 0);
@@ -278,9 +293,10 @@ namespace UnityEngine
 			{
 				if (f.DeclaringType.Assembly == sStubsAssembly) continue;
 				if (!Cloner.IsSerializedField(f) || f.IsDefined(typeof(HideInInspector), false)) continue;
+				if (sLeftEmpty.Contains(new KeyValuePair<Component, FieldInfo>(comp, f))) continue;
 				Type ft = f.FieldType;
 				object v = f.GetValue(comp);
-				if (IsObjectType(ft) && InChain(ft, chain)) continue;
+				if (IsObjectType(ft) && (InChain(ft, chain) || IsSceneRoot(ft))) continue;
 				if (IsObjectType(ft))
 				{
 					if (v == null || ((Object)v).mDestroyed)
@@ -308,6 +324,15 @@ namespace UnityEngine
 			}
 		}
 
+		// Once the root class is on the root (named on "."), a field of its type in a named object's
+		// blank objects is a back reference to the root, left null like those of the root's own.
+		static List<Type> RootChain(GameObject root, Type rootType)
+		{
+			List<Type> chain = new List<Type>();
+			if (rootType != null && root.GetComponent(rootType) != null) chain.Add(rootType);
+			return chain;
+		}
+
 		// Named objects of the entry being built (and the objects on their paths).
 		static readonly HashSet<GameObject> sNamedBuilt = new HashSet<GameObject>();
 
@@ -321,6 +346,19 @@ namespace UnityEngine
 				if (found != null) return found;
 			}
 			return null;
+		}
+
+		// A field of a scene's root class (a prefab's or a popup's "main") refers to the scene the
+		// object is used in: it gets no blank, which would run that scene's code a second time.
+		static bool IsSceneRoot(Type t)
+		{
+			if (!typeof(MonoBehaviour).IsAssignableFrom(t)) return false;
+			foreach (string scene in sSceneOrder)
+			{
+				SceneEntry e;
+				if (sEntries.TryGetValue(scene, out e) && e.RootClass != "-" && FindType(e.RootClass) == t) return true;
+			}
+			return false;
 		}
 
 		static bool InChain(Type t, List<Type> chain)
