@@ -90,10 +90,12 @@ public class ATManager
 	}
 
 	/// <summary>
-	/// Starts the step waiting for this scene and returns true, or returns false when there is
-	/// none (the scene then runs normally). "loading" resumes the tutorial: it loads the scene of
-	/// the saved step. A step left waiting in another scene is passed over when it allows that
-	/// (skipIfAlone). Calling it again while the step runs only returns true.
+	/// Starts the step waiting for this scene. Returns true while the tutorial is on, so the scene
+	/// leaves its own guides and offers out (a tutorial battle's result goes back to the village),
+	/// false when no tutorial is on (the scene then runs normally). "loading" resumes the
+	/// tutorial: it loads the scene of the saved step. A step left waiting in another scene is
+	/// passed over when it allows that (skipIfAlone). Calling it again while the step runs only
+	/// returns true.
 	/// </summary>
 	public bool Show(string scene, SceneManager owner)
 	{
@@ -106,9 +108,12 @@ public class ATManager
 			return true;
 		}
 
-		// A step cut off by a scene change starts over when its scene comes back.
+		// A step that led the player to the scene of the next step is done; any other step cut off
+		// by a scene change starts over when its scene comes back.
 		if (_isPlaying && (_owner == null || _scene != scene))
 		{
+			if (_scene != scene && _contentIndex + 1 < _contents.Length && _contents[_contentIndex + 1].sceneLevel == scene)
+				CompleteContent();
 			CloseControler();
 			_isPlaying = false;
 		}
@@ -117,7 +122,7 @@ public class ATManager
 			CompleteContent();
 
 		if (!IsTutorialMode() || _contents[_contentIndex].sceneLevel != scene)
-			return false;
+			return IsTutorialMode();
 
 		_owner = owner;
 		if (_isPlaying)

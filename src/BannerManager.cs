@@ -141,6 +141,7 @@ public class BannerManager : MonoBehaviour
             for (int i = 0; i < listCnt; i++)
             {
                 banner[i].url = forms[i].linkUrl;
+                StartCoroutine(LoadImg(forms[i], banner[i]));
             }
 
             // Runs over all MaxListCnt slots so unused ones are hidden; the banner array must hold

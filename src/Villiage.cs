@@ -26,6 +26,7 @@ public class Villiage : SceneManager
 	public VilliageBossRaidBtn btnBossRaid;
 
 	public FreeGachaNotice freeGachaNotice;
+	public BannerManager bannerManager;
 	public VillageAvatarManager avatarManager;
 	public Villagetimecolor timeColor;
 

@@ -176,15 +176,16 @@ namespace GameServer
 			return Server.Ok(new JsonObject { ["monsters"] = monsters, ["groups"] = groups });
 		}
 
-		// BANNER_LIST of a platform
+		// BANNER_LIST of a platform and a place (type: 0 village, 1 mercenary shop)
 		[Command(10000)]
 		static JsonObject Banners(Request req)
 		{
 			if (req.SessionUser() == null) return Server.Reply(700);
 			int platform = req.Int("platform", 1);
+			int type = req.Int("type", 0);
 			JsonArray list = new JsonArray();
 			foreach (BannerRow b in req.State.Banners)
-				if (b.Platform == platform) list.Add(b.ToJson());
+				if (b.Platform == platform && b.BannerType == type) list.Add(b.ToJson());
 			return Server.Ok(new JsonObject { ["list"] = list });
 		}
 

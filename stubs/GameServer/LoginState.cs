@@ -228,6 +228,7 @@ namespace GameServer
 	{
 		public int SortNo;
 		public int Platform = 1;
+		/// <summary>Where the banner shows, the type the request asks for: 0 village, 1 mercenary shop.</summary>
 		public int BannerType;
 		public string ImgUrl = "";
 		public string LinkUrl = "";

@@ -9,16 +9,16 @@ namespace UnityEngine
 {
 	public static partial class Engine
 	{
+		// Fields set to "null", which FillFields leaves empty.
+		static readonly HashSet<KeyValuePair<Component, FieldInfo>> sLeftEmpty = new HashSet<KeyValuePair<Component, FieldInfo>>();
+
 		// "name=value" after a component type sets that field (public or not, of the class or its
 		// bases) or settable property ("enabled=false") of the component: for a GameObject or
 		// component type the value names an object, "." the entry's root or a path below it
 		// ("notiObj/label"), else a prefab entry or a file under assets/Resources ("Battle/hud"); an
-		// array or list of objects takes "a+b"; "null" leaves the field empty;
+		// array or list of objects takes "a+b"; "null" leaves the field empty (no blank object);
 		// another asset type (TextAsset) takes that file; any other type takes the text converted
 		// ("callWhenFinished=OnFinishTween", "duration=0.5").
-		// Fields set to "null", which FillFields leaves empty.
-		static readonly HashSet<KeyValuePair<Component, FieldInfo>> sLeftEmpty = new HashSet<KeyValuePair<Component, FieldInfo>>();
-
 		static void SetSceneField(Component c, string assignment, GameObject root, string entry)
 		{
 			int eq = assignment.IndexOf('=');

@@ -17,7 +17,8 @@ namespace UnityEngine
 		// components ("TweenAlpha:TweenAlpha"). In a scene, a path that starts with
 		// the root class's name ("RegisterManager/goStep2/mHeroList") is built under the root
 		// object; a serialized field of the root (or of its blank objects) takes the named object of
-		// its name below its owner.
+		// its name below its owner. A component named here gets blank objects for its fields after
+		// its "field=value" parts, so a field set there ("main=.") leaves no blank behind.
 		class SceneEntry
 		{
 			public string Name;

@@ -21,41 +21,35 @@ namespace Game.Tests
 		GameServer.User player;
 		GameServer.Mercenary front1, front2;
 
-		/// <summary>
-		/// A player past the tutorial: hero 1001 at heroLevel with two level-10 mercenaries, saved in
-		/// placement group 0 (hero in the back middle, the mercenaries in front left and right).
-		/// </summary>
-		void SeedPlayer(int heroLevel = 10, bool withMercenaries = true)
+		/// <summary>A player past the tutorial: hero 1001 at heroLevel with two level-10 mercenaries.</summary>
+		void SeedPlayer(int heroLevel = 10)
 		{
 			server = Boot.Server();
 			player = server.State.AddPlayer(LGExtension.LoginMid, "Fighter", 1001);
 			player.Heroes[0].Level = heroLevel;
 			player.Heroes[0].Exp = GameServer.StageTables.TotalExp(server, heroLevel);
-			if (withMercenaries) {
-				front1 = server.State.AddMercenary(player, 411302, 10);
-				front2 = server.State.AddMercenary(player, 29802, 10);
-			}
+			front1 = server.State.AddMercenary(player, 411302, 10);
+			front2 = server.State.AddMercenary(player, 29802, 10);
 		}
 
 		/// <summary>
 		/// The player logs in to the village; then what the world map and the placement scene leave
 		/// when the placement's battle button skips the item shop (the stage, the party of the saved
-		/// group, the battle items of the saved slots), and the PPL loader into battleMain. Returns
-		/// once the fight runs (or, toTheFight false, once a refused start shows its popup).
+		/// group: hero in the back middle, the mercenaries in front left and right; the battle items
+		/// of the saved slots), and the PPL loader into battleMain. placement runs after the log-in.
+		/// Returns once the fight runs (or, toTheFight false, once a refused start shows its popup).
 		/// </summary>
 		BattleMain EnterBattle(int stageNo, Action placement = null, bool toTheFight = true)
 		{
 			Villiage village = Boot.Village();
 			PlayerPrefs.SetInt(PlayerPrefsString.GetBattleLoc(0, 1, 1), int.MaxValue);
-			if (front1 != null) {
-				PlayerPrefs.SetInt(PlayerPrefsString.GetBattleLoc(0, 0, 0), (int)front1.MercenaryNo);
-				PlayerPrefs.SetInt(PlayerPrefsString.GetBattleLoc(0, 2, 0), (int)front2.MercenaryNo);
-			}
+			PlayerPrefs.SetInt(PlayerPrefsString.GetBattleLoc(0, 0, 0), (int)front1.MercenaryNo);
+			PlayerPrefs.SetInt(PlayerPrefsString.GetBattleLoc(0, 2, 0), (int)front2.MercenaryNo);
 			UnityEngine.Random.seed = 7;
 
 			DataFormStage stage = GameData.Instance.mStages.GetStage(stageNo);
 			GlobalStageSetting.Instance().SetStage(stage);
-			GlobalStageSetting.Instance().SetWorldType(1);
+			GlobalStageSetting.Instance().SetWorldType(0);
 			GlobalPlacement.Instance().backScene = "Field";
 			GlobalPlacement.Instance().MakeAutoLocation();
 			if (placement != null) placement();
@@ -228,7 +222,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { "battleResult", "sceneLoader", "Field" }, Engine.SceneHistory.Skip(Engine.SceneHistory.Count - 3).ToArray());
 			AssertNoExceptions();
 		}
-	
+
 		[Fact]
 		public void AStartTheServerRefusesShowsWhyAndGoesBackToTheField()
 		{
@@ -526,7 +520,7 @@ namespace Game.Tests
 			Assert.True(result.stageBtn.activeSelf);
 			Assert.Equal(0, result.stars1.Count(s => s.activeSelf));
 		}
-	
+
 		[Fact]
 		public void TheFirstClearOfAFieldsBossOpensTheNextFieldOffersTheStarterPackAndPlaysItsCutscene()
 		{

@@ -54,6 +54,7 @@ namespace Game.Tests
 			VilliageFriendBtn.Reset();
 			Message.msgList = null;
 			GameInfo.mStartShowHelper = false;
+			UserInfo.hiStageNo = 0;
 
 			Engine("0_logo");
 			Xunit.Assert.True(UnityEngine.Engine.RunUntil(() => UnityEngine.Engine.CurrentScene == "loading", 3000));

@@ -222,6 +222,15 @@ namespace Game.Tests
 				ClickOk();
 				Assert.Single(linda.Mails);
 				Assert.Equal("friend_btn_present_dis", profile.btnApSendBg.spriteName);
+
+				// LINE friends who play help in battle from their own list.
+				profile.SendMessage("Exit", (GameObject)null);
+				BattlePlacement placement = EnterPlacement(field, 10102);
+				Assert.Equal("[\"mid-linda\"]", Sent(5090).Single()["platform_id"].ToJsonString());
+				Assert.Empty(placement.slotManager.friendSlots);
+				placement.SendMessage("LineFriendMode");
+				Engine.RunSeconds(0.5f);
+				Assert.Equal(linda.UserNo, placement.linefriendSlots.Single().heroData.mUserNo);
 				AssertNoExceptions();
 			} finally {
 				LGExtension.GameFriends.Clear();
@@ -409,15 +418,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void APlacementIsKeptForTheNextBattleAndAutoPlacementOnlyAddsTheHelper()
+		public void APlacementIsKeptAndAutoPlacementAddsOnlyAHelperThatIsFree()
 		{
 			SeedPlayer();
 			server.State.ClearStage(player, 10101, 3);
 			long low = server.State.AddMercenary(player, 53005, 1).MercenaryNo;
 			long high = server.State.AddMercenary(player, 19986, 1).MercenaryNo;
-			server.State.AddPlayer("kakao-helper", "Helper", 1002);
+			GameServer.User helper = server.State.AddPlayer("kakao-helper", "Helper", 1002);
+			// A friend taken into a battle lately waits before helping again.
+			GameServer.User buddy = server.State.AddPlayer("kakao-buddy", "Buddy", 1003);
+			server.State.AddFriend(player, buddy);
+			server.State.UseFriendHelper(player, buddy);
 			Field field = EnterField();
 			BattlePlacement placement = EnterPlacement(field, 10102);
+			Assert.Single(Sent(5080).Single().Reply["data"]["list"].AsArray());
+			Assert.Equal(helper.UserNo, placement.slotManager.friendSlots.Single().heroData.mUserNo);
 			UnityEngine.Object.FindObjectOfType<ButtonAutoPlacement>().OnClick();
 			Engine.RunSeconds(0.5f);
 			Assert.True(placement.locManager.GetCurrentGroup().childs[0].slot.isFriend);

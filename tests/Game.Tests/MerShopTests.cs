@@ -68,13 +68,13 @@ namespace Game.Tests
 		int Sent(int cmd)
 		{
 			lock (server.State)
-				return server.Requests.Count(r => r.Cmd == cmd);
+				return server.Requests.Count(r => r.Cmd == cmd && r.Channel == GameServer.Server.GAME);
 		}
 
 		GameServer.Request Last(int cmd)
 		{
 			lock (server.State)
-				return server.Requests.Last(r => r.Cmd == cmd);
+				return server.Requests.Last(r => r.Cmd == cmd && r.Channel == GameServer.Server.GAME);
 		}
 
 		/// <summary>A widget of the shop tagged "element" (found when the shop opened, as it does).</summary>
@@ -462,7 +462,9 @@ namespace Game.Tests
 		{
 			SeedPlayer();
 			MerShop shop = EnterShop();
-			Assert.Equal(1, Sent(10000));
+			// The village asks for its own banners (type 0) on the way.
+			lock (server.State)
+				Assert.Equal(1, server.Requests.Count(r => r.Cmd == 10000 && r.Channel == GameServer.Server.GAME && r.Int("type") == 1));
 			Assert.Equal(1, Last(10000).Int("type"));
 			Assert.False(shop.banner.gameObject.activeSelf);
 			Assert.Null(OpenPopup());

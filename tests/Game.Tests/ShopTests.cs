@@ -250,7 +250,7 @@ namespace Game.Tests
 
 			lock (server.State)
 				Assert.Equal(new[] { 4010, 3560, 3565, 3580, 3590, 580, 3610, 3600 },
-					server.Requests.Skip(before).Select(r => r.Cmd).ToArray());
+					server.Requests.Skip(before).Where(r => r.Channel == GameServer.Server.GAME).Select(r => r.Cmd).ToArray());
 			Assert.Null(shown[0]);
 			Assert.Equal(10, player.Point);
 			Assert.Equal(star + 5 + 10, player.Star);
