@@ -48,7 +48,7 @@ public class SecFloat
 	}
 
 	public static implicit operator float(SecFloat si)
-	{	// 함수 explicit 형 변환
+	{	// 함수 implicit 형 변환
 		return i2f(si.mValue ^ mKey);
 	}
 }

@@ -39,7 +39,7 @@ public class SecInt
 	}
 
 	public static implicit operator int(SecInt si)
-	{	// 함수 explicit 형 변환
+	{	// 함수 implicit 형 변환
 		return si.mValue ^ mKey;
 	}
 }

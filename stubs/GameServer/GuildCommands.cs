@@ -181,7 +181,7 @@ namespace GameServer
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
 			Guild g = s.GetGuild(req.Long("guild_no"));
-			if (g == null || g.MasterUserNo != u.UserNo) return Server.Reply(404);
+			if (!IsMaster(g, u)) return Server.Reply(404);
 			if (g.Members.Count > 1) return Server.Reply(402);
 			foreach (long no in g.Awaiters.ToList()) {
 				User w = s.GetUser(no);
@@ -276,7 +276,7 @@ namespace GameServer
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
 			Guild g = s.GetGuild(req.Long("guild_no"));
-			if (g == null || g.MasterUserNo != u.UserNo) return Server.Reply(404);
+			if (!IsMaster(g, u)) return Server.Reply(404);
 			User target = s.GetUser(req.Long("target_user_no"));
 			if (target == null || target.UserNo == g.MasterUserNo || !g.Members.Contains(target.UserNo)) return Server.Reply(406);
 			Leave(g, target);
@@ -291,7 +291,7 @@ namespace GameServer
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
 			Guild g = s.GetGuild(req.Long("guild_no"));
-			if (g == null || !g.Members.Contains(u.UserNo)) return Server.Reply(404);
+			if (!IsMember(g, u)) return Server.Reply(404);
 			if (g.MasterUserNo == u.UserNo) return Server.Reply(402);
 			Leave(g, u);
 			return Server.Ok(null);
@@ -305,7 +305,7 @@ namespace GameServer
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
 			Guild g = s.GetGuild(req.Long("guild_no"));
-			if (g == null || g.MasterUserNo != u.UserNo) return Server.Reply(404);
+			if (!IsMaster(g, u)) return Server.Reply(404);
 			long target = req.Long("target_user_no");
 			if (target == g.MasterUserNo || !g.Members.Contains(target)) return Server.Reply(406);
 			g.SubMasterUserNo = target;
@@ -320,7 +320,7 @@ namespace GameServer
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
 			Guild g = s.GetGuild(req.Long("guild_no"));
-			if (g == null || g.MasterUserNo != u.UserNo) return Server.Reply(404);
+			if (!IsMaster(g, u)) return Server.Reply(404);
 			if (g.SubMasterUserNo == 0 || req.Long("target_user_no") != g.SubMasterUserNo) return Server.Reply(406);
 			g.SubMasterUserNo = 0;
 			return Server.Ok(null);
@@ -335,7 +335,7 @@ namespace GameServer
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
 			Guild g = s.GetGuild(req.Long("guild_no"));
-			if (g == null || !g.Members.Contains(u.UserNo)) return Server.Reply(405);
+			if (!IsMember(g, u)) return Server.Reply(405);
 			int gold = req.Int("gold");
 			if (gold <= 0 || u.Gold < gold) return Server.Reply(407);
 			int maxLevel = Math.Min(g.MaxLevel, s.GuildLevelExp.Length);
@@ -370,7 +370,7 @@ namespace GameServer
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
 			Guild g = s.GetGuild(req.Long("guild_no"));
-			if (g == null || g.MasterUserNo != u.UserNo || g.Password == null || g.Password != req.Str("pwd")) return Server.Reply(403);
+			if (!IsMasterWithPassword(g, u, req)) return Server.Reply(403);
 			if (g.BuffPointSpent == 0 && g.BuffLevel.All(l => l == 0)) return Server.Reply(402);
 			int price = ProductPrice(s, "guild.0001");
 			if (u.Star < price) return Server.Reply(406);
@@ -394,7 +394,7 @@ namespace GameServer
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
 			Guild g = s.GetGuild(req.Long("guild_no"));
-			if (g == null || g.MasterUserNo != u.UserNo || g.Password == null || g.Password != req.Str("pwd")) return Server.Reply(405);
+			if (!IsMasterWithPassword(g, u, req)) return Server.Reply(405);
 			int type = req.Int("type");
 			if (type < 1 || type > 5) return Server.Reply(404);
 			int next = g.MaxBuffLevel[type - 1] + 1;
@@ -429,7 +429,7 @@ namespace GameServer
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
 			Guild g = s.GetGuild(req.Long("guild_no"));
-			if (g == null || !g.Members.Contains(u.UserNo)) return Server.Reply(405);
+			if (!IsMember(g, u)) return Server.Reply(405);
 			int type = req.Int("type");
 			if (type < 1 || type > 5) return Server.Reply(404);
 			int i = type - 1;
@@ -477,7 +477,7 @@ namespace GameServer
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
 			Guild g = s.GetGuild(req.Long("guild_no"));
-			if (g == null || !g.Members.Contains(u.UserNo)) return Server.Reply(404);
+			if (!IsMember(g, u)) return Server.Reply(404);
 			if (s.GiftRemainSec(u) > 0) return Server.Reply(402);
 			u.GuildGiftDt = s.Now;
 			foreach (long no in g.Members) {
@@ -485,6 +485,21 @@ namespace GameServer
 				if (m != null && m != u) s.AddMail(m, u, "guild gift");
 			}
 			return Server.Ok(new JsonObject { ["last_send_dt"] = s.GiftRemainSec(u) });
+		}
+
+		static bool IsMaster(Guild g, User u)
+		{
+			return g != null && g.MasterUserNo == u.UserNo;
+		}
+
+		static bool IsMasterWithPassword(Guild g, User u, Request req)
+		{
+			return IsMaster(g, u) && g.Password != null && g.Password == req.Str("pwd");
+		}
+
+		static bool IsMember(Guild g, User u)
+		{
+			return g != null && g.Members.Contains(u.UserNo);
 		}
 
 		static bool IsLeader(Guild g, User u)

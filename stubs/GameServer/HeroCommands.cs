@@ -96,8 +96,7 @@ namespace GameServer
 			HeroSkill skill = hero != null ? hero.FindSkill(req.Int("skill_info_no")) : null;
 			if (skill == null) return Server.Reply(404);
 			if (skill.Level >= 10) return Server.Reply(405);
-			Product p = s.ProductByCode("skillup." + (skill.Level + 1).ToString("0000"));
-			int price = p != null ? p.SaleCost : 0;
+			int price = Price(s, "skillup." + (skill.Level + 1).ToString("0000"));
 			if (u.Gold < price) return Server.Reply(402);
 			u.Gold -= price;
 			skill.Level++;
@@ -154,12 +153,17 @@ namespace GameServer
 			Hero hero = FindHero(u, req.Long("hero_no"));
 			if (hero == null) return Server.Reply(404);
 			if (hero.LimitBreaks.Count == 0) return Server.Reply(405);
-			Product p = s.ProductByCode("limit.0001");
-			int price = p != null ? p.SaleCost : 0;
+			int price = Price(s, "limit.0001");
 			if (u.Star < price) return Server.Reply(402);
 			u.Star -= price;
 			hero.LimitBreaks.Clear();
 			return Server.Ok(new JsonObject { ["star"] = u.Star });
+		}
+
+		static int Price(State s, string productCode)
+		{
+			Product p = s.ProductByCode(productCode);
+			return p != null ? p.SaleCost : 0;
 		}
 
 		static Hero FindHero(User u, long heroNo)

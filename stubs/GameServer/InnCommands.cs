@@ -147,7 +147,7 @@ namespace GameServer
 			if (mat1 != null) u.Mercenaries.Remove(mat1);
 			if (mat2 != null) u.Mercenaries.Remove(mat2);
 			Mercenary evolved = s.AddMercenary(u, infoNo, level);
-			evolved.Lp = TableRows.Int(MerRow(req, infoNo), "max_lp");
+			evolved.Lp = MaxLp(req, infoNo);
 			evolved.Hp = mer.Hp; evolved.Sp = mer.Sp; evolved.Str = mer.Str; evolved.Def = mer.Def;
 			evolved.Intel = mer.Intel; evolved.Dex = mer.Dex; evolved.Spd = mer.Spd;
 			Count(u, "mercenary_evolution");
@@ -172,7 +172,7 @@ namespace GameServer
 			if (mer == null) return Server.Reply(404);
 			if (u.Gold < s.RevivalGold) return Server.Reply(403);
 			u.Gold -= s.RevivalGold;
-			mer.Lp = TableRows.Int(MerRow(req, mer.MercenaryInfoNo), "max_lp");
+			mer.Lp = MaxLp(req, mer.MercenaryInfoNo);
 			mer.ReviveDt = s.Now + s.RevivalSeconds;
 			Count(u, "mercenary_rebirth");
 			return Server.Ok(new JsonObject { ["lp"] = mer.Lp, ["revive_dt"] = mer.ReviveDt, ["gold"] = u.Gold });
@@ -190,7 +190,7 @@ namespace GameServer
 			int price = Price(s, "merc.0001");
 			if (u.Star < price) return Server.Reply(403);
 			u.Star -= price;
-			mer.Lp = TableRows.Int(MerRow(req, mer.MercenaryInfoNo), "max_lp");
+			mer.Lp = MaxLp(req, mer.MercenaryInfoNo);
 			mer.ReviveDt = 0;
 			Count(u, "mercenary_rebirth");
 			return Server.Ok(new JsonObject { ["lp"] = mer.Lp, ["star"] = u.Star });
@@ -270,8 +270,7 @@ namespace GameServer
 			Item item = u.Items.Find(i => i.ItemNo == req.Long("item_no"));
 			int cnt = req.Int("item_cnt", 1);
 			if (mer == null || item == null || item.Count < cnt) return Server.Reply(404);
-			int maxLp = TableRows.Int(MerRow(req, mer.MercenaryInfoNo), "max_lp");
-			mer.Lp = Math.Min(maxLp, mer.Lp + TableRows.Int(ItemRow(req, item.ItemInfoNo), "lp") * cnt);
+			mer.Lp = Math.Min(MaxLp(req, mer.MercenaryInfoNo), mer.Lp + TableRows.Int(ItemRow(req, item.ItemInfoNo), "lp") * cnt);
 			UseItem(u, item, cnt);
 			return Server.Ok(new JsonObject { ["lp"] = mer.Lp, ["item_cnt"] = item.Count });
 		}
@@ -279,6 +278,11 @@ namespace GameServer
 		static Dictionary<string, string> MerRow(Request req, int mercenaryInfoNo)
 		{
 			return TableRows.Get(req.Server, "mercenary_info").Find("mercenary_info_no", mercenaryInfoNo);
+		}
+
+		static int MaxLp(Request req, int mercenaryInfoNo)
+		{
+			return TableRows.Int(MerRow(req, mercenaryInfoNo), "max_lp");
 		}
 
 		static Dictionary<string, string> ItemRow(Request req, int itemInfoNo)

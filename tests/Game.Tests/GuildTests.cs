@@ -31,6 +31,14 @@ namespace Game.Tests
 			return UnityEngine.Object.FindObjectOfType<GuildManager>();
 		}
 
+		/// <summary>The guild's own page, as its button opens it.</summary>
+		static GuildMemberPage ShowMembers(GuildManager guild)
+		{
+			guild.OnGuildIn();
+			Engine.RunSeconds(1f);
+			return guild.mGuild_in;
+		}
+
 		static Popup OpenPopup()
 		{
 			return UnityEngine.Object.FindObjectsOfType<Popup>().FirstOrDefault(p => !p.isClosed);
@@ -96,9 +104,7 @@ namespace Game.Tests
 			Assert.Equal(" : Founder", guild.mGuildMaster.text);
 			Assert.Equal("Knights", guild.mMyGuildSlot.txtName.text);
 
-			guild.OnGuildIn();
-			Engine.RunSeconds(1f);
-			GuildMemberPage page = guild.mGuild_in;
+			GuildMemberPage page = ShowMembers(guild);
 			Assert.True(page.gameObject.activeSelf);
 			Assert.Equal("Knights", page.guildName.text);
 			Assert.True(page.btnDelete.gameObject.activeSelf);
@@ -227,9 +233,7 @@ namespace Game.Tests
 			}
 			GuildManager guild = EnterGuild();
 			Assert.True(guild.mBtnGuildIn.isEnabled);
-			guild.OnGuildIn();
-			Engine.RunSeconds(1f);
-			GuildMemberPage page = guild.mGuild_in;
+			GuildMemberPage page = ShowMembers(guild);
 			Assert.True(page.waitButton.gameObject.activeSelf);
 			Assert.Equal("加入申請 1件", page.waitButton.message.text);
 			Assert.True(page.waitButton.btnwait.isEnabled);
@@ -274,9 +278,7 @@ namespace Game.Tests
 			lock (server.State)
 				knights = server.State.AddGuild(player, "Knights");
 			GuildManager guild = EnterGuild();
-			guild.OnGuildIn();
-			Engine.RunSeconds(1f);
-			GuildMemberPage page = guild.mGuild_in;
+			GuildMemberPage page = ShowMembers(guild);
 			Assert.Equal("1", page.txtGuildLevel.text);
 
 			page.SendMessage("OnGuildUpgrade");
@@ -347,9 +349,7 @@ namespace Game.Tests
 				s.JoinGuild(knights, ken);
 			}
 			GuildManager guild = EnterGuild();
-			guild.OnGuildIn();
-			Engine.RunSeconds(1f);
-			GuildMemberPage page = guild.mGuild_in;
+			GuildMemberPage page = ShowMembers(guild);
 			GuildMemberSlot kenSlot = page.memberList.GetComponentsInChildren<GuildMemberSlot>().Single(m => m.txtName.text == "Ken");
 
 			kenSlot.SendMessage("OnSelectMember");
@@ -408,9 +408,7 @@ namespace Game.Tests
 				knights.MaxLevel = 5;
 			}
 			GuildManager guild = EnterGuild();
-			guild.OnGuildIn();
-			Engine.RunSeconds(1f);
-			GuildMemberPage page = guild.mGuild_in;
+			GuildMemberPage page = ShowMembers(guild);
 			// Level 2 runs from 100 to 300 exp (guild_per_level_info).
 			Assert.Equal("50/200", page.txtGuildExpValue.text);
 			Assert.Equal(0.25f, page.sliGuildExp.sliderValue);
@@ -451,9 +449,7 @@ namespace Game.Tests
 			Assert.False(buff.IsMaxLevel(0));
 			Assert.True(buff.IsMaxLevel(1));
 
-			guild.OnGuildIn();
-			Engine.RunSeconds(1f);
-			GuildMemberPage page = guild.mGuild_in;
+			GuildMemberPage page = ShowMembers(guild);
 			Assert.Equal("Lv 1/1", page.guildBuff.buttons[1].labelLevel.text);
 			page.SendMessage("OnBuffLevelUp", page.guildBuff.buttons[1].gameObject);
 			Engine.RunSeconds(0.5f);
@@ -519,9 +515,7 @@ namespace Game.Tests
 				server.State.AddGuild(player, "Knights");
 			guild.Refresh(true);
 			Engine.RunSeconds(1f);
-			guild.OnGuildIn();
-			Engine.RunSeconds(1f);
-			guild.mGuild_in.SendMessage("OnGuildUpgrade");
+			ShowMembers(guild).SendMessage("OnGuildUpgrade");
 			Engine.RunSeconds(0.5f);
 			PopupUpgradeGuild upgrade = Open<PopupUpgradeGuild>();
 			upgrade.SendMessage("On100000");
@@ -554,9 +548,7 @@ namespace Game.Tests
 				hash = Convert.ToBase64String(sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes("pass1234")));
 
 			GuildManager guild = EnterGuild();
-			guild.OnGuildIn();
-			Engine.RunSeconds(1f);
-			GuildMemberPage page = guild.mGuild_in;
+			GuildMemberPage page = ShowMembers(guild);
 			page.SendMessage("OnChangePwd");
 			Engine.RunSeconds(0.5f);
 			PopupChangeGuildPw change = Open<PopupChangeGuildPw>();
@@ -625,9 +617,7 @@ namespace Game.Tests
 				s.JoinGuild(knights, player);
 			}
 			GuildManager guild = EnterGuild();
-			guild.OnGuildIn();
-			Engine.RunSeconds(1f);
-			GuildMemberPage page = guild.mGuild_in;
+			GuildMemberPage page = ShowMembers(guild);
 			Assert.True(page.btnOut.activeSelf);
 			Assert.False(page.btnDelete.gameObject.activeSelf);
 			Assert.False(page.waitButton.gameObject.activeSelf);
@@ -650,8 +640,7 @@ namespace Game.Tests
 
 			guild.Refresh(true);
 			Engine.RunSeconds(1f);
-			guild.OnGuildIn();
-			Engine.RunSeconds(1f);
+			ShowMembers(guild);
 			Assert.True(page.btnDelete.gameObject.activeSelf);
 			page.SendMessage("OnGuildDelete");
 			Engine.RunSeconds(0.5f);
@@ -691,9 +680,7 @@ namespace Game.Tests
 				s.JoinGuild(knights, ken);
 			}
 			GuildManager guild = EnterGuild();
-			guild.OnGuildIn();
-			Engine.RunSeconds(1f);
-			GuildMemberPage page = guild.mGuild_in;
+			GuildMemberPage page = ShowMembers(guild);
 			Assert.True(page.btnGuildGift.isEnabled);
 			page.SendMessage("OnSendGiftAll");
 			Engine.RunSeconds(0.5f);
@@ -724,8 +711,7 @@ namespace Game.Tests
 			// The next visit reads the message and the gift time back from the server.
 			guild.mGuild_in.SendMessage("OnClose");
 			Engine.RunSeconds(1f);
-			guild.OnGuildIn();
-			Engine.RunSeconds(1f);
+			ShowMembers(guild);
 			Assert.Equal("Raid at nine", page.txtGuildMessage.text);
 			Assert.False(page.btnGuildGift.isEnabled);
 			AssertNoExceptions();
@@ -786,9 +772,7 @@ namespace Game.Tests
 				knights.BuffPointSpent = 2;
 			}
 			GuildManager guild = EnterGuild();
-			guild.OnGuildIn();
-			Engine.RunSeconds(1f);
-			guild.mGuild_in.SendMessage("OnSetBuff");
+			ShowMembers(guild).SendMessage("OnSetBuff");
 			Engine.RunSeconds(0.5f);
 			PopupSetGuildBuff set = Open<PopupSetGuildBuff>();
 			Assert.Equal("Lv 2/3", set.buffList[0].level.text);

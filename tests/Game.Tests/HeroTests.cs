@@ -42,6 +42,21 @@ namespace Game.Tests
 			return t.gameObject;
 		}
 
+		static void Click(GameObject go)
+		{
+			UICamera.Click(go);
+			Engine.RunSeconds(0.5f);
+		}
+
+		/// <summary>The open popup asks text; the player says yes.</summary>
+		static void Confirm(string text)
+		{
+			Popup ask = OpenPopup();
+			Assert.Equal(text, ask.txt.text);
+			ask.OkClick();
+			Engine.RunSeconds(0.5f);
+		}
+
 		static Popup OpenPopup()
 		{
 			return UnityEngine.Object.FindObjectsOfType<Popup>().FirstOrDefault(p => !p.isClosed);
@@ -70,8 +85,7 @@ namespace Game.Tests
 			Assert.True(screen.btnHeroUpgrade.activeSelf);
 			Assert.False(screen.btnHeroBuy.activeSelf);
 
-			UICamera.Click(screen.btnRight.gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(screen.btnRight.gameObject);
 			Assert.Equal(second.HeroNo, Sent(540).Last().Long("hero_no"));
 			Assert.Equal((int)second.HeroNo, GameInfo.Instance.mUserInfo.mSelectedHeroNo);
 			Assert.Equal("Lv2", screen.skillIcons[0].txtLv.text);
@@ -93,8 +107,7 @@ namespace Game.Tests
 			HeroSelect screen = EnterHeroSelect();
 			int skillRequests = Sent(540).Length;
 
-			UICamera.Click(screen.btnRight.gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(screen.btnRight.gameObject);
 			// 300 stars: the shop list's price of hero 1002, drawn with one sprite a digit.
 			Assert.Equal(new[] { "global_info_type_3", "global_info_type_0", "global_info_type_0" }, screen.nosHeroBuyCose.Select(n => n.spriteName));
 			Assert.Equal("ui_hero_btn_set_dis", screen.skillSetBtn.spriteName);
@@ -104,8 +117,7 @@ namespace Game.Tests
 
 			// Its skills can be looked at, not learned.
 			SceneSkillSet skills = OpenSkills(screen);
-			UICamera.Click(skills.skillIcons[0].gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(skills.skillIcons[0].gameObject);
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<PopupSkillBuy>());
 			PopupSkillInfo info = UnityEngine.Object.FindObjectOfType<PopupSkillInfo>();
 			Assert.Equal("Lv 0", info.txtLv.text);
@@ -123,16 +135,11 @@ namespace Game.Tests
 		{
 			SeedPlayer().Star = 500;
 			HeroSelect screen = EnterHeroSelect();
-			UICamera.Click(screen.btnRight.gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(screen.btnRight.gameObject);
 			Assert.True(screen.btnHeroBuy.activeSelf);
 
-			UICamera.Click(screen.btnHeroBuy);
-			Engine.RunSeconds(0.5f);
-			Popup ask = OpenPopup();
-			Assert.Equal("アリアをスター300個で仲間にしますか？", ask.txt.text);
-			ask.OkClick();
-			Engine.RunSeconds(0.5f);
+			Click(screen.btnHeroBuy);
+			Confirm("アリアをスター300個で仲間にしますか？");
 
 			GameServer.Request buy = Sent(510).Single();
 			Assert.Equal("hero.0003", buy.Str("product_code"));
@@ -155,17 +162,12 @@ namespace Game.Tests
 		{
 			SeedPlayer().Star = 299;
 			HeroSelect screen = EnterHeroSelect();
-			UICamera.Click(screen.btnRight.gameObject);
-			Engine.RunSeconds(0.5f);
-			UICamera.Click(screen.btnHeroBuy);
-			Engine.RunSeconds(0.5f);
+			Click(screen.btnRight.gameObject);
+			Click(screen.btnHeroBuy);
 			OpenPopup().OkClick();
 			Engine.RunSeconds(0.5f);
 
-			Popup offer = OpenPopup();
-			Assert.Equal("スターが足りません。ショップへ移動しますか？", offer.txt.text);
-			offer.OkClick();
-			Engine.RunSeconds(0.5f);
+			Confirm("スターが足りません。ショップへ移動しますか？");
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupCashShop>());
 			Assert.Empty(Sent(510));
 			Assert.Single(player.Heroes);
@@ -177,16 +179,14 @@ namespace Game.Tests
 		/// <summary>The hero's skill screen, from the hero screen's button.</summary>
 		static SceneSkillSet OpenSkills(HeroSelect screen)
 		{
-			UICamera.Click(screen.skillSetBtn.gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(screen.skillSetBtn.gameObject);
 			Assert.True(screen.sceneSkillSet.gameObject.activeInHierarchy);
 			return screen.sceneSkillSet;
 		}
 
 		static PopupSkillBuy TapSkill(SceneSkillSet skills, int slot)
 		{
-			UICamera.Click(skills.skillIcons[slot].gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(skills.skillIcons[slot].gameObject);
 			return UnityEngine.Object.FindObjectsOfType<PopupSkillBuy>().Single(p => !p.isClosed);
 		}
 
@@ -201,12 +201,8 @@ namespace Game.Tests
 
 			PopupSkillBuy buy = TapSkill(skills, 0);
 			Assert.Equal("強化費用 2,000ゴールド", buy.txtBuyInfo.text);
-			UICamera.Click(buy.btnUpgrade.gameObject);
-			Engine.RunSeconds(0.5f);
-			Popup ask = OpenPopup();
-			Assert.Equal("2000ゴールドで斬撃を強化しますか？", ask.txt.text);
-			ask.OkClick();
-			Engine.RunSeconds(0.5f);
+			Click(buy.btnUpgrade.gameObject);
+			Confirm("2000ゴールドで斬撃を強化しますか？");
 
 			GameServer.Request up = Sent(565).Single();
 			Assert.Equal(hero.HeroNo, up.Long("hero_no"));
@@ -234,12 +230,8 @@ namespace Game.Tests
 			PopupSkillBuy buy = TapSkill(skills, 0);
 			Assert.Equal("習得費用 1,000ゴールド", buy.txtBuyInfo.text);
 			Assert.Equal("ui_popup_btn_buy_up", buy.btnUpgradeImg.spriteName);
-			UICamera.Click(buy.btnUpgrade.gameObject);
-			Engine.RunSeconds(0.5f);
-			Popup ask = OpenPopup();
-			Assert.Equal("1000ゴールドで斬撃を習得しますか？", ask.txt.text);
-			ask.OkClick();
-			Engine.RunSeconds(0.5f);
+			Click(buy.btnUpgrade.gameObject);
+			Confirm("1000ゴールドで斬撃を習得しますか？");
 			Assert.Equal(1, hero.Skills[0].Level);
 			Assert.Equal(500, GameInfo.Instance.mUserInfo.mGold);
 			PopupSkillUpgradeSucces done = UnityEngine.Object.FindObjectOfType<PopupSkillUpgradeSucces>();
@@ -250,14 +242,10 @@ namespace Game.Tests
 
 			// Level 2 costs 2,000 gold: the shop is offered and nothing is sent.
 			buy = TapSkill(skills, 1);
-			UICamera.Click(buy.btnUpgrade.gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(buy.btnUpgrade.gameObject);
 			OpenPopup().OkClick();
 			Engine.RunSeconds(0.5f);
-			Popup offer = OpenPopup();
-			Assert.Equal("ゴールドが足りません。ショップへ移動しますか？", offer.txt.text);
-			offer.OkClick();
-			Engine.RunSeconds(0.5f);
+			Confirm("ゴールドが足りません。ショップへ移動しますか？");
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupCashShop>());
 			Assert.Single(Sent(565));
 			Assert.Equal(1, hero.Skills[1].Level);
@@ -268,8 +256,7 @@ namespace Game.Tests
 			buy = TapSkill(skills, 2);
 			Assert.Equal("このスキルは最大レベルです。", buy.txtBuyInfo.text);
 			Assert.Equal("0", buy.txtGold.text);
-			UICamera.Click(buy.btnUpgrade.gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(buy.btnUpgrade.gameObject);
 			Assert.Null(OpenPopup());
 			Assert.Single(Sent(565));
 			AssertNoExceptions();
@@ -285,15 +272,13 @@ namespace Game.Tests
 				server.State.AddHeroSkill(hero, no, 1);
 			server.State.AddHeroSkill(hero, 80001, 1);
 			HeroSelect screen = EnterHeroSelect();
-			UICamera.Click(screen.specialSkillSetBtn.gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(screen.specialSkillSetBtn.gameObject);
 			SceneLeaderSkillSet leader = screen.sceneLeaderSkillSet;
 			Assert.True(leader.gameObject.activeInHierarchy);
 			Assert.Equal("Lv MAX", leader.skillIcons[0].txtLv.text);
 			Assert.False(leader.mountedSlots[0].typeColor.gameObject.activeSelf);
 
-			UICamera.Click(leader.skillIcons[0].gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(leader.skillIcons[0].gameObject);
 			GameServer.Request mount = Sent(570).Single();
 			Assert.Equal(80001, mount.Int("skill_info_no"));
 			Assert.Equal(1, mount.Int("slot_no"));
@@ -303,12 +288,10 @@ namespace Game.Tests
 			Assert.Equal(Color.white, screen.specialSkillIcon[0].icon.color);
 
 			// Tapping it again only shows it; the mounted slot offers to take it off.
-			UICamera.Click(leader.skillIcons[0].gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(leader.skillIcons[0].gameObject);
 			Assert.Single(Sent(570));
 			UnityEngine.Object.FindObjectOfType<PopupSkillInfo>().OnExitClick(null);
-			UICamera.Click(leader.mountedSlots[0].skillIcon.gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(leader.mountedSlots[0].skillIcon.gameObject);
 			PopupSpecialSkillUnmout unmount = UnityEngine.Object.FindObjectOfType<PopupSpecialSkillUnmout>();
 			unmount.OnMountClick(null);
 			Engine.RunSeconds(0.5f);
@@ -331,8 +314,7 @@ namespace Game.Tests
 			server.State.HeroStatUpMax = 1;
 			HeroSelect screen = EnterHeroSelect();
 			string str = screen.statStr.txtValue.text;
-			UICamera.Click(screen.btnHeroUpgrade);
-			Engine.RunSeconds(0.5f);
+			Click(screen.btnHeroUpgrade);
 			SceneHeroItem items = screen.sceneItem;
 			Assert.True(items.gameObject.activeInHierarchy);
 			Assert.False(items.no_item_yuna.activeSelf);
@@ -342,10 +324,7 @@ namespace Game.Tests
 			Assert.False(items.addHp.gameObject.activeSelf);
 			items.SendMessage("UseItem", items.gameObject);
 			Engine.RunSeconds(0.5f);
-			Popup ask = OpenPopup();
-			Assert.Equal("パワーカードを使いますか？", ask.txt.text);
-			ask.OkClick();
-			Engine.RunSeconds(0.5f);
+			Confirm("パワーカードを使いますか？");
 			GameServer.Request use = Sent(550).Single();
 			Assert.Equal(hero.HeroNo, use.Long("hero_no"));
 			Assert.Equal(1, hero.Added.Str);
@@ -372,8 +351,7 @@ namespace Game.Tests
 		/// <summary>The limit-break screen of the hero shown, from its button on the hero screen.</summary>
 		static PopupLimitBreakItem OpenLimitBreak(HeroSelect screen)
 		{
-			UICamera.Click(screen.btnLimitBreaker);
-			Engine.RunSeconds(0.5f);
+			Click(screen.btnLimitBreaker);
 			return UnityEngine.Object.FindObjectsOfType<PopupLimitBreakItem>().Single(p => !p.isClosed);
 		}
 
@@ -412,13 +390,9 @@ namespace Game.Tests
 			OpenPopup().OkClick();
 			items = OpenLimitBreak(screen);
 			Assert.NotEqual("btn_limit_reset_dis", items.btnReset.spriteName);
-			UICamera.Click(items.btnReset.gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(items.btnReset.gameObject);
 			Assert.Contains(Sent(51030), r => r.Int("shop_type") == 111);
-			Popup ask = OpenPopup();
-			Assert.Equal("スター20個で限界突破をリセットしますか？", ask.txt.text);
-			ask.OkClick();
-			Engine.RunSeconds(0.5f);
+			Confirm("スター20個で限界突破をリセットしますか？");
 
 			Assert.Equal(hero.HeroNo, Sent(590).Single().Long("hero_no"));
 			Assert.Empty(hero.LimitBreaks);
@@ -441,8 +415,7 @@ namespace Game.Tests
 
 			// No break yet: the reset does nothing.
 			PopupLimitBreakItem items = OpenLimitBreak(screen);
-			UICamera.Click(items.btnReset.gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(items.btnReset.gameObject);
 			Assert.DoesNotContain(Sent(51030), r => r.Int("shop_type") == 111);
 			Assert.Null(OpenPopup());
 
@@ -469,8 +442,7 @@ namespace Game.Tests
 			Assert.Equal("限界突破は5回までです。", OpenPopup().txt.text);
 			OpenPopup().OkClick();
 
-			UICamera.Click(items.btnReset.gameObject);
-			Engine.RunSeconds(0.5f);
+			Click(items.btnReset.gameObject);
 			OpenPopup().OkClick();
 			Engine.RunSeconds(0.5f);
 			Assert.Equal("スターが足りません。ショップへ移動しますか？", OpenPopup().txt.text);

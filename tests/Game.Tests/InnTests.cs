@@ -36,11 +36,7 @@ namespace Game.Tests
 		/// <summary>The player logs in, and taps the inn in the village.</summary>
 		Inn EnterInn()
 		{
-			Villiage village = Boot.Village();
-			village.SendMessage("GoToInn");
-			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "inn", 600));
-			Engine.RunSeconds(1f);
-			return UnityEngine.Object.FindObjectOfType<Inn>();
+			return GoToInn(Boot.Village());
 		}
 
 		/// <summary>Back in the inn from the village.</summary>
@@ -48,7 +44,12 @@ namespace Game.Tests
 		{
 			Engine.LoadScene("village");
 			Engine.RunSeconds(1f);
-			UnityEngine.Object.FindObjectOfType<Villiage>().SendMessage("GoToInn");
+			return GoToInn(UnityEngine.Object.FindObjectOfType<Villiage>());
+		}
+
+		static Inn GoToInn(Villiage village)
+		{
+			village.SendMessage("GoToInn");
 			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "inn", 600));
 			Engine.RunSeconds(1f);
 			return UnityEngine.Object.FindObjectOfType<Inn>();

@@ -55,6 +55,26 @@ namespace Game.Tests
 			Engine.RunSeconds(0.5f);
 		}
 
+		/// <summary>The option's password button with a password set: current, then next twice, sent.</summary>
+		static PopupChangePw ChangePassword(Option option, string current, string next)
+		{
+			Tap(option, "OnChagnePw");
+			PopupChangePw change = Open<PopupChangePw>();
+			change.txtPWCurrent.text = current;
+			change.txtPWNew1.text = next;
+			change.txtPWNew2.text = next;
+			change.OkClick();
+			Engine.RunSeconds(0.5f);
+			return change;
+		}
+
+		static void Redeem(PopupCoupon coupon, string code)
+		{
+			coupon.mInput.text = code;
+			coupon.OnReceive();
+			Engine.RunSeconds(0.5f);
+		}
+
 		int Sent(int cmd)
 		{
 			lock (server.State)
@@ -164,13 +184,7 @@ namespace Game.Tests
 			Assert.True(set.isClosed);
 			Assert.True(GameInfo.Instance.mUserInfo.hasPassWord);
 
-			Tap(option, "OnChagnePw");
-			PopupChangePw change = Open<PopupChangePw>();
-			change.txtPWCurrent.text = "abcd";
-			change.txtPWNew1.text = "wxyz";
-			change.txtPWNew2.text = "wxyz";
-			change.OkClick();
-			Engine.RunSeconds(0.5f);
+			PopupChangePw change = ChangePassword(option, "abcd", "wxyz");
 			GameServer.Request req = Last(317);
 			Assert.Equal(Sha("abcd"), req.Str("old_pw"));
 			Assert.Equal(Sha("wxyz"), req.Str("new_pw"));
@@ -200,13 +214,7 @@ namespace Game.Tests
 			Engine.RunSeconds(0.5f);
 			TakePopup();
 
-			Tap(option, "OnChagnePw");
-			PopupChangePw change = Open<PopupChangePw>();
-			change.txtPWCurrent.text = "zzzz";
-			change.txtPWNew1.text = "wxyz";
-			change.txtPWNew2.text = "wxyz";
-			change.OkClick();
-			Engine.RunSeconds(0.5f);
+			PopupChangePw change = ChangePassword(option, "zzzz", "wxyz");
 			Assert.Equal("現在のパスワードが正しくありません。", TakePopup());
 			Assert.False(change.isClosed);
 			Assert.Equal(Sha("abcd"), player.Password);
@@ -318,9 +326,7 @@ namespace Game.Tests
 			Option option = OpenOption();
 			Tap(option, "Coupone");
 			PopupCoupon coupon = Open<PopupCoupon>();
-			coupon.mInput.text = "HELLO";
-			coupon.OnReceive();
-			Engine.RunSeconds(0.5f);
+			Redeem(coupon, "HELLO");
 			Assert.Equal("APポーションを3個受け取りました。", TakePopup());
 			Assert.Equal(3, GameInfo.Instance.mUserInfo.GetItemByItemInfoNo(10003).mCount);
 			Assert.Equal(3, player.Items.Single(i => i.ItemInfoNo == 10003).Count);
@@ -342,25 +348,17 @@ namespace Game.Tests
 			Assert.Equal("無効なクーポンコードです。", TakePopup());
 			Assert.Equal(0, Sent(30000));
 
-			coupon.mInput.text = "NOPE";
-			coupon.OnReceive();
-			Engine.RunSeconds(0.5f);
+			Redeem(coupon, "NOPE");
 			Assert.Equal("無効なクーポンコードです。", TakePopup());
 			Assert.Equal("NOPE", coupon.mInput.text);
 
-			coupon.mInput.text = "OLD";
-			coupon.OnReceive();
-			Engine.RunSeconds(0.5f);
+			Redeem(coupon, "OLD");
 			Assert.Equal("有効期限が切れたクーポンです。", TakePopup());
 			Assert.Equal(string.Empty, coupon.mInput.text);
 
-			coupon.mInput.text = "HELLO";
-			coupon.OnReceive();
-			Engine.RunSeconds(0.5f);
+			Redeem(coupon, "HELLO");
 			TakePopup();
-			coupon.mInput.text = "HELLO";
-			coupon.OnReceive();
-			Engine.RunSeconds(0.5f);
+			Redeem(coupon, "HELLO");
 			Assert.Equal("すでに使用されたクーポンです。", TakePopup());
 			Assert.False(coupon.isClosed);
 			Assert.Equal(3, GameInfo.Instance.mUserInfo.GetItemByItemInfoNo(10003).mCount);

@@ -102,12 +102,13 @@ namespace Game.Tests
 			Assert.Equal(700, player.Gold);
 			Assert.Equal(700, GameInfo.Instance.mUserInfo.mGold);
 			Assert.True(buy.isClosed);
+			Assert.Equal("APポーションを1個購入しました。", OpenPopup().txt.text);
+			// The purchase refilled the inventory behind the shop tab.
+			Assert.Equal("1", BagSlot(shop, 10003).txtCount.text);
 
 			shop.SendMessage("OnClickBagTab", (GameObject)null);
-			Engine.RunSeconds(0.5f);
 			Assert.True(shop.bag.gameObject.activeSelf);
-			ItemSlot slot = BagSlot(shop, 10003);
-			Assert.Equal("1", slot.txtCount.text);
+			Assert.Equal(1, shop.bag.grid.transform.childCount);
 
 			shop.SendMessage("Exit", (GameObject)null);
 			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "village", 300));

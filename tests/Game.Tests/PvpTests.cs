@@ -1,0 +1,135 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The colosseum (J20) and the boss raid (J21, J22) reached from the village.
+	/// </summary>
+	public class PvpTests
+	{
+		GameServer.Server server;
+		GameServer.User player;
+
+		Villiage EnterVillage()
+		{
+			server = Boot.Server();
+			player = server.State.AddPlayer(LGExtension.LoginMid, "Gladiator", 1001);
+			return Boot.Village();
+		}
+
+		Colosseum OpenColosseum(Villiage village)
+		{
+			village.SendMessage("GoToColosseum");
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "colosseum", 600));
+			Colosseum cls = Object.FindObjectOfType<Colosseum>();
+			Assert.True(Engine.RunUntil(() => server.Requests.Any(r => r.Cmd == 6030 && r.Reply != null), 600));
+			Engine.RunSeconds(1f);
+			return cls;
+		}
+
+		/// <summary>
+		/// The colosseum opens from the village and loads its chain (status, last season, reward
+		/// info, own record, ranking, history): the record, reward lines, the ranking by battle point
+		/// and the fight history with its empty padding show what the server holds.
+		/// </summary>
+		[Fact]
+		public void ColosseumOpensWithRecordRankingAndHistory()
+		{
+			Villiage village = EnterVillage();
+			player.ClsWin = 2;
+			player.ClsLose = 1;
+			player.Bp = 1500;
+			GameServer.User rival = server.State.AddPlayer("rival-mid", "Rival", 1001);
+			rival.Bp = 3000;
+			player.ClsHistory.Add(new GameServer.ClsFight { UserNo = rival.UserNo, Nick = "Rival", Type = 1, Date = server.State.Now - 5400 });
+
+			Colosseum cls = OpenColosseum(village);
+
+			Assert.Empty(Engine.Exceptions);
+			int[] sent = server.Requests.Select(r => r.Cmd).Where(c => c >= 6000 && c < 6100).ToArray();
+			Assert.Equal(new[] { 6090, 6080, 6070, 6000, 6020, 6030 }, sent);
+			Assert.Contains("66", cls.txtWinRate.text);
+			Assert.Equal("1,500", cls.txtBattlePoint.text);
+			Assert.Equal("Gladiator", cls.nick.text);
+			Assert.Equal(string.Join("\n", server.State.ClsRewardInfo), cls.txtRewardInfo.text);
+			// The player is second behind the rival: a rank mark, not a number.
+			Assert.True(cls.imgRank.gameObject.activeSelf);
+			Assert.Equal("rank_mark_02", cls.imgRank.spriteName);
+			Assert.Equal(new[] { "rank0001", "rank0002" }, cls.rankGrid.transform.Cast<Transform>().Select(t => t.name).OrderBy(n => n).ToArray());
+			Assert.Equal("Rival", cls.rankGrid.transform.Cast<Transform>().First(t => t.name == "rank0001").GetComponent<BELLETO.ClsRankSlot>().nick.text);
+			// One fight and three empty slots.
+			Transform[] hist = cls.historyGid.transform.Cast<Transform>().ToArray();
+			Assert.Equal(4, hist.Length);
+			Assert.Equal(3, hist.Count(t => t.name == "z"));
+			BELLETO.ClsHistorySlot fight = hist.First(t => t.name != "z").GetComponent<BELLETO.ClsHistorySlot>();
+			Assert.Equal("Rival", fight.txtName.text);
+			Assert.True(fight.markWin.activeSelf);
+		}
+
+		/// <summary>
+		/// A closed season: the status's message shows with its "&lt;&gt;L&lt;&gt;" marks as line
+		/// breaks, nothing more is loaded, and OK leads back to the village.
+		/// </summary>
+		[Fact]
+		public void AClosedSeasonShowsTheServersMessageAndGoesBackToTheVillage()
+		{
+			Villiage village = EnterVillage();
+			server.State.ClsClosedMsg = "Season over<>L<>Next season soon";
+
+			village.SendMessage("GoToColosseum");
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "colosseum", 600));
+			Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<Popup>().Any(p => !p.isClosed), 600));
+			Engine.RunSeconds(1f);
+
+			Assert.Empty(Engine.Exceptions);
+			Popup popup = Object.FindObjectsOfType<Popup>().First(p => !p.isClosed);
+			Assert.Equal("Season over\nNext season soon", popup.txt.text);
+			Assert.DoesNotContain(server.Requests, r => r.Cmd >= 6000 && r.Cmd < 6090);
+			popup.OkClick();
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "village", 600));
+			Assert.Empty(Engine.Exceptions);
+		}
+
+		/// <summary>
+		/// The boss raid opens from the village with the raid server's info and the player's own
+		/// record; its ranking popup lists the players by damage and the player's own row.
+		/// </summary>
+		[Fact]
+		public void BossRaidOpensWithInfoMyHistoryAndRanking()
+		{
+			Villiage village = EnterVillage();
+			server.State.Raid = new GameServer.Raid { Status = 1, StartDt = server.State.Now - 600, EndDt = server.State.Now + 3000, BossHp = 400000, BossMaxHp = 500000, UserCnt = 2 };
+			server.State.Raid.VictoryRewards.Add("Top 10: 100 star");
+			player.RaidBattleCnt = 2;
+			player.RaidDamage = 25000;
+			GameServer.User rival = server.State.AddPlayer("rival-mid", "Rival", 1001);
+			rival.RaidDamage = 75000;
+
+			village.SendMessage("GoToBossRaid");
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "bossRaid", 600));
+			BossRaid raid = Object.FindObjectOfType<BossRaid>();
+			Assert.True(Engine.RunUntil(() => server.Requests.Any(r => r.Cmd == 30040 && r.Reply != null), 600));
+			Engine.RunSeconds(1f);
+
+			Assert.Empty(Engine.Exceptions);
+			Assert.Equal("400,000(80.000%)", raid.txtHp.text);
+			Assert.Equal("2 / 100", raid.txtUserCnt.text);
+			Assert.Equal("Top 10: 100 star", raid.txtRewardInfo.text);
+			Assert.Equal("boss_btn_ready_up", raid.btnStartImg.spriteName);
+			Assert.Equal(2, BossRaid.raidInfo.myRank);
+			Assert.Equal(25000, BossRaid.raidInfo.myTotalDamage);
+			Assert.Contains("25000", raid.txtMyInfo.text);
+
+			raid.SendMessage("ShowRanking", (GameObject)null);
+			Assert.True(Engine.RunUntil(() => server.Requests.Any(r => r.Cmd == 30030 && r.Reply != null), 600));
+			Engine.RunSeconds(1f);
+			Assert.Empty(Engine.Exceptions);
+			Transform[] rows = raid.popupRanking.grid.transform.Cast<Transform>().OrderBy(t => t.name).ToArray();
+			Assert.Equal(new[] { "rank00001", "rank00002" }, rows.Select(t => t.name).ToArray());
+			Assert.Equal("Rival", rows[0].GetComponent<QUANEREL.BossRaidRankSlot>().nick.text);
+			Assert.Equal("(5%)", raid.popupRanking.myRank.damagerPer.text);
+		}
+	}
+}
