@@ -54,6 +54,7 @@ namespace Game.Tests
 			VilliageFriendBtn.Reset();
 			Message.msgList = null;
 			GameInfo.mStartShowHelper = false;
+			ZALVAZO.EcolShop.itemType4Sort = 0;
 			UserInfo.hiStageNo = 0;
 
 			Engine("0_logo");
