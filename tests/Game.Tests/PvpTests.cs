@@ -131,5 +131,34 @@ namespace Game.Tests
 			Assert.Equal("Rival", rows[0].GetComponent<QUANEREL.BossRaidRankSlot>().nick.text);
 			Assert.Equal("(5%)", raid.popupRanking.myRank.damagerPer.text);
 		}
+
+		/// <summary>
+		/// A ranked fight from the colosseum: placement (a colosseum fight skips the item shop),
+		/// battleMain against the rival's hero the server sent, to the colosseum result with the
+		/// win reported (6040). The player's hero is the stronger so the fight is short.
+		/// </summary>
+		[Fact]
+		public void ARankedFightFromTheColosseumEndsOnTheResultAndIsReported()
+		{
+			server = Boot.Server();
+			player = server.State.AddPlayer(LGExtension.LoginMid, "Gladiator", 1001);
+			player.Heroes[0].Level = 30;
+			player.Heroes[0].Exp = GameServer.StageTables.TotalExp(server, 30);
+			Villiage village = Boot.Village();
+			server.State.AddPlayer("rival-mid", "Rival", 1001).Bp = 3000;
+			Colosseum cls = OpenColosseum(village);
+
+			cls.SendMessage("GoBattle", (GameObject)null);
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "battlePlacement", 600));
+			Engine.RunSeconds(1f);
+			Object.FindObjectOfType<DALSATEC.ButtonAutoPlacement>().OnClick();
+			Engine.RunSeconds(0.5f);
+			Object.FindObjectOfType<DALSATEC.ButtonDone>().OnClick();
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "colosseumResult" || Engine.Exceptions.Count > 0, 30 * 1200));
+
+			Assert.Empty(Engine.Exceptions);
+			Assert.Contains(server.Requests, r => r.Cmd == 6040 && r.Reply != null && r.Int("type") == 1);
+			Assert.Equal(1, player.ClsWin);
+		}
 	}
 }
