@@ -90,12 +90,7 @@ namespace GameServer
 		{
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
-			Item item = req.State.FindItem(u, req.Long("item_no"));
-			int cnt = req.Int("item_cnt");
-			JsonObject error = Take(u, item, cnt);
-			if (error != null) return error;
-			u.Point += req.State.ItemUseValue(item.ItemInfoNo) * cnt;
-			return Server.Ok(new JsonObject { ["point"] = u.Point, ["item_cnt"] = item.Count });
+			return UseForCurrency(req, u, req.State.FindItem(u, req.Long("item_no")), "point", v => u.Point += v);
 		}
 
 		// ITEM_USE_STAR: star pouches
@@ -104,12 +99,7 @@ namespace GameServer
 		{
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
-			Item item = req.State.FindItem(u, req.Long("item_no"));
-			int cnt = req.Int("item_cnt");
-			JsonObject error = Take(u, item, cnt);
-			if (error != null) return error;
-			u.Star += req.State.ItemUseValue(item.ItemInfoNo) * cnt;
-			return Server.Ok(new JsonObject { ["star"] = u.Star, ["item_cnt"] = item.Count });
+			return UseForCurrency(req, u, req.State.FindItem(u, req.Long("item_no")), "star", v => u.Star += v);
 		}
 
 		// ITEM_USE_AP: AP potions
@@ -118,12 +108,7 @@ namespace GameServer
 		{
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
-			Item item = req.State.FindItem(u, req.Long("item_no"));
-			int cnt = req.Int("item_cnt");
-			JsonObject error = Take(u, item, cnt);
-			if (error != null) return error;
-			u.Ap += req.State.ItemUseValue(item.ItemInfoNo) * cnt;
-			return Server.Ok(new JsonObject { ["ap"] = u.Ap, ["item_cnt"] = item.Count });
+			return UseForCurrency(req, u, req.State.FindItem(u, req.Long("item_no")), "ap", v => u.Ap += v);
 		}
 
 		// ITEM_USE_GOLDBOX: gold boxes (by item_info_no)
@@ -132,12 +117,7 @@ namespace GameServer
 		{
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
-			Item item = req.State.FindItemByInfoNo(u, req.Int("item_info_no"));
-			int cnt = req.Int("item_cnt");
-			JsonObject error = Take(u, item, cnt);
-			if (error != null) return error;
-			u.Gold += req.State.ItemUseValue(item.ItemInfoNo) * cnt;
-			return Server.Ok(new JsonObject { ["gold"] = u.Gold, ["item_cnt"] = item.Count });
+			return UseForCurrency(req, u, req.State.FindItemByInfoNo(u, req.Int("item_info_no")), "gold", v => u.Gold += v);
 		}
 
 		// ITEM_USE_BUNDLEBOX: one bundle box, its fixed items (each with its new total and the count added)
@@ -256,6 +236,17 @@ namespace GameServer
 
 		// Takes cnt of item: 404 when the player has none, 400 for a count below 1 or above the
 		// one held; the item leaves the inventory at 0.
+		// Uses item_cnt of a currency item: its value per item goes to the currency that add raises
+		// and returns, answered under key with the item's count left.
+		static JsonObject UseForCurrency(Request req, User u, Item item, string key, Func<int, int> add)
+		{
+			int cnt = req.Int("item_cnt");
+			JsonObject error = Take(u, item, cnt);
+			if (error != null) return error;
+			int total = add(req.State.ItemUseValue(item.ItemInfoNo) * cnt);
+			return Server.Ok(new JsonObject { [key] = total, ["item_cnt"] = item.Count });
+		}
+
 		static JsonObject Take(User u, Item item, int cnt)
 		{
 			if (item == null) return Server.Reply(404);
