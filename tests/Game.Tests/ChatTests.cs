@@ -73,7 +73,7 @@ namespace Game.Tests
 			Assert.Equal("チャンネル1に接続しました。", Bar());
 
 			// Tapping the chat bar opens the panel.
-			village.globalInfo.SendMessage("enableChat");
+			UICamera.Click(GameObject.Find("chat_Label"));
 			Assert.Equal(new Vector3(0f, 0f, -40f), chat.transform.localPosition);
 
 			Say("hello");

@@ -61,37 +61,39 @@ namespace Game.Tests
 		[Fact]
 		public void VillageOpensAndEachButtonOpensItsScreen()
 		{
+			// The raid's button wants a running raid and a level-10 hero.
+			SeedPlayer().Heroes[0].Level = 10;
+			server.State.Raid = new GameServer.Raid { Status = 1, EndDt = server.State.Now + 600 };
 			Villiage village = EnterVillage();
 			Assert.Equal("loading", Engine.SceneHistory[Engine.SceneHistory.Count - 3]);
 			Assert.True(village.avatarManager.vilAvatar[3].IsHaveAvatar());
 
+			// The player taps each button of the village.
 			string[][] buttons = {
-				new[] { "GoToHeroSelect", "heroSelect" }, new[] { "GoToInn", "inn" },
-				new[] { "GoToMerShop", "MerShop" }, new[] { "GoToEcolShop", "EcolShop" },
-				new[] { "GoToField", "Field" }, new[] { "GoToFriend", "Friend" },
-				new[] { "GoToGuild", "guild" }, new[] { "GoToAchieve", "achieve" },
-				new[] { "GoToQuest", "quest" }, new[] { "GoToMessage", "message" },
-				new[] { "GoToColosseum", "colosseum" }, new[] { "GoToBossRaid", "bossRaid" },
+				new[] { "btnHeroSelect", "heroSelect" }, new[] { "AT vbutton Button_inn", "inn" },
+				new[] { "vbutton Button_mershop", "MerShop" }, new[] { "btnEcolShop", "EcolShop" },
+				new[] { "btnField", "Field" }, new[] { "btnFriend", "Friend" },
+				new[] { "btnGuild", "guild" }, new[] { "btnAchieve", "achieve" }, new[] { "btnAnQt", "achieve" },
+				new[] { "btnQuest", "quest" }, new[] { "btnMessage", "message" }, new[] { "btnMenu", "message" },
+				new[] { "btnColosseum", "colosseum" }, new[] { "btnBossRaid", "bossRaid" },
 			};
 			foreach (string[] b in buttons)
 			{
 				int before = Engine.RequestedScenes.Count;
-				village.gameObject.SendMessage(b[0]);
+				UICamera.Click(village.transform.Find(b[0]).gameObject);
 				Assert.True(Engine.RunUntil(() => Engine.RequestedScenes.Count == before + 2, 300), b[0]);
 				Assert.Equal(new[] { "sceneLoader", b[1] }, Engine.RequestedScenes.Skip(before));
 				Engine.RunSeconds(0.5f);
-				// Scenes whose root is in the build open; the others are requested only.
-				if (Engine.HasEntry(b[1]))
-					Assert.Equal(b[1], Engine.CurrentScene);
+				Assert.Equal(b[1], Engine.CurrentScene);
 				village = ReturnToVillage();
 			}
 
-			village.gameObject.SendMessage("OnClickOption");
+			UICamera.Click(village.transform.Find("btnOption").gameObject);
 			Engine.RunSeconds(0.5f);
 			Option option = UnityEngine.Object.FindObjectOfType<Option>();
 			Assert.Same(village, option.main);
 
-			village.gameObject.SendMessage("OnClickCashShop");
+			UICamera.Click(village.transform.Find("btnCashShop").gameObject);
 			Engine.RunSeconds(0.5f);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupCashShop>());
 			lock (server.State)
@@ -268,7 +270,7 @@ namespace Game.Tests
 			Assert.Equal("10", top.noStar.text);
 			Assert.Equal("4/30", top.noAp.text);
 
-			top.SendMessage("OnApButtonClick");
+			UICamera.Click(top.transform.Find("btnAp").gameObject);
 			Engine.RunSeconds(0.5f);
 			Popup popup = OpenPopup();
 			Assert.Equal("スター10個でAPを回復しますか？", popup.txt.text);
