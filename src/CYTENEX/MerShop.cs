@@ -788,6 +788,7 @@ namespace CYTENEX
             // arrives later.
             if (!SetUIFreeGachaActive())
                 return;
+            GameInfo.Instance.OnfreeGacha = false;
             // A positive time starts a countdown that calls the enable handler when it ends. Zero
             // or negative enables the button at once.
             if (friendTime > 0)
@@ -834,6 +835,7 @@ namespace CYTENEX
             UIElementDic["Button_freeFriend_Off"].SetActive(false);
             UIElementDic["Button_freeFriend_On"].SetActive(true);
             enAbleTimeFriendCoupon = true;
+            GameInfo.Instance.OnfreeGacha = true;
         }
         /// <summary>
         /// While a cooldown runs, a press only shakes the timer and sends nothing.
@@ -856,6 +858,7 @@ namespace CYTENEX
             UIElementDic["Button_freeStar_On"].SetActive(true);
             UIElementDic["Button_freeStar_Off"].SetActive(false);
             enAbleTimeStarCoupon = true;
+            GameInfo.Instance.OnfreeGacha = true;
         }
         void onBtnRareStarTimeCoupon(GameObject go)
         {

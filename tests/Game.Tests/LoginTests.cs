@@ -62,7 +62,12 @@ namespace Game.Tests
 			GameServer.User u = null;
 			GameServer.Server server = StartGame(s => u = s.AddPlayer(LGExtension.LoginMid, "Taro", 1001));
 
-			Assert.True(Engine.RunUntil(() => Engine.RequestedScenes.Contains("loading"), 1500));
+			// The guest button shows only for a Google login.
+			Assert.True(Engine.RunUntil(() => {
+				IntroManager intro = Find<IntroManager>();
+				Assert.False(intro && intro.btnLogin.activeSelf);
+				return Engine.RequestedScenes.Contains("loading");
+			}, 1500));
 
 			Assert.Equal(new[] { 50350, 100, 300 }, Cmds(server).Where(c => c == 50350 || c == 100 || c == 300));
 			Assert.Equal(LGExtension.LoginMid, Sent(server, 300)[0].Str("kakao_id"));
@@ -245,6 +250,7 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "loading", 1500));
 			// A touch before the banner is up is ignored.
 			LoadingManager loading = Find<LoadingManager>();
+			Assert.False(loading.touchMark.activeSelf);
 			loading.SendMessage("OnTouchScreen");
 			Assert.True(Engine.RunUntil(() => Sent(server, 50005).Count > 0, 300));
 			Engine.RunSeconds(2f);

@@ -414,6 +414,8 @@ namespace Game.Tests
 			Assert.Equal(2, Sent(50410));
 			Assert.False(Element("Button_freeFriend_On").activeSelf);
 			Assert.Equal("08:00:00", Element("Label_freeTimeFriend").GetComponent<UILabel>().text);
+			// Both draws wait: the village's notice has nothing to show.
+			Assert.False(GameInfo.Instance.OnfreeGacha);
 			CloseReveal(shop.effNormal);
 
 			// The star draw's countdown ends on the client.
@@ -421,6 +423,7 @@ namespace Game.Tests
 			Assert.True(Element("Button_freeStar_On").activeSelf);
 			Assert.False(Element("Button_freeStar_Off").activeSelf);
 			Assert.Equal(2, Sent(50410));
+			Assert.True(GameInfo.Instance.OnfreeGacha);
 
 			// The server still counting (the draw used elsewhere) answers 400.
 			player.FreeStarGachaAt = server.State.Now + 100;

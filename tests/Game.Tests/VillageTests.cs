@@ -159,6 +159,15 @@ namespace Game.Tests
 			GameInfo.Instance.hasNewMer = true;
 			village = ReturnToVillage();
 			Assert.True(village.btnInn.markNew.activeSelf);
+
+			// A free draw waits in the mercenary shop: back from it, the village shows its notice.
+			Assert.False(village.freeGachaNotice.notice.activeSelf);
+			Assert.False(village.btnAchieve.markNew.activeSelf);
+			UICamera.Click(village.btnMerShop.gameObject);
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "MerShop", 300));
+			Engine.RunSeconds(1f);
+			village = ReturnToVillage();
+			Assert.True(village.freeGachaNotice.notice.activeSelf);
 			AssertNoExceptions();
 		}
 
