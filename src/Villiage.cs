@@ -170,9 +170,14 @@ public class Villiage : SceneManager
 		LoadScene("bossRaid");
 	}
 
+	/// <summary>
+	/// After an unregister the game starts over from the intro, as after a log-out.
+	/// </summary>
 	void OnClickOption()
 	{
-		Option.Show().main = this;
+		Option option = Option.Show();
+		option.main = this;
+		option.OnUnregister = delegate { Option.DoLogOut(this); };
 	}
 
 	void OnClickCashShop()

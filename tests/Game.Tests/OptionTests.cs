@@ -263,6 +263,9 @@ namespace Game.Tests
 			Assert.Null(server.State.GetUser(player.UserNo));
 			Assert.Equal(0, GameInfo.Instance.mUserInfo.mUserNo);
 			Assert.False(option);
+			// The game starts over; the LINE login finds no account and leads to the register screen.
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "intro", 600));
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "register", 3000));
 			AssertNoExceptions();
 		}
 
