@@ -255,6 +255,7 @@ namespace GameServer
 					text = "unknown cmd " + (req.Has("cmd") ? req.Cmd.ToString() : "(none)") + " on the " + req.Channel + " server";
 				} else {
 					try {
+						if (req.User != null) req.User.ChargeAp(State);
 						req.Reply = h(req);
 						code = 200;
 						text = req.Reply.ToJsonString();

@@ -34,6 +34,9 @@ namespace GameServer
 		public int FixedTime;
 		public int Now { get { return FixedTime != 0 ? FixedTime : (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
+		/// <summary>Seconds after which one AP point comes back (User.ChargeAp).</summary>
+		public int ApChargeInterval = 10 * 60;
+
 		public User GetUser(long userNo)
 		{
 			User u;
@@ -57,7 +60,7 @@ namespace GameServer
 		/// <summary>A registered user without hero (what request 310 makes).</summary>
 		public User AddUser(string kakaoId, string nick)
 		{
-			User u = new User { UserNo = NextUserNo++, KakaoId = kakaoId, Nick = nick, ApChargeDt = Now };
+			User u = new User { UserNo = NextUserNo++, KakaoId = kakaoId, Nick = nick, ApChargeDt = Now + ApChargeInterval };
 			Users[u.UserNo] = u;
 			return u;
 		}

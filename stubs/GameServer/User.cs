@@ -18,7 +18,7 @@ namespace GameServer
 		public int Ap = 30;
 		public int ApMax = 30;
 		public int Bp = 5;
-		/// <summary>Unix time of the last AP charge (sent as a string, as the game expects).</summary>
+		/// <summary>Unix time at which the next AP point comes back (sent as a string, as the game expects).</summary>
 		public int ApChargeDt;
 		public int SelectedHeroNo;
 		public int SelectedMercenaryNo;
@@ -40,6 +40,16 @@ namespace GameServer
 		public readonly List<Item> Items = new List<Item>();
 		/// <summary>kakao ids of the LINE friends this user has invited (request 50310).</summary>
 		public readonly List<string> Invited = new List<string>();
+
+		/// <summary>
+		/// Gives back the AP points whose time has come, one each State.ApChargeInterval below
+		/// ApMax; while AP is full the next point is an interval away from now.
+		/// </summary>
+		public void ChargeAp(State s)
+		{
+			if (Ap >= ApMax) ApChargeDt = s.Now + s.ApChargeInterval;
+			for (; Ap < ApMax && ApChargeDt <= s.Now; ApChargeDt += s.ApChargeInterval) Ap++;
+		}
 
 		/// <summary>The "data" of request 400.</summary>
 		public JsonObject InfoJson()

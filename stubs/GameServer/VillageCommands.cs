@@ -100,7 +100,6 @@ namespace GameServer
 			if (u.Star < price) return Server.Reply(403);
 			u.Star -= price;
 			u.Ap = u.ApMax;
-			u.ApChargeDt = s.Now;
 			return Server.Ok(new JsonObject { ["star"] = u.Star, ["ap"] = u.Ap });
 		}
 

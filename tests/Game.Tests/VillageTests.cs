@@ -296,6 +296,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ApComesBackAPointEachIntervalAsTheTopBarCountsDown()
+		{
+			// The next point comes ten minutes after the player was made.
+			SeedPlayer().Ap = 7;
+			int t0 = server.State.FixedTime = server.State.Now;
+			GlobalInfoWindow top = EnterVillage().globalInfo;
+			Assert.Equal("7/30", top.noAp.text);
+			Assert.Matches("^(09:[0-5][0-9]|10:00)$", top.noApMin.text);
+
+			// Half an hour later the next log-in finds three points back, the fourth ten minutes away.
+			server.State.FixedTime = t0 + 3 * 600;
+			top = EnterVillage().globalInfo;
+			Assert.Equal("10/30", top.noAp.text);
+			Assert.Matches("^(09:[0-5][0-9]|10:00)$", top.noApMin.text);
+			AssertNoExceptions();
+		}
+
+		[Fact]
 		public void ApRefillWithoutEnoughStarsOffersTheShopAndSendsNothing()
 		{
 			SeedPlayer();
