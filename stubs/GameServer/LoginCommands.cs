@@ -215,7 +215,7 @@ namespace GameServer
 			return Server.Ok(new JsonObject { ["list"] = list });
 		}
 
-		// DAILY_EVENT: today's event once a day (its rewards go to the items); 402 when there is none
+		// DAILY_EVENT: today's event once a day (each reward a mail from the game); 402 when there is none
 		[Command(360)]
 		static JsonObject DailyEvent(Request req)
 		{
@@ -227,7 +227,7 @@ namespace GameServer
 			u.DailyEventDay = today;
 			JsonArray rewards = new JsonArray();
 			foreach (var r in s.DailyEventRewards) {
-				s.AddItem(u, r.Key, r.Value);
+				s.AddMail(u, null, s.DailyEventMsg, r.Key, r.Value);
 				rewards.Add(new JsonObject { ["item_info_no"] = r.Key, ["item_cnt"] = r.Value });
 			}
 			return Server.Ok(new JsonObject { ["msg"] = s.DailyEventMsg, ["reward_list"] = rewards });

@@ -269,7 +269,10 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "village", 300));
 
 			Assert.Single(Sent(server, 360));
-			Assert.Equal(2, server.State.FindByKakaoId(LGExtension.LoginMid).Items.Single(i => i.ItemInfoNo == 10003).Count);
+			// The rewards wait in the mailbox.
+			Engine.RunSeconds(1f);
+			Assert.True(Find<Villiage>().btnMessage.markNew.activeSelf);
+			Assert.Equal(2, server.State.FindByKakaoId(LGExtension.LoginMid).Mails.Single(m => m.ItemInfoNo == 10003).ItemCnt);
 		}
 
 		[Fact]
