@@ -236,6 +236,10 @@ namespace Game.Tests
 			quest.SendMessage("ChangeMode", quest.topBtn.gameObject);
 			Assert.True(today.gameObject.activeSelf);
 			Assert.Equal("clear_label", today.clearMark.spriteName);
+
+			// The top bar's back button leads to the village.
+			UICamera.Click(quest.transform.Find("globalInfo/btnBack").gameObject);
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "village", 300));
 			AssertNoExceptions();
 		}
 
