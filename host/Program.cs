@@ -1,5 +1,6 @@
 // The start: does Unity's part and no more. Starts the game-server stand-in, boots the engine
-// stand-in on scene 0_logo and runs frames until the game quits or the frame limit is reached.
+// stand-in on scene 0_logo (or the scene named after the frame limit, such as the debug scenes
+// TestProtocol and Tester) and runs frames until the game quits or the frame limit is reached.
 using System;
 using System.IO;
 using UnityEngine;
@@ -9,6 +10,7 @@ static class Program
 	static int Main(string[] args)
 	{
 		int maxFrames = args.Length > 0 ? int.Parse(args[0]) : int.MaxValue;
+		string startScene = args.Length > 1 ? args[1] : "0_logo";
 		string assets = FindAssets();
 
 		int port = 18080;
@@ -24,7 +26,7 @@ static class Program
 		Engine.Boot(assets);
 		Engine.SceneLoaded += scene => Console.WriteLine("[host] scene " + scene);
 		WWW.ServerAddress = address;
-		Engine.LoadScene("0_logo");
+		Engine.LoadScene(startScene);
 		for (int i = 0; i < maxFrames && !Engine.QuitRequested; i++)
 			Engine.Frame();
 		server.Stop();
