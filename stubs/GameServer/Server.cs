@@ -311,6 +311,7 @@ namespace GameServer
 			string v;
 			if (Settings.TryGetValue("cur_version", out v)) State.CurVersion = v;
 			if (Settings.TryGetValue("min_version", out v)) State.MinVersion = v;
+			if (Settings.TryGetValue("ap_charge_interval", out v)) State.ApChargeInterval = int.Parse(v);
 		}
 
 		/// <summary>

@@ -34,7 +34,7 @@ namespace GameServer
 		public int FixedTime;
 		public int Now { get { return FixedTime != 0 ? FixedTime : (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
-		/// <summary>Seconds after which one AP point comes back (User.ChargeAp).</summary>
+		/// <summary>Seconds after which one AP point comes back (User.ChargeAp; ap_charge_interval in settings.txt).</summary>
 		public int ApChargeInterval = 10 * 60;
 
 		public User GetUser(long userNo)

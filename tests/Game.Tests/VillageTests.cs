@@ -306,7 +306,7 @@ namespace Game.Tests
 			Assert.Matches("^(09:[0-5][0-9]|10:00)$", top.noApMin.text);
 
 			// Half an hour later the next log-in finds three points back, the fourth ten minutes away.
-			server.State.FixedTime = t0 + 3 * 600;
+			server.State.FixedTime = t0 + 3 * server.State.ApChargeInterval;
 			top = EnterVillage().globalInfo;
 			Assert.Equal("10/30", top.noAp.text);
 			Assert.Matches("^(09:[0-5][0-9]|10:00)$", top.noApMin.text);
