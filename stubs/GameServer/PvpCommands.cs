@@ -1,6 +1,6 @@
 // Part of the game-server stand-in: the colosseum (PvP): season status, reward lines, own record,
-// the ranking by battle point, the fight history and the last season's board; the boss raid's
-// own record and damage ranking.
+// the ranking by battle point, the fight history, the last season's board and a fight's fallen
+// units; the boss raid's own record and damage ranking.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -144,6 +144,16 @@ namespace GameServer
 				["type"] = type, ["win"] = u.ClsWin, ["lose"] = u.ClsLose, ["bp"] = u.Bp, ["add_bp"] = addBp,
 				["reward"] = new JsonObject { ["gold"] = gold, ["exp"] = 0, ["level"] = h.Level, ["ap_max"] = u.ApMax, ["ap"] = u.Ap },
 			});
+		}
+
+		// CLS_MER_DEAD: a unit of the party fell in the running fight; 404 no such fight
+		[Command(6060)]
+		static JsonObject ClsMerDead(Request req)
+		{
+			User u = req.SessionUser();
+			if (u == null) return Server.Reply(700);
+			if (req.Int("battle_no") != u.ClsBattleNo || u.ClsBattleNo == 0) return Server.Reply(404);
+			return Server.Ok(new JsonObject { ["mercenary_no"] = req.Long("mercenary_no") });
 		}
 
 		// BRAID_MY_HISTORY: the player's fights and damage in the running raid

@@ -29,6 +29,25 @@ namespace Game.Tests
 			return cls;
 		}
 
+		/// <summary>The placement places the party, the item shop (a raid's) is passed and the fight runs to the scene.</summary>
+		static void FightFromThePlacement(string endScene)
+		{
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "battlePlacement", 600));
+			Engine.RunSeconds(1f);
+			Object.FindObjectOfType<DALSATEC.ButtonAutoPlacement>().OnClick();
+			Engine.RunSeconds(0.5f);
+			Object.FindObjectOfType<DALSATEC.ButtonDone>().OnClick();
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "battleItemShop" || Engine.CurrentScene == "battleMain", 600));
+			if (Engine.CurrentScene == "battleItemShop") {
+				Engine.RunSeconds(1f);
+				Object.FindObjectOfType<ZALLEREX_SHOP.BattleShopMain>().SendMessage("GoBattle", (GameObject)null);
+			}
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == endScene || Engine.Exceptions.Count > 0, 30 * 1200));
+			Assert.Empty(Engine.Exceptions);
+			Engine.RunSeconds(1f);
+			Assert.Empty(Engine.Exceptions);
+		}
+
 		/// <summary>
 		/// The colosseum opens from the village and loads its chain (status, last season, reward
 		/// info, own record, ranking, history): the record, reward lines, the ranking by battle point
@@ -135,30 +154,23 @@ namespace Game.Tests
 		/// <summary>
 		/// A ranked fight from the colosseum: placement (a colosseum fight skips the item shop),
 		/// battleMain against the rival's hero the server sent, to the colosseum result with the
-		/// win reported (6040). The player's hero is the stronger so the fight is short.
+		/// loss reported (6040) after the fallen hero (6060). The rival's hero is the stronger.
 		/// </summary>
 		[Fact]
 		public void ARankedFightFromTheColosseumEndsOnTheResultAndIsReported()
 		{
-			server = Boot.Server();
-			player = server.State.AddPlayer(LGExtension.LoginMid, "Gladiator", 1001);
-			player.Heroes[0].Level = 30;
-			player.Heroes[0].Exp = GameServer.StageTables.TotalExp(server, 30);
-			Villiage village = Boot.Village();
-			server.State.AddPlayer("rival-mid", "Rival", 1001).Bp = 3000;
+			Villiage village = EnterVillage();
+			GameServer.User rival = server.State.AddPlayer("rival-mid", "Rival", 1001);
+			rival.Bp = 3000;
+			rival.Heroes[0].Level = 30;
 			Colosseum cls = OpenColosseum(village);
 
 			cls.SendMessage("GoBattle", (GameObject)null);
-			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "battlePlacement", 600));
-			Engine.RunSeconds(1f);
-			Object.FindObjectOfType<DALSATEC.ButtonAutoPlacement>().OnClick();
-			Engine.RunSeconds(0.5f);
-			Object.FindObjectOfType<DALSATEC.ButtonDone>().OnClick();
-			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "colosseumResult" || Engine.Exceptions.Count > 0, 30 * 1200));
+			FightFromThePlacement("colosseumResult");
 
-			Assert.Empty(Engine.Exceptions);
-			Assert.Contains(server.Requests, r => r.Cmd == 6040 && r.Reply != null && r.Int("type") == 1);
-			Assert.Equal(1, player.ClsWin);
+			Assert.Contains(server.Requests, r => r.Cmd == 6060 && r.Reply != null && (int)r.Reply["status"] == 200);
+			Assert.Contains(server.Requests, r => r.Cmd == 6040 && r.Reply != null && r.Int("type") == 0);
+			Assert.Equal(1, player.ClsLose);
 		}
 	}
 }
