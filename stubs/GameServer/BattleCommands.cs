@@ -1,6 +1,6 @@
 // Part of the game-server stand-in: a normal stage battle (start 3040, wave clear 3050, complete
-// 3060, item use 3070, a mercenary dead 3080, the server clock 110) and what the result screen sends
-// (market review 480, tutorial progress 9010).
+// 3060, item use 3070 (and in the boss raid and challenge, 30080 and 40080), a mercenary dead 3080,
+// the server clock 110) and what the result screen sends (market review 480, tutorial progress 9010).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -59,10 +59,6 @@ namespace GameServer
 				}
 			}
 
-			Guild g = s.GetGuild(u.GuildNo);
-			JsonObject guild = new JsonObject { ["guild_no"] = g != null ? g.GuildNo : 0 };
-			for (int i = 0; i < 5; i++) guild["buff_" + (i + 1) + "_level"] = g != null ? g.BuffLevel[i] : 0;
-
 			data["battle_no"] = b.BattleNo;
 			data["first"] = b.First ? 1 : 0;
 			data["ap"] = u.Ap;
@@ -70,8 +66,8 @@ namespace GameServer
 			data["wave_cnt"] = b.Waves.Count;
 			data["next"] = NextWave(req, b, stage);
 			data["monsters"] = all;
-			data["boost"] = new JsonObject { ["exp"] = s.BoostExp, ["gold"] = s.BoostGold, ["capture"] = s.BoostCapture, ["drop"] = s.BoostDrop };
-			data["guild"] = guild;
+			data["boost"] = Boosts(s);
+			data["guild"] = GuildBuffs(s, u);
 			return Server.Ok(data);
 		}
 
@@ -186,8 +182,11 @@ namespace GameServer
 			return Server.Ok(data);
 		}
 
-		// BATTLE_ITEM_USE: one use of a battle item; 404 not held
+		// BATTLE_ITEM_USE (also the boss raid's and challenge's): one use of a battle item; 404 not
+		// held
 		[Command(3070)]
+		[Command(30080, Channel = Server.RAID)]
+		[Command(40080, Channel = Server.RAID)]
 		static JsonObject ItemUse(Request req)
 		{
 			State s = req.State;
@@ -247,6 +246,21 @@ namespace GameServer
 		{
 			if (req.SessionUser() == null) return Server.Reply(700);
 			return Server.Ok(new JsonObject { ["time"] = req.State.Now });
+		}
+
+		/// <summary>The booster rates a battle start gives.</summary>
+		internal static JsonObject Boosts(State s)
+		{
+			return new JsonObject { ["exp"] = s.BoostExp, ["gold"] = s.BoostGold, ["capture"] = s.BoostCapture, ["drop"] = s.BoostDrop };
+		}
+
+		/// <summary>The player's guild and its buff levels, as a battle start gives them (guild_no 0: none).</summary>
+		internal static JsonObject GuildBuffs(State s, User u)
+		{
+			Guild g = s.GetGuild(u.GuildNo);
+			JsonObject guild = new JsonObject { ["guild_no"] = g != null ? g.GuildNo : 0 };
+			for (int i = 0; i < 5; i++) guild["buff_" + (i + 1) + "_level"] = g != null ? g.BuffLevel[i] : 0;
+			return guild;
 		}
 
 		static void ReadSlots(Request req, string name, int[] slots)

@@ -1,6 +1,6 @@
 // Part of the game-server stand-in: the colosseum (PvP): season status, reward lines, own record,
 // the ranking by battle point, the fight history, the last season's board and a fight's fallen
-// units; the boss raid's own record and damage ranking.
+// units; the boss raid's and the boss challenge's own record and damage ranking.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -156,52 +156,57 @@ namespace GameServer
 			return Server.Ok(new JsonObject { ["mercenary_no"] = req.Long("mercenary_no") });
 		}
 
-		// BRAID_MY_HISTORY: the player's fights and damage in the running raid
+		// BRAID_MY_HISTORY / BOSS_CHALLENGE_MY_INFO: the player's fights and damage in the running
+		// raid or challenge
 		[Command(30040, Channel = Server.RAID)]
+		[Command(40040, Channel = Server.RAID)]
 		static JsonObject RaidMyHistory(Request req)
 		{
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
-			if (req.State.Raid == null) return Server.Reply(402);
-			List<User> users = RaidRanked(req.State);
+			Raid r = req.State.RaidOf(req.Cmd);
+			if (r == null) return Server.Reply(402);
+			List<User> users = RaidRanked(req.State, r);
 			return Server.Ok(new JsonObject {
-				["myRank"] = users.IndexOf(u) + 1, ["battle_cnt"] = u.RaidBattleCnt, ["total_damage"] = u.RaidDamage,
+				["myRank"] = users.IndexOf(u) + 1, ["battle_cnt"] = r.Player(u).BattleCnt, ["total_damage"] = r.Player(u).Damage,
 				["my_rank_rate"] = users.Contains(u) ? (users.IndexOf(u) + 1) * 100000 / users.Count : -1,
-				["total_rate"] = RaidRate(req.State, u),
+				["total_rate"] = RaidRate(r, u),
 			});
 		}
 
-		// BRAID_RANKING: the players who hit the boss, by damage
+		// BRAID_RANKING / BOSS_CHALLENGE_RANKING: the players who hit the boss, by damage
 		[Command(30030, Channel = Server.RAID)]
+		[Command(40030, Channel = Server.RAID)]
 		static JsonObject RaidRanking(Request req)
 		{
 			User u = req.SessionUser();
 			if (u == null) return Server.Reply(700);
-			if (req.State.Raid == null) return Server.Reply(402);
-			List<User> users = RaidRanked(req.State);
+			Raid r = req.State.RaidOf(req.Cmd);
+			if (r == null) return Server.Reply(402);
+			List<User> users = RaidRanked(req.State, r);
 			JsonArray list = new JsonArray();
 			for (int i = 0; i < users.Count; i++)
 				list.Add(new JsonObject {
-					["rank"] = i + 1, ["user_no"] = users[i].UserNo, ["total_damage"] = users[i].RaidDamage,
-					["total_rate"] = RaidRate(req.State, users[i]), ["nick"] = users[i].Nick, ["lv"] = 1,
+					["rank"] = i + 1, ["user_no"] = users[i].UserNo, ["total_damage"] = r.Player(users[i]).Damage,
+					["total_rate"] = RaidRate(r, users[i]), ["nick"] = users[i].Nick, ["lv"] = 1,
 					["hero_info_no"] = users[i].Heroes.Count > 0 ? users[i].Heroes[0].HeroInfoNo : 0, ["mercenary_info_no"] = 0,
 				});
-			return Server.Ok(new JsonObject { ["myRank"] = users.IndexOf(u) + 1, ["myRank_rate"] = RaidRate(req.State, u), ["list"] = list });
+			return Server.Ok(new JsonObject { ["myRank"] = users.IndexOf(u) + 1, ["myRank_rate"] = RaidRate(r, u), ["list"] = list });
 		}
 
-		static List<User> RaidRanked(State s)
+		static List<User> RaidRanked(State s, Raid r)
 		{
 			List<User> users = new List<User>();
 			foreach (User o in s.Users.Values)
-				if (o.RaidDamage > 0) users.Add(o);
-			users.Sort((a, b) => b.RaidDamage != a.RaidDamage ? b.RaidDamage.CompareTo(a.RaidDamage) : a.UserNo.CompareTo(b.UserNo));
+				if (r.Player(o).Damage > 0) users.Add(o);
+			users.Sort((a, b) => r.Player(b).Damage != r.Player(a).Damage ? r.Player(b).Damage.CompareTo(r.Player(a).Damage) : a.UserNo.CompareTo(b.UserNo));
 			return users;
 		}
 
 		// Share of the boss's max hp in thousandths of a percent.
-		static int RaidRate(State s, User u)
+		static int RaidRate(Raid r, User u)
 		{
-			return s.Raid.BossMaxHp > 0 ? (int)(u.RaidDamage * 100000L / s.Raid.BossMaxHp) : 0;
+			return r.BossMaxHp > 0 ? (int)(r.Player(u).Damage * 100000L / r.BossMaxHp) : 0;
 		}
 
 		static List<User> Ranked(State s, int group)

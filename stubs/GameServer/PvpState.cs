@@ -1,6 +1,5 @@
 // Part of the game-server stand-in: the colosseum (PvP) season of each player: group, win/lose
-// record and fight history, the reward lines and the last season's board; each player's damage
-// to the boss raid's boss.
+// record and fight history, the reward lines and the last season's board.
 using System.Collections.Generic;
 
 namespace GameServer
@@ -31,9 +30,6 @@ namespace GameServer
 		/// <summary>The fight request 6010 started (0 = none) and its target.</summary>
 		public int ClsBattleNo;
 		public long ClsTarget;
-		/// <summary>Boss raid: fights and damage dealt to the running raid's boss.</summary>
-		public int RaidBattleCnt;
-		public int RaidDamage;
 	}
 
 	public class ClsFight

@@ -310,6 +310,8 @@ namespace GameServer
 			string v;
 			if (Settings.TryGetValue("cur_version", out v)) State.CurVersion = v;
 			if (Settings.TryGetValue("min_version", out v)) State.MinVersion = v;
+			State.Raid = Raid.Open<Raid>(Settings, "raid_", State.Now);
+			State.Challenge = Raid.Open<BossChallenge>(Settings, "challenge_", State.Now);
 		}
 
 		/// <summary>

@@ -1,6 +1,6 @@
 // Part of the game-server stand-in: the village's requests (pending invitations 5015, has-new
 // mail 7005, event messages 7050, tutorial reward 9030, AP refill with stars 420) and the raid
-// info of the boss-raid server (30010), answered from State.
+// and challenge info of the boss-raid server (30010, 40010), answered from State.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -104,14 +104,16 @@ namespace GameServer
 			return Server.Ok(new JsonObject { ["star"] = u.Star, ["ap"] = u.Ap });
 		}
 
-		// BRAID_GET_RAID_INFO: the running raid, 402 when there is none
+		// BRAID_GET_RAID_INFO / BOSS_CHALLENGE_INFO: the running raid or challenge, 402 when there
+		// is none
 		[Command(30010, Channel = Server.RAID)]
+		[Command(40010, Channel = Server.RAID)]
 		static JsonObject RaidInfo(Request req)
 		{
-			State s = req.State;
+			Raid r = req.State.RaidOf(req.Cmd);
 			if (req.SessionUser() == null) return Server.Reply(700);
-			if (s.Raid == null) return Server.Reply(402);
-			return Server.Ok(s.Raid.ToJson());
+			if (r == null) return Server.Reply(402);
+			return Server.Ok(r.ToJson());
 		}
 
 		static int ApPrice(State s)

@@ -75,7 +75,7 @@ namespace GameServer
 		}
 	}
 
-	public class Raid
+	public partial class Raid
 	{
 		public int GroupId = 1;
 		public int RaidNo = 1;
@@ -94,8 +94,19 @@ namespace GameServer
 		public int NeedAp = 5;
 		public readonly List<string> VictoryRewards = new List<string>();
 		public readonly List<string> DefeatRewards = new List<string>();
+		/// <summary>user_no -> the player's fights and damage (a player who has fought).</summary>
+		public readonly Dictionary<long, RaidPlayer> Players = new Dictionary<long, RaidPlayer>();
+		/// <summary>log_no -> user_no of the fights joined (request 30050, 40050) and not yet completed.</summary>
+		public readonly Dictionary<string, long> Logs = new Dictionary<string, long>();
 
-		public JsonObject ToJson()
+		/// <summary>u's record in this raid (a blank one, not kept, before u's first fight).</summary>
+		public RaidPlayer Player(User u)
+		{
+			RaidPlayer p;
+			return Players.TryGetValue(u.UserNo, out p) ? p : new RaidPlayer();
+		}
+
+		public virtual JsonObject ToJson()
 		{
 			JsonArray victory = new JsonArray();
 			foreach (string r in VictoryRewards) victory.Add(r);

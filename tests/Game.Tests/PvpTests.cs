@@ -121,10 +121,9 @@ namespace Game.Tests
 			Villiage village = EnterVillage();
 			server.State.Raid = new GameServer.Raid { Status = 1, StartDt = server.State.Now - 600, EndDt = server.State.Now + 3000, BossHp = 400000, BossMaxHp = 500000, UserCnt = 2 };
 			server.State.Raid.VictoryRewards.Add("Top 10: 100 star");
-			player.RaidBattleCnt = 2;
-			player.RaidDamage = 25000;
+			server.State.Raid.Players[player.UserNo] = new GameServer.RaidPlayer { BattleCnt = 2, Damage = 25000 };
 			GameServer.User rival = server.State.AddPlayer("rival-mid", "Rival", 1001);
-			rival.RaidDamage = 75000;
+			server.State.Raid.Players[rival.UserNo] = new GameServer.RaidPlayer { Damage = 75000 };
 
 			village.SendMessage("GoToBossRaid");
 			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "bossRaid", 600));

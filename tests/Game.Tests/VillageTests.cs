@@ -103,6 +103,7 @@ namespace Game.Tests
 		public void RaidButtonShowsTheRaidServersAnswerAndWantsLevelTen()
 		{
 			SeedPlayer();
+			server.State.Raid = null;
 			Villiage village = EnterVillage();
 			VilliageBossRaidBtn raid = village.btnBossRaid;
 			Assert.False(raid.goPlaying.activeSelf);
