@@ -29,6 +29,16 @@ namespace Game.Tests
 			return cls;
 		}
 
+		/// <summary>A player whose hero (level 30) is far stronger than the boss.</summary>
+		Villiage EnterStrongPlayer()
+		{
+			server = Boot.Server();
+			player = server.State.AddPlayer(LGExtension.LoginMid, "Gladiator", 1001);
+			player.Heroes[0].Level = 30;
+			player.Heroes[0].Exp = GameServer.StageTables.TotalExp(server, 30);
+			return Boot.Village();
+		}
+
 		/// <summary>The placement places the party, the item shop (a raid's) is passed and the fight runs to the scene.</summary>
 		static void FightFromThePlacement(string endScene)
 		{
@@ -170,6 +180,31 @@ namespace Game.Tests
 			Assert.Contains(server.Requests, r => r.Cmd == 6060 && r.Reply != null && (int)r.Reply["status"] == 200);
 			Assert.Contains(server.Requests, r => r.Cmd == 6040 && r.Reply != null && r.Int("type") == 0);
 			Assert.Equal(1, player.ClsLose);
+		}
+
+		/// <summary>
+		/// A fight in the boss raid the server opens from its settings: placement, the battle item
+		/// shop, the boss fought to its fall (30050 join, 30060 damage, 30070 complete), the raid's
+		/// result with the player now ranked, and back to the raid screen.
+		/// </summary>
+		[Fact]
+		public void ABossRaidFightHitsTheBossAndEndsOnTheRaidResult()
+		{
+			Villiage village = EnterStrongPlayer();
+			GameServer.Raid boss = server.State.Raid;
+			boss.BossHp = 3000;
+			village.SendMessage("GoToBossRaid");
+			Assert.True(Engine.RunUntil(() => server.Requests.Any(r => r.Cmd == 30040 && r.Reply != null), 600));
+			Engine.RunSeconds(1f);
+			Object.FindObjectOfType<BossRaid>().SendMessage("JoinBossRaid", (GameObject)null);
+			FightFromThePlacement("bossRaidResult");
+
+			Assert.Equal(0, boss.BossHp);
+			Assert.Equal(3000, boss.Players[player.UserNo].Damage);
+			Assert.Contains(server.Requests, r => r.Cmd == 30070 && r.Reply != null && r.Int("type") == 1);
+			Assert.Equal(1, BossRaid.raidInfo.myRank);
+			Object.FindObjectOfType<BossRaidResult>().SendMessage("GoBossRaid", (GameObject)null);
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "bossRaid", 600));
 		}
 	}
 }
