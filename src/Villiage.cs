@@ -170,6 +170,11 @@ public class Villiage : SceneManager
 		LoadScene("bossRaid");
 	}
 
+	void GoToBossChallenge()
+	{
+		LoadScene(SceneLevel.BOSS_CHALLENGE);
+	}
+
 	void OnClickOption()
 	{
 		Option.Show().main = this;

@@ -206,5 +206,36 @@ namespace Game.Tests
 			Object.FindObjectOfType<BossRaidResult>().SendMessage("GoBossRaid", (GameObject)null);
 			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "bossRaid", 600));
 		}
+
+		/// <summary>
+		/// The boss challenge from its village button: its info and the player's (40010, 40040),
+		/// a fight to the boss's fall (40050, 40060, 40070) on the raid result, back to the
+		/// challenge, whose ranking (40030) now lists the player.
+		/// </summary>
+		[Fact]
+		public void ABossChallengeFightFromTheVillageEndsOnTheResultAndInTheRanking()
+		{
+			Villiage village = EnterStrongPlayer();
+			server.State.Challenge.BossHp = 3000;
+			village.GetComponentsInChildren<VilliageButton>(true).First(b => b.methodName == "GoToBossChallenge").SendMessage("OnClick");
+			Assert.True(Engine.RunUntil(() => server.Requests.Any(r => r.Cmd == 40040 && r.Reply != null), 600));
+			Engine.RunSeconds(1f);
+			Object.FindObjectOfType<BossRaidChallenge>().SendMessage("OnClickJoin", (GameObject)null);
+			FightFromThePlacement("bossRaidResult");
+
+			Assert.Equal(0, server.State.Challenge.BossHp);
+			Assert.Equal(3000, server.State.Challenge.Players[player.UserNo].Damage);
+			Assert.Contains(server.Requests, r => r.Cmd == 40070 && r.Reply != null && r.Int("type") == 1);
+			Object.FindObjectOfType<BossRaidResult>().SendMessage("GoBossRaid", (GameObject)null);
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "bossRaid_challenge", 600));
+			Engine.RunSeconds(1f);
+			BossRaidChallenge challenge = Object.FindObjectOfType<BossRaidChallenge>();
+			challenge.SendMessage("OnClickRanking", (GameObject)null);
+			Assert.True(Engine.RunUntil(() => server.Requests.Any(r => r.Cmd == 40030 && r.Reply != null), 600));
+			Engine.RunSeconds(1f);
+			Assert.Empty(Engine.Exceptions);
+			Assert.Equal("Gladiator", challenge.rankingPopupObj.grid.transform.GetChild(0).GetComponent<QUANEREL.BossRaidRankSlot>().nick.text);
+			Assert.Equal(1, GameInfo.Instance.ChallengeInfo.myRank);
+		}
 	}
 }
