@@ -1,5 +1,6 @@
 // Part of the game-server stand-in: a fight against the boss of the boss raid (join 30050, damage
 // 30060, complete 30070) or of the boss challenge (40050, 40060, 40070) on the boss-raid server.
+using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -44,37 +45,33 @@ namespace GameServer
 
 		// BRAID_ADD_DAMAGE / BOSS_CHALLENGE_ADD_DMG: the boss's hp falls by the damage and the
 		// player's damage grows by it; friend_attack is what the others took from the boss beyond
-		// the hp the player's fight shows. 404 no such fight of this player, 406 the raid has
-		// ended, 403 the boss has fallen
+		// the hp the player's fight shows; 406 the raid has ended, 403 the boss has fallen
 		[Command(30060, Channel = Server.RAID)]
 		[Command(40060, Channel = Server.RAID)]
 		static JsonObject AddDamage(Request req)
 		{
-			User u = req.SessionUser();
-			if (u == null) return Server.Reply(700);
-			Raid r = req.State.RaidOf(req.Cmd);
-			if (r == null) return Server.Reply(402);
-			if (!InFight(req, r, u)) return Server.Reply(404);
+			User u;
+			Raid r;
+			JsonObject refused = Refused(req, out u, out r);
+			if (refused != null) return refused;
 			if (req.State.Now >= r.EndDt) return Server.Reply(406);
 			if (r.BossHp <= 0) return Server.Reply(403);
 			int damage = req.Int("damage");
-			r.BossHp = System.Math.Max(0, r.BossHp - damage);
+			r.BossHp = Math.Max(0, r.BossHp - damage);
 			r.Players[u.UserNo].Damage += damage;
-			return Server.Ok(new JsonObject { ["friend_attack"] = System.Math.Max(0, req.Int("boss_hp") - r.BossHp) });
+			return Server.Ok(new JsonObject { ["friend_attack"] = Math.Max(0, req.Int("boss_hp") - r.BossHp) });
 		}
 
 		// BRAID_BATTLE_COMPLETE / BOSS_CHALLENGE_END_BATTLE: the fight ends (type 1 won, 0 lost,
-		// -1 given up); the player's gold and the hero's exp and level as they stand; 404 no such
-		// fight of this player
+		// -1 given up); the player's gold and the hero's exp and level as they stand
 		[Command(30070, Channel = Server.RAID)]
 		[Command(40070, Channel = Server.RAID)]
 		static JsonObject Complete(Request req)
 		{
-			User u = req.SessionUser();
-			if (u == null) return Server.Reply(700);
-			Raid r = req.State.RaidOf(req.Cmd);
-			if (r == null) return Server.Reply(402);
-			if (!InFight(req, r, u)) return Server.Reply(404);
+			User u;
+			Raid r;
+			JsonObject refused = Refused(req, out u, out r);
+			if (refused != null) return refused;
 			r.Logs.Remove(req.Str("log_no"));
 			Hero h = u.Heroes.Find(x => x.HeroNo == req.Long("hero_no")) ?? u.SelectedHero();
 			return Server.Ok(new JsonObject {
@@ -82,11 +79,17 @@ namespace GameServer
 			});
 		}
 
-		// A fight the player joined in the raid, named by the request's log_no.
-		static bool InFight(Request req, Raid r, User u)
+		// The reply that refuses a request about a fight: 700 the session is closed, 402 no raid,
+		// 404 the request's log_no is no fight of the player; null with the player and the raid.
+		static JsonObject Refused(Request req, out User u, out Raid r)
 		{
+			u = req.SessionUser();
+			r = req.State.RaidOf(req.Cmd);
 			long userNo;
-			return r.Logs.TryGetValue(req.Str("log_no", ""), out userNo) && userNo == u.UserNo;
+			if (u == null) return Server.Reply(700);
+			if (r == null) return Server.Reply(402);
+			if (!r.Logs.TryGetValue(req.Str("log_no", ""), out userNo) || userNo != u.UserNo) return Server.Reply(404);
+			return null;
 		}
 
 		// The boss's stats at the raid's level from its row of boss_info (base and weight per
