@@ -170,6 +170,11 @@ public class Villiage : SceneManager
 		LoadScene("bossRaid");
 	}
 
+	void GoToBossChallenge()
+	{
+		LoadScene(SceneLevel.BOSS_CHALLENGE);
+	}
+
 	/// <summary>
 	/// After an unregister the game starts over from the intro, as after a log-out.
 	/// </summary>

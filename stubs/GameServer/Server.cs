@@ -312,6 +312,8 @@ namespace GameServer
 			if (Settings.TryGetValue("cur_version", out v)) State.CurVersion = v;
 			if (Settings.TryGetValue("min_version", out v)) State.MinVersion = v;
 			if (Settings.TryGetValue("ap_charge_interval", out v)) State.ApChargeInterval = int.Parse(v);
+			State.Raid = Raid.Open<Raid>(Settings, "raid_", State.Now);
+			State.Challenge = Raid.Open<BossChallenge>(Settings, "challenge_", State.Now);
 		}
 
 		/// <summary>

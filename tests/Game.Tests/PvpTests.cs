@@ -29,6 +29,35 @@ namespace Game.Tests
 			return cls;
 		}
 
+		/// <summary>A player whose hero (level 30) is far stronger than the boss.</summary>
+		Villiage EnterStrongPlayer()
+		{
+			server = Boot.Server();
+			player = server.State.AddPlayer(LGExtension.LoginMid, "Gladiator", 1001);
+			player.Heroes[0].Level = 30;
+			player.Heroes[0].Exp = GameServer.StageTables.TotalExp(server, 30);
+			return Boot.Village();
+		}
+
+		/// <summary>The placement places the party, the item shop (a raid's) is passed and the fight runs to the scene.</summary>
+		static void FightFromThePlacement(string endScene)
+		{
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "battlePlacement", 600));
+			Engine.RunSeconds(1f);
+			Object.FindObjectOfType<DALSATEC.ButtonAutoPlacement>().OnClick();
+			Engine.RunSeconds(0.5f);
+			Object.FindObjectOfType<DALSATEC.ButtonDone>().OnClick();
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "battleItemShop" || Engine.CurrentScene == "battleMain", 600));
+			if (Engine.CurrentScene == "battleItemShop") {
+				Engine.RunSeconds(1f);
+				Object.FindObjectOfType<ZALLEREX_SHOP.BattleShopMain>().SendMessage("GoBattle", (GameObject)null);
+			}
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == endScene || Engine.Exceptions.Count > 0, 30 * 1200));
+			Assert.Empty(Engine.Exceptions);
+			Engine.RunSeconds(1f);
+			Assert.Empty(Engine.Exceptions);
+		}
+
 		/// <summary>
 		/// The colosseum opens from the village and loads its chain (status, last season, reward
 		/// info, own record, ranking, history): the record, reward lines, the ranking by battle point
@@ -102,10 +131,9 @@ namespace Game.Tests
 			Villiage village = EnterVillage();
 			server.State.Raid = new GameServer.Raid { Status = 1, StartDt = server.State.Now - 600, EndDt = server.State.Now + 3000, BossHp = 400000, BossMaxHp = 500000, UserCnt = 2 };
 			server.State.Raid.VictoryRewards.Add("Top 10: 100 star");
-			player.RaidBattleCnt = 2;
-			player.RaidDamage = 25000;
+			server.State.Raid.Players[player.UserNo] = new GameServer.RaidPlayer { BattleCnt = 2, Damage = 25000 };
 			GameServer.User rival = server.State.AddPlayer("rival-mid", "Rival", 1001);
-			rival.RaidDamage = 75000;
+			server.State.Raid.Players[rival.UserNo] = new GameServer.RaidPlayer { Damage = 75000 };
 
 			village.SendMessage("GoToBossRaid");
 			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "bossRaid", 600));
@@ -135,30 +163,79 @@ namespace Game.Tests
 		/// <summary>
 		/// A ranked fight from the colosseum: placement (a colosseum fight skips the item shop),
 		/// battleMain against the rival's hero the server sent, to the colosseum result with the
-		/// win reported (6040). The player's hero is the stronger so the fight is short.
+		/// loss reported (6040) after the fallen hero (6060). The rival's hero is the stronger.
 		/// </summary>
 		[Fact]
 		public void ARankedFightFromTheColosseumEndsOnTheResultAndIsReported()
 		{
-			server = Boot.Server();
-			player = server.State.AddPlayer(LGExtension.LoginMid, "Gladiator", 1001);
-			player.Heroes[0].Level = 30;
-			player.Heroes[0].Exp = GameServer.StageTables.TotalExp(server, 30);
-			Villiage village = Boot.Village();
-			server.State.AddPlayer("rival-mid", "Rival", 1001).Bp = 3000;
+			Villiage village = EnterVillage();
+			GameServer.User rival = server.State.AddPlayer("rival-mid", "Rival", 1001);
+			rival.Bp = 3000;
+			rival.Heroes[0].Level = 30;
 			Colosseum cls = OpenColosseum(village);
 
 			cls.SendMessage("GoBattle", (GameObject)null);
-			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "battlePlacement", 600));
-			Engine.RunSeconds(1f);
-			Object.FindObjectOfType<DALSATEC.ButtonAutoPlacement>().OnClick();
-			Engine.RunSeconds(0.5f);
-			Object.FindObjectOfType<DALSATEC.ButtonDone>().OnClick();
-			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "colosseumResult" || Engine.Exceptions.Count > 0, 30 * 1200));
+			FightFromThePlacement("colosseumResult");
 
+			Assert.Contains(server.Requests, r => r.Cmd == 6060 && r.Reply != null && (int)r.Reply["status"] == 200);
+			Assert.Contains(server.Requests, r => r.Cmd == 6040 && r.Reply != null && r.Int("type") == 0);
+			Assert.Equal(1, player.ClsLose);
+		}
+
+		/// <summary>
+		/// A fight in the boss raid the server opens from its settings: placement, the battle item
+		/// shop, the boss fought to its fall (30050 join, 30060 damage, 30070 complete), the raid's
+		/// result with the player now ranked, and back to the raid screen.
+		/// </summary>
+		[Fact]
+		public void ABossRaidFightHitsTheBossAndEndsOnTheRaidResult()
+		{
+			Villiage village = EnterStrongPlayer();
+			GameServer.Raid boss = server.State.Raid;
+			boss.BossHp = 3000;
+			UICamera.Click(village.btnBossRaid.gameObject);
+			Assert.True(Engine.RunUntil(() => server.Requests.Any(r => r.Cmd == 30040 && r.Reply != null), 600));
+			Engine.RunSeconds(1f);
+			Object.FindObjectOfType<BossRaid>().SendMessage("JoinBossRaid", (GameObject)null);
+			FightFromThePlacement("bossRaidResult");
+
+			Assert.Equal(0, boss.BossHp);
+			Assert.Equal(3000, boss.Players[player.UserNo].Damage);
+			Assert.Contains(server.Requests, r => r.Cmd == 30070 && r.Reply != null && r.Int("type") == 1);
+			Assert.Equal(1, BossRaid.raidInfo.myRank);
+			Object.FindObjectOfType<BossRaidResult>().SendMessage("GoBossRaid", (GameObject)null);
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "bossRaid", 600));
+		}
+
+		/// <summary>
+		/// The boss challenge from its village button: its info and the player's (40010, 40040),
+		/// a fight to the boss's fall (40050, 40060, 40070) on the raid result, back to the
+		/// challenge, whose ranking (40030) now lists the player.
+		/// </summary>
+		[Fact]
+		public void ABossChallengeFightFromTheVillageEndsOnTheResultAndInTheRanking()
+		{
+			Villiage village = EnterStrongPlayer();
+			server.State.Challenge.BossHp = 3000;
+			UICamera.Click(village.transform.Find("btnChallenge").gameObject);
+			Assert.True(Engine.RunUntil(() => server.Requests.Any(r => r.Cmd == 40040 && r.Reply != null), 600));
+			Engine.RunSeconds(1f);
+			Object.FindObjectOfType<BossRaidChallenge>().SendMessage("OnClickJoin", (GameObject)null);
+			FightFromThePlacement("bossRaidResult");
+
+			Assert.Equal(0, server.State.Challenge.BossHp);
+			Assert.Equal(3000, server.State.Challenge.Players[player.UserNo].Damage);
+			Assert.Contains(server.Requests, r => r.Cmd == 40070 && r.Reply != null && r.Int("type") == 1);
+			Object.FindObjectOfType<BossRaidResult>().SendMessage("GoBossRaid", (GameObject)null);
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "bossRaid_challenge", 600));
+			Engine.RunSeconds(1f);
+			BossRaidChallenge challenge = Object.FindObjectOfType<BossRaidChallenge>();
+			challenge.SendMessage("OnClickRanking", (GameObject)null);
+			Assert.True(Engine.RunUntil(() => server.Requests.Any(r => r.Cmd == 40030 && r.Reply != null), 600));
+			Engine.RunSeconds(1f);
 			Assert.Empty(Engine.Exceptions);
-			Assert.Contains(server.Requests, r => r.Cmd == 6040 && r.Reply != null && r.Int("type") == 1);
-			Assert.Equal(1, player.ClsWin);
+			Assert.Equal("Gladiator", challenge.rankingPopupObj.grid.transform.GetChild(0).GetComponent<QUANEREL.BossRaidRankSlot>().nick.text);
+			Assert.Equal(1, GameInfo.Instance.ChallengeInfo.myRank);
 		}
 	}
 }

@@ -61,9 +61,8 @@ namespace Game.Tests
 		[Fact]
 		public void VillageOpensAndEachButtonOpensItsScreen()
 		{
-			// The raid's button wants a running raid and a level-10 hero.
+			// The raid's button wants a running raid (the server opens one from its settings) and a level-10 hero.
 			SeedPlayer().Heroes[0].Level = 10;
-			server.State.Raid = new GameServer.Raid { Status = 1, EndDt = server.State.Now + 600 };
 			Villiage village = EnterVillage();
 			Assert.Equal("loading", Engine.SceneHistory[Engine.SceneHistory.Count - 3]);
 			Assert.True(village.avatarManager.vilAvatar[3].IsHaveAvatar());
@@ -76,6 +75,7 @@ namespace Game.Tests
 				new[] { "btnGuild", "guild" }, new[] { "btnAchieve", "achieve" }, new[] { "btnAnQt", "achieve" },
 				new[] { "btnQuest", "quest" }, new[] { "btnMessage", "message" }, new[] { "btnMenu", "message" },
 				new[] { "btnColosseum", "colosseum" }, new[] { "btnBossRaid", "bossRaid" },
+				new[] { "btnChallenge", "bossRaid_challenge" },
 			};
 			foreach (string[] b in buttons)
 			{
@@ -105,6 +105,7 @@ namespace Game.Tests
 		public void RaidButtonShowsTheRaidServersAnswerAndWantsLevelTen()
 		{
 			SeedPlayer();
+			server.State.Raid = null;
 			Villiage village = EnterVillage();
 			VilliageBossRaidBtn raid = village.btnBossRaid;
 			Assert.False(raid.goPlaying.activeSelf);
