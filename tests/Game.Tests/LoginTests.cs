@@ -16,6 +16,7 @@ namespace Game.Tests
 		static GameServer.Server StartGame(Action<GameServer.State> seed = null)
 		{
 			MetaData.LOGIN_TYPE = 0;
+			VilliageMsgBtn.Reset();
 			GameServer.Server server = Boot.Server();
 			if (seed != null) seed(server.State);
 			Boot.Engine("0_logo");
