@@ -531,6 +531,9 @@ namespace Game.Tests
 			BattleResultMain result = RunToResult();
 
 			Assert.Equal(1, Sent(3040)[0].Reply["data"]["first"].GetValue<int>());
+			// won within the stage's time limit with nobody lost: the best rank
+			Assert.InRange(Sent(3060)[0].Int("play_time"), 1, 180);
+			Assert.Equal(3, player.Stages[10103].BestStar);
 			Assert.Equal(1, Sent(51040).Single().Int("package_type"));
 			Assert.Equal(1002, FieldData.lastFieldNo);
 			PopupLineStarterPack pack = UnityEngine.Object.FindObjectOfType<PopupLineStarterPack>();
