@@ -20,6 +20,7 @@ namespace SYVEVIO
         public PopupMerLpUp sceneLp = null;
         public PopupMerLevelUp sceneLv = null;
         public PopupMerSynth sceneSynth = null;
+        public PopupMerSkillUp sceneSkillUp = null;
         public GameObject prefabMerSlot = null;
         public UIGrid grid;
         public MerInfoboxM2 infoBox;
@@ -598,6 +599,19 @@ namespace SYVEVIO
             {
                 RefreshByLimitBreak();
             };
+        }
+
+        private void OnSkillUp(GameObject go)
+        {
+            if (_currentSlot == null)
+            {
+                Popup.Show(DataString.Get("SELECT_MERSLOT"));
+                return;
+            }
+            this.sceneSkillUp.gameObject.SetActive(true);
+            this.sceneSkillUp.GetComponent<UIPanel>().alpha = 0.1f;
+            TweenAlpha.Begin(sceneSkillUp.gameObject, 0.2f, 1f).from = 0.1f;
+            this.sceneSkillUp.SetData(_currentSlot.mer);
         }
 
         private void OnSynth()

@@ -446,11 +446,11 @@ namespace Game.Tests
 			GameServer.Mercenary[] stuff = { Mer(411301), Mer(411301) };
 			Mer(29801);
 			Inn inn = EnterInn();
-			// Opened for the chosen mercenary as the inn opens its other screens.
-			PopupMerSkillUp skillUp = inn.transform.Find("sceneSkillUp").GetComponent<PopupMerSkillUp>();
+			// Its button opens it for the chosen mercenary.
 			Click(SlotOf(inn._slots, slime));
-			skillUp.gameObject.SetActive(true);
-			skillUp.SetData(inn.currentSlot.mer);
+			UICamera.Click(inn.transform.Find("btnSkillUp").gameObject);
+			PopupMerSkillUp skillUp = inn.sceneSkillUp;
+			Assert.True(skillUp.gameObject.activeSelf);
 			List<InnMerSlot> listed = SlotsUnder(skillUp.grid);
 			Assert.Equal(stuff.Select(m => m.MercenaryNo), listed.Select(s => (long)s.mer.mMerNo));
 			Assert.Equal("LV1", skillUp.Skills[1].lvLabel.text);
