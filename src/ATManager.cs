@@ -137,13 +137,14 @@ public class ATManager
 	}
 
 	/// <summary>
-	/// The game's side of a highlighted button: shows the next sub-step. False when no step is
-	/// running, so the caller goes on normally.
+	/// The game's side of a highlighted button: shows the next sub-step of a running step. True
+	/// while the tutorial is on, as Show answers; false when it is off, so the caller goes on
+	/// normally.
 	/// </summary>
 	public bool ShowSubContent()
 	{
 		if (!IsTutorialPlaying())
-			return false;
+			return IsTutorialMode();
 		ShowNextSubContent();
 		return true;
 	}

@@ -129,13 +129,13 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => ATManager.getInstance().IsTutorialPlaying(), 600));
 			Assert.Equal(4, Step());
 
-			// The player follows the marks of the skill demonstration; the won battle's result
-			// goes back to the village, where the next step marks the inn.
+			// The player follows the marks of the skill demonstration; the won battle's result,
+			// "next" then "field", goes back to the village, where the next step marks the inn.
 			Assert.True(Engine.RunUntil(() => {
 				ATControler c = Find<ATControler>();
 				if (c && Time.frameCount % 10 == 0) UICamera.Click(c.bg.gameObject);
 				ZALLEREX.BattleResultMain r = Find<ZALLEREX.BattleResultMain>();
-				if (r && Time.frameCount % 30 == 0) r.SendMessage("GoField", null);
+				if (r && Time.frameCount % 30 == 0) r.SendMessage(r.goStep2.activeSelf ? "GoField" : "GoStep2", null);
 				return Engine.CurrentScene == "village";
 			}, 30 * 600));
 			Engine.RunSeconds(1f);
