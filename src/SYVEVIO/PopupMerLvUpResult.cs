@@ -77,6 +77,7 @@ namespace SYVEVIO
 
 			ani.Run();
 			ani.onComplete = OnCompelteAni;
+			ATManager.getInstance().ShowSubContent();
 		}
 
 		private void OnCompelteAni(ETweenBox tween)
