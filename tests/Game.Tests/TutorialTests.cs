@@ -95,8 +95,37 @@ namespace Game.Tests
 
 		// ---- J29 job 1: a new player's action tutorial ----
 
+		/// <summary>
+		/// The player does what the tutorial shows, a tap every half second: through the dialogue,
+		/// on the marked button, else on the dimmed screen; on a battle's result "next", then
+		/// "field"; out of the inn once its step is done. Until done holds.
+		/// </summary>
+		static void FollowTheTutorial(Func<bool> done)
+		{
+			ZALLEREX.BattleResultMain left = null;
+			Assert.True(Engine.RunUntil(() => {
+				if (done()) return true;
+				if (Time.frameCount % 15 != 0) return false;
+				Dialogue d = Find<Dialogue>();
+				ATControler c = Find<ATControler>();
+				// the marked button is lifted under the marks, beside their own parts
+				Transform mark = c ? c.transform.Cast<Transform>().LastOrDefault(t => t != c.bg.transform && t.gameObject != c.goTxtBox && t.gameObject != c.goTouchMark) : null;
+				ZALLEREX.BattleResultMain r = Find<ZALLEREX.BattleResultMain>();
+				if (d) d.SendMessage("OnClick");
+				else if (mark) UICamera.Click(mark.gameObject);
+				else if (c) UICamera.Click(c.bg.gameObject);
+				else if (r && r != left) {
+					if (r.goStep2.activeSelf) left = r;
+					r.SendMessage(left == r ? "GoField" : "GoStep2", null);
+				}
+				else if (Engine.CurrentScene == "inn" && !ATManager.getInstance().IsTutorialPlaying()) Engine.LoadScene("village");
+				return false;
+			}, 30 * 600));
+			AssertNoExceptions();
+		}
+
 		[Fact]
-		public void ANewPlayersTutorialStartsAfterRegistrationAndLeadsThroughItsFirstBattleBackToTheVillage()
+		public void ANewPlayersTutorialRunsFromRegistrationThroughWhatItShowsToItsGift()
 		{
 			MetaData.LOGIN_TYPE = 0;
 			server = Boot.Server();
@@ -121,30 +150,33 @@ namespace Game.Tests
 			Assert.Equal(1, Step());
 			TapThroughDialogue();
 			GoTo("battleMain");
-			Assert.Equal(new[] { "village", "sceneLoader", "Field", "sceneLoader", "battleMain" },
-				Engine.SceneHistory.Skip(Engine.SceneHistory.Count - 5));
 			Assert.Equal(9990101, GlobalStageSetting.Instance().GetStage().stageNo);
 			Assert.Equal(new[] { 455001, 455002, 455003, 455004, 455005 },
 				GlobalPlacement.Instance().GetLocations().Where(l => l.dataMer != null).Select(l => l.dataMer.mForm.merInfoNo).OrderBy(n => n));
 			Assert.True(Engine.RunUntil(() => ATManager.getInstance().IsTutorialPlaying(), 600));
 			Assert.Equal(4, Step());
 
-			// The player follows the marks of the skill demonstration; the won battle's result,
-			// "next" then "field", goes back to the village, where the next step marks the inn.
-			Assert.True(Engine.RunUntil(() => {
-				ATControler c = Find<ATControler>();
-				if (c && Time.frameCount % 10 == 0) UICamera.Click(c.bg.gameObject);
-				ZALLEREX.BattleResultMain r = Find<ZALLEREX.BattleResultMain>();
-				if (r && Time.frameCount % 30 == 0) r.SendMessage(r.goStep2.activeSelf ? "GoField" : "GoStep2", null);
-				return Engine.CurrentScene == "village";
-			}, 30 * 600));
-			Engine.RunSeconds(1f);
-			Assert.Equal(new[] { "battleResult", "sceneLoader", "village" }, Engine.SceneHistory.Skip(Engine.SceneHistory.Count - 3));
-			Assert.Equal(1, Sent(3060));
+			// Each won battle's result goes back to the village, whose steps lead to the inn (a level
+			// up, then an evolution), to the field's next battle and to the shop's draw; the last
+			// step hands the field over and tells the server.
+			int skip = Engine.SceneHistory.Count - 5;
+			FollowTheTutorial(() => !ATManager.getInstance().IsTutorialMode());
+			Assert.Equal(new[] { "village", "Field", "battleMain", "battleResult", "village", "inn", "village", "Field", "battleMain", "battleResult",
+				"village", "inn", "village", "Field", "battleMain", "battleResult", "village", "MerShop", "village", "Field" },
+				Engine.SceneHistory.Skip(skip).Where(n => !n.StartsWith("sceneLoader")));
+			Assert.Equal(0, Step());
+			int[] cmds = { 3040, 3060, 630, 650, 9020, 9010, 9030 };
+			Assert.Equal(new[] { 3040, 3060, 630, 3040, 3060, 650, 3040, 3060, 9020, 9010 }, server.Requests.Select(r => r.Cmd).Where(cmds.Contains));
+			Assert.All(server.Requests.Where(r => r.Cmd == 630 || r.Cmd == 650), r => Assert.Equal(1, r.Int("tuto_type")));
 			player = server.State.FindByKakaoId(LGExtension.LoginMid);
-			Assert.Contains(player.Mercenaries, m => m.MercenaryInfoNo == 29801);
-			Assert.Equal(5, Step());
-			Assert.NotNull(Find<Dialogue>());
+			Assert.Contains(player.Mercenaries, m => m.MercenaryInfoNo == 29802);
+
+			// Back in the village the guide's gift comes.
+			Find<SELSALIX.Field>().globalWindow.SendMessage("OnBackButtonClick");
+			GoTo("village");
+			Assert.True(Engine.RunUntil(() => OpenPopup() != null, 300));
+			Assert.StartsWith(DataString.Get("LINE_YUNA_TUTORIAL_GIFT_MENT"), OpenPopup().txt.text);
+			Assert.Equal(1, Sent(9030));
 			AssertNoExceptions();
 		}
 
