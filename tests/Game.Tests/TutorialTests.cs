@@ -98,7 +98,7 @@ namespace Game.Tests
 		/// <summary>
 		/// The player does what the tutorial shows, a tap every half second: through the dialogue,
 		/// on the marked button, else on the dimmed screen; on a battle's result "next", then
-		/// "field"; out of the inn once its step is done. Until done holds.
+		/// "field"; out of the inn by its back button once its step is done. Until done holds.
 		/// </summary>
 		static void FollowTheTutorial(Func<bool> done)
 		{
@@ -118,7 +118,8 @@ namespace Game.Tests
 					if (r.goStep2.activeSelf) left = r;
 					r.SendMessage(left == r ? "GoField" : "GoStep2", null);
 				}
-				else if (Engine.CurrentScene == "inn" && !ATManager.getInstance().IsTutorialPlaying()) Engine.LoadScene("village");
+				else if (Engine.CurrentScene == "inn" && !ATManager.getInstance().IsTutorialPlaying())
+					UICamera.Click(Find<SYVEVIO.Inn>().transform.Find("GlobalInfo/6 exit_Button").gameObject);
 				return false;
 			}, 30 * 600));
 			AssertNoExceptions();
