@@ -39,10 +39,11 @@ namespace Game.Tests
 			return GoToInn(Boot.Village());
 		}
 
-		/// <summary>Back in the inn from the village.</summary>
+		/// <summary>Out of the inn by its back button, and back in from the village.</summary>
 		static Inn ReenterInn()
 		{
-			Engine.LoadScene("village");
+			UICamera.Click(UnityEngine.Object.FindObjectOfType<Inn>().transform.Find("GlobalInfo/6 exit_Button").gameObject);
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "village", 600));
 			Engine.RunSeconds(1f);
 			return GoToInn(UnityEngine.Object.FindObjectOfType<Villiage>());
 		}
