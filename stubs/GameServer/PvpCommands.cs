@@ -197,9 +197,14 @@ namespace GameServer
 		static List<User> RaidRanked(State s, Raid r)
 		{
 			List<User> users = new List<User>();
-			foreach (User o in s.Users.Values)
-				if (r.Player(o).Damage > 0) users.Add(o);
-			users.Sort((a, b) => r.Player(b).Damage != r.Player(a).Damage ? r.Player(b).Damage.CompareTo(r.Player(a).Damage) : a.UserNo.CompareTo(b.UserNo));
+			foreach (KeyValuePair<long, RaidPlayer> p in r.Players) {
+				User o = s.GetUser(p.Key);
+				if (o != null && p.Value.Damage > 0) users.Add(o);
+			}
+			users.Sort((a, b) => {
+				int da = r.Players[a.UserNo].Damage, db = r.Players[b.UserNo].Damage;
+				return db != da ? db.CompareTo(da) : a.UserNo.CompareTo(b.UserNo);
+			});
 			return users;
 		}
 

@@ -255,7 +255,8 @@ namespace GameServer
 					text = "unknown cmd " + (req.Has("cmd") ? req.Cmd.ToString() : "(none)") + " on the " + req.Channel + " server";
 				} else {
 					try {
-						if (req.User != null) req.User.ChargeAp(State);
+						User u = req.User;
+						if (u != null) u.ChargeAp(State);
 						req.Reply = h(req);
 						code = 200;
 						text = req.Reply.ToJsonString();
