@@ -115,8 +115,9 @@ namespace Game.Tests
 				else if (mark) UICamera.Click(mark.gameObject);
 				else if (c) UICamera.Click(c.bg.gameObject);
 				else if (r && r != left) {
-					if (r.goStep2.activeSelf) left = r;
-					r.SendMessage(left == r ? "GoField" : "GoStep2", null);
+					// step 1 or step 2 as the result shows it (both are up before its Start)
+					if (r.goStep2.activeSelf && !r.goStep1.activeSelf) left = r;
+					if (r.goStep1.activeSelf != r.goStep2.activeSelf) r.SendMessage(left == r ? "GoField" : "GoStep2", null);
 				}
 				else if (Engine.CurrentScene == "inn" && !ATManager.getInstance().IsTutorialPlaying())
 					UICamera.Click(Find<SYVEVIO.Inn>().transform.Find("GlobalInfo/6 exit_Button").gameObject);
