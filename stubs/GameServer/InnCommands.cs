@@ -227,8 +227,8 @@ namespace GameServer
 		}
 
 		// MER_SKILL_UP: each stuff mercenary (same kind) is used up to raise by one the lowest of
-		// the mercenary's skills (its MercSkill slots, up to level 10); the reply has the levels of
-		// slots 0 to 5 (404 not this player's or another kind)
+		// the mercenary's skills (its MercSkill slots 1-6, which the game reads as 0-5, up to level
+		// 10); the reply has the levels of slots 0 to 5 (404 not this player's or another kind)
 		[Command(750)]
 		static JsonObject SkillUp(Request req)
 		{
@@ -242,7 +242,7 @@ namespace GameServer
 
 			List<int> slots = new List<int>();
 			foreach (Dictionary<string, string> row in TableRows.Get(req.Server, "MercSkill").Rows) {
-				int slot = TableRows.Int(row, "slot_no");
+				int slot = TableRows.Int(row, "slot_no") - 1;
 				if (TableRows.Int(row, "mer_no") == mer.MercenaryInfoNo && TableRows.Int(row, "skill_no") != 0 && slot >= 0 && slot < 6)
 					slots.Add(slot);
 			}

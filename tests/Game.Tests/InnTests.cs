@@ -467,16 +467,15 @@ namespace Game.Tests
 			Assert.Equal(stuff.Select(m => m.MercenaryNo), Nos(Sent(750).Single(), "stuff_mercenary_no"));
 			Assert.Equal(new[] { slime.MercenaryNo, player.Mercenaries[1].MercenaryNo }, player.Mercenaries.Select(m => m.MercenaryNo));
 			MercenaryInfo mer = inn.currentSlot.mer;
-			Assert.Equal(2, mer.GetSkillLevel(1));
-			Assert.Equal(2, mer.GetSkillLevel(2));
+			// Its two skills (table slots 1 and 2) rose, one by each stuff mercenary.
+			Assert.Equal(new[] { 2, 2, 1 }, new[] { 0, 1, 2 }.Select(mer.GetSkillLevel));
 			PopupMerSkillUpResult result = skillUp.popupResult;
 			Assert.True(result.gameObject.activeSelf);
-			Assert.True(result.Skills[1].shine.activeSelf);
-			Assert.False(result.Skills[0].shine.activeSelf);
+			Assert.True(result.Skills[0].shine.activeSelf && result.Skills[1].shine.activeSelf);
 			Engine.RunSeconds(3f);
 			Tap(result, "OnDone");
 			Assert.False(result.gameObject.activeSelf);
-			Assert.Equal("LV2", skillUp.Skills[1].lvLabel.text);
+			Assert.Equal(new[] { "LV2", "LV2" }, new[] { skillUp.Skills[0].lvLabel.text, skillUp.Skills[1].lvLabel.text });
 
 			Tap(skillUp, "Exit");
 			Assert.Equal(new[] { "スライム", "アイアンゴーレム" }, inn._slots.Select(s => s.txtName.text));
