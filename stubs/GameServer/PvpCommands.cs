@@ -55,7 +55,7 @@ namespace GameServer
 			int myRank = 0;
 			for (int i = 0; i < users.Count; i++) {
 				if (users[i] == u) myRank = i + 1;
-				list.Add(RankRow(users[i], i + 1));
+				list.Add(RankRow(req.State, users[i], i + 1));
 			}
 			return Server.Ok(new JsonObject { ["myRank"] = myRank, ["list"] = list });
 		}
@@ -84,7 +84,7 @@ namespace GameServer
 			int myRank = 0;
 			for (int i = 0; i < users.Count; i++) {
 				if (users[i] == u) myRank = i + 1;
-				list.Add(RankRow(users[i], i + 1));
+				list.Add(RankRow(req.State, users[i], i + 1));
 			}
 			return Server.Ok(new JsonObject { ["myRank"] = myRank, ["myBp"] = u.Bp, ["myGroup"] = u.ClsGroup, ["list"] = list });
 		}
@@ -185,12 +185,14 @@ namespace GameServer
 			if (r == null) return Server.Reply(402);
 			List<User> users = RaidRanked(req.State, r);
 			JsonArray list = new JsonArray();
-			for (int i = 0; i < users.Count; i++)
+			for (int i = 0; i < users.Count; i++) {
+				Hero h = users[i].SelectedHero();
 				list.Add(new JsonObject {
 					["rank"] = i + 1, ["user_no"] = users[i].UserNo, ["total_damage"] = r.Player(users[i]).Damage,
-					["total_rate"] = RaidRate(r, users[i]), ["nick"] = users[i].Nick, ["lv"] = 1,
-					["hero_info_no"] = users[i].Heroes.Count > 0 ? users[i].Heroes[0].HeroInfoNo : 0, ["mercenary_info_no"] = 0,
+					["total_rate"] = RaidRate(r, users[i]), ["nick"] = users[i].Nick, ["lv"] = h != null ? h.Level : 1,
+					["hero_info_no"] = h != null ? h.HeroInfoNo : 0, ["mercenary_info_no"] = ChosenMercenaryInfoNo(users[i]),
 				});
+			}
 			return Server.Ok(new JsonObject { ["myRank"] = users.IndexOf(u) + 1, ["myRank_rate"] = RaidRate(r, u), ["list"] = list });
 		}
 
@@ -223,14 +225,23 @@ namespace GameServer
 			return users;
 		}
 
-		static JsonObject RankRow(User o, int rank)
+		static JsonObject RankRow(State s, User o, int rank)
 		{
+			Hero h = o.SelectedHero();
+			Guild g = s.GetGuild(o.GuildNo);
 			return new JsonObject {
 				["rank"] = rank, ["user_no"] = o.UserNo,
-				["hero_info_no"] = o.Heroes.Count > 0 ? o.Heroes[0].HeroInfoNo : 0,
-				["mercenary_info_no"] = 0,
-				["nick"] = o.Nick, ["bp"] = o.Bp, ["guild_no"] = 0, ["guild_name"] = "",
+				["hero_info_no"] = h != null ? h.HeroInfoNo : 0,
+				["mercenary_info_no"] = ChosenMercenaryInfoNo(o),
+				["nick"] = o.Nick, ["bp"] = o.Bp, ["guild_no"] = g != null ? g.GuildNo : 0, ["guild_name"] = g != null ? g.Name : "",
 			};
+		}
+
+		// The mercenary_info_no of the mercenary o has chosen (0 = none).
+		static int ChosenMercenaryInfoNo(User o)
+		{
+			Mercenary m = o.GetMercenary(o.SelectedMercenaryNo);
+			return m != null ? m.MercenaryInfoNo : 0;
 		}
 	}
 }

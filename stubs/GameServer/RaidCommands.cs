@@ -19,7 +19,7 @@ namespace GameServer
 			if (u == null) return Server.Reply(700);
 			Raid r = s.RaidOf(req.Cmd);
 			if (r == null) return Server.Reply(402);
-			if (r.Status != 1 || s.Now >= r.EndDt || r.BossHp <= 0) return Server.Reply(406);
+			if (r.Status(s.Now) != 1) return Server.Reply(406);
 			if (!r.Players.ContainsKey(u.UserNo)) {
 				if (r.UserCnt >= r.UserLimit) return Server.Reply(407);
 				r.Players[u.UserNo] = new RaidPlayer();

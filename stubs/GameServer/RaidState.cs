@@ -22,8 +22,7 @@ namespace GameServer
 	{
 		/// <summary>
 		/// The raid of the settings of prefix ("raid_", "challenge_"): boss_info_no (none: no raid),
-		/// boss_lv, boss_hp, need_ap, map_name, and start and end in seconds from now; playing (1)
-		/// when it starts now or before, else getting ready (0).
+		/// boss_lv, boss_hp, need_ap, map_name, and start and end in seconds from now.
 		/// </summary>
 		public static T Open<T>(Dictionary<string, string> settings, string prefix, int now) where T : Raid, new()
 		{
@@ -36,7 +35,6 @@ namespace GameServer
 			if (settings.TryGetValue(prefix + "map_name", out v)) r.MapName = v;
 			r.StartDt = now + (settings.TryGetValue(prefix + "start", out v) ? int.Parse(v) : 0);
 			r.EndDt = now + (settings.TryGetValue(prefix + "end", out v) ? int.Parse(v) : 86400);
-			r.Status = r.StartDt <= now ? 1 : 0;
 			return r;
 		}
 	}
@@ -58,9 +56,9 @@ namespace GameServer
 		/// <summary>One per day of the challenge: 0 none, 1 won, 2 lost.</summary>
 		public readonly List<int> ClearDay = new List<int>();
 
-		public override JsonObject ToJson()
+		public override JsonObject ToJson(int now)
 		{
-			JsonObject o = base.ToJson();
+			JsonObject o = base.ToJson(now);
 			JsonArray days = new JsonArray();
 			foreach (int d in ClearDay) days.Add(d);
 			o["progress"] = Progress;

@@ -112,7 +112,7 @@ namespace GameServer
 			Raid r = req.State.RaidOf(req.Cmd);
 			if (req.SessionUser() == null) return Server.Reply(700);
 			if (r == null) return Server.Reply(402);
-			return Server.Ok(r.ToJson());
+			return Server.Ok(r.ToJson(req.State.Now));
 		}
 
 		static int ApPrice(State s)

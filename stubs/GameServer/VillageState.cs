@@ -89,8 +89,6 @@ namespace GameServer
 		public int UserCnt;
 		public int UserLimit = 100;
 		public int BattleCnt;
-		/// <summary>-1 or 2 open without countdown, 0 getting ready, 1 playing.</summary>
-		public int Status = 1;
 		public int NeedAp = 5;
 		public readonly List<string> VictoryRewards = new List<string>();
 		public readonly List<string> DefeatRewards = new List<string>();
@@ -106,7 +104,13 @@ namespace GameServer
 			return Players.TryGetValue(u.UserNo, out p) ? p : new RaidPlayer();
 		}
 
-		public virtual JsonObject ToJson()
+		/// <summary>At now: 0 getting ready (before its start), 1 playing, -1 ended (its end has passed or its boss has fallen).</summary>
+		public int Status(int now)
+		{
+			return now >= EndDt || BossHp <= 0 ? -1 : now < StartDt ? 0 : 1;
+		}
+
+		public virtual JsonObject ToJson(int now)
 		{
 			JsonArray victory = new JsonArray();
 			foreach (string r in VictoryRewards) victory.Add(r);
@@ -125,7 +129,7 @@ namespace GameServer
 				["user_cnt"] = UserCnt,
 				["user_limit"] = UserLimit,
 				["battle_cnt"] = BattleCnt,
-				["status"] = Status,
+				["status"] = Status(now),
 				["need_ap"] = NeedAp,
 				["victory_ranking_reward"] = victory,
 				["defeat_ranking_reward"] = defeat,

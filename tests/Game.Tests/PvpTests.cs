@@ -72,6 +72,8 @@ namespace Game.Tests
 			player.Bp = 1500;
 			GameServer.User rival = server.State.AddPlayer("rival-mid", "Rival", 1001);
 			rival.Bp = 3000;
+			server.State.AddGuild(rival, "Lions");
+			rival.SelectedMercenaryNo = (int)server.State.AddMercenary(rival, 411301, 1).MercenaryNo;
 			player.ClsHistory.Add(new GameServer.ClsFight { UserNo = rival.UserNo, Nick = "Rival", Type = 1, Date = server.State.Now - 5400 });
 
 			Colosseum cls = OpenColosseum(village);
@@ -87,7 +89,10 @@ namespace Game.Tests
 			Assert.True(cls.imgRank.gameObject.activeSelf);
 			Assert.Equal("rank_mark_02", cls.imgRank.spriteName);
 			Assert.Equal(new[] { "rank0001", "rank0002" }, cls.rankGrid.transform.Cast<Transform>().Select(t => t.name).OrderBy(n => n).ToArray());
-			Assert.Equal("Rival", cls.rankGrid.transform.Cast<Transform>().First(t => t.name == "rank0001").GetComponent<BELLETO.ClsRankSlot>().nick.text);
+			// The rival's row: its guild and the mercenary it has chosen.
+			BELLETO.ClsRankSlot first = cls.rankGrid.transform.Cast<Transform>().First(t => t.name == "rank0001").GetComponent<BELLETO.ClsRankSlot>();
+			Assert.Equal("Rival\n[5E3326](Lions)", first.nick.text);
+			Assert.Contains(first.faces, f => f.gameObject.activeSelf && f.spriteName == "mer_411301");
 			// One fight and three empty slots.
 			Transform[] hist = cls.historyGid.transform.Cast<Transform>().ToArray();
 			Assert.Equal(4, hist.Length);
@@ -129,10 +134,11 @@ namespace Game.Tests
 		public void BossRaidOpensWithInfoMyHistoryAndRanking()
 		{
 			Villiage village = EnterVillage();
-			server.State.Raid = new GameServer.Raid { Status = 1, StartDt = server.State.Now - 600, EndDt = server.State.Now + 3000, BossHp = 400000, BossMaxHp = 500000, UserCnt = 2 };
+			server.State.Raid = new GameServer.Raid { StartDt = server.State.Now - 600, EndDt = server.State.Now + 3000, BossHp = 400000, BossMaxHp = 500000, UserCnt = 2 };
 			server.State.Raid.VictoryRewards.Add("Top 10: 100 star");
 			server.State.Raid.Players[player.UserNo] = new GameServer.RaidPlayer { BattleCnt = 2, Damage = 25000 };
 			GameServer.User rival = server.State.AddPlayer("rival-mid", "Rival", 1001);
+			rival.Heroes[0].Level = 12;
 			server.State.Raid.Players[rival.UserNo] = new GameServer.RaidPlayer { Damage = 75000 };
 
 			village.SendMessage("GoToBossRaid");
@@ -156,7 +162,11 @@ namespace Game.Tests
 			Assert.Empty(Engine.Exceptions);
 			Transform[] rows = raid.popupRanking.grid.transform.Cast<Transform>().OrderBy(t => t.name).ToArray();
 			Assert.Equal(new[] { "rank00001", "rank00002" }, rows.Select(t => t.name).ToArray());
-			Assert.Equal("Rival", rows[0].GetComponent<QUANEREL.BossRaidRankSlot>().nick.text);
+			QUANEREL.BossRaidRankSlot top = rows[0].GetComponent<QUANEREL.BossRaidRankSlot>();
+			Assert.Equal("Rival", top.nick.text);
+			// Its hero's level, 012.
+			Assert.Equal("global_info_type_2", top.nosLv[2].spriteName);
+			Assert.Equal("global_info_type_1", top.nosLv[1].spriteName);
 			Assert.Equal("(5%)", raid.popupRanking.myRank.damagerPer.text);
 		}
 
@@ -205,6 +215,13 @@ namespace Game.Tests
 			Assert.Equal(1, BossRaid.raidInfo.myRank);
 			Object.FindObjectOfType<BossRaidResult>().SendMessage("GoBossRaid", (GameObject)null);
 			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "bossRaid", 600));
+			// The raid has ended with its boss fallen: the victory mark, and no more start.
+			Assert.True(Engine.RunUntil(() => server.Requests.Count(r => r.Cmd == 30010 && r.Reply != null) == 2, 600));
+			Engine.RunSeconds(1f);
+			BossRaid raid = Object.FindObjectOfType<BossRaid>();
+			Assert.Equal(BossRaid.STATUS_END, BossRaid.raidInfo.status);
+			Assert.True(raid.goMarkWin.activeSelf);
+			Assert.Equal("boss_btn_ready_dis", raid.btnStartImg.spriteName);
 		}
 
 		/// <summary>

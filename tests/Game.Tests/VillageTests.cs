@@ -111,7 +111,7 @@ namespace Game.Tests
 			Assert.False(raid.goPlaying.activeSelf);
 			Assert.False(raid.goReady.activeSelf);
 
-			server.State.Raid = new GameServer.Raid { Status = 1, EndDt = server.State.Now + 600 };
+			server.State.Raid = new GameServer.Raid { EndDt = server.State.Now + 600 };
 			village = ReturnToVillage();
 			raid = village.btnBossRaid;
 			Assert.Equal(1, BossRaid.raidInfo.status);
