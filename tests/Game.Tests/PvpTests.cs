@@ -243,7 +243,9 @@ namespace Game.Tests
 			Assert.Equal(0, server.State.Challenge.BossHp);
 			Assert.Equal(3000, server.State.Challenge.Players[player.UserNo].Damage);
 			Assert.Contains(server.Requests, r => r.Cmd == 40070 && r.Reply != null && r.Int("type") == 1);
-			Object.FindObjectOfType<BossRaidResult>().SendMessage("GoBossRaid", (GameObject)null);
+			BossRaidResult result = Object.FindObjectOfType<BossRaidResult>();
+			Assert.Equal("1位　合計ダメージ 3000", result.txtMyInfo.text);
+			result.SendMessage("GoBossRaid", (GameObject)null);
 			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "bossRaid_challenge", 600));
 			Engine.RunSeconds(1f);
 			BossRaidChallenge challenge = Object.FindObjectOfType<BossRaidChallenge>();
