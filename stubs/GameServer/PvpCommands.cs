@@ -162,10 +162,10 @@ namespace GameServer
 		[Command(40040, Channel = Server.RAID)]
 		static JsonObject RaidMyHistory(Request req)
 		{
-			User u = req.SessionUser();
-			if (u == null) return Server.Reply(700);
-			Raid r = req.State.RaidOf(req.Cmd);
-			if (r == null) return Server.Reply(402);
+			User u;
+			Raid r;
+			JsonObject refused = RaidCommands.NoRaid(req, out u, out r);
+			if (refused != null) return refused;
 			List<User> users = RaidRanked(req.State, r);
 			return Server.Ok(new JsonObject {
 				["myRank"] = users.IndexOf(u) + 1, ["battle_cnt"] = r.Player(u).BattleCnt, ["total_damage"] = r.Player(u).Damage,
@@ -179,10 +179,10 @@ namespace GameServer
 		[Command(40030, Channel = Server.RAID)]
 		static JsonObject RaidRanking(Request req)
 		{
-			User u = req.SessionUser();
-			if (u == null) return Server.Reply(700);
-			Raid r = req.State.RaidOf(req.Cmd);
-			if (r == null) return Server.Reply(402);
+			User u;
+			Raid r;
+			JsonObject refused = RaidCommands.NoRaid(req, out u, out r);
+			if (refused != null) return refused;
 			List<User> users = RaidRanked(req.State, r);
 			JsonArray list = new JsonArray();
 			for (int i = 0; i < users.Count; i++) {

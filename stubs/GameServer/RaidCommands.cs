@@ -15,10 +15,10 @@ namespace GameServer
 		static JsonObject Join(Request req)
 		{
 			State s = req.State;
-			User u = req.SessionUser();
-			if (u == null) return Server.Reply(700);
-			Raid r = s.RaidOf(req.Cmd);
-			if (r == null) return Server.Reply(402);
+			User u;
+			Raid r;
+			JsonObject refused = NoRaid(req, out u, out r);
+			if (refused != null) return refused;
 			if (r.Status(s.Now) != 1) return Server.Reply(406);
 			if (!r.Players.ContainsKey(u.UserNo)) {
 				if (r.UserCnt >= r.UserLimit) return Server.Reply(407);
@@ -79,15 +79,23 @@ namespace GameServer
 			});
 		}
 
-		// The reply that refuses a request about a fight: 700 the session is closed, 402 no raid,
-		// 404 the request's log_no is no fight of the player; null with the player and the raid.
-		static JsonObject Refused(Request req, out User u, out Raid r)
+		// The reply that refuses a raid-server request: 700 the session is closed, 402 no raid; null
+		// with the player and the raid of the request.
+		internal static JsonObject NoRaid(Request req, out User u, out Raid r)
 		{
 			u = req.SessionUser();
 			r = req.State.RaidOf(req.Cmd);
-			long userNo;
 			if (u == null) return Server.Reply(700);
-			if (r == null) return Server.Reply(402);
+			return r == null ? Server.Reply(402) : null;
+		}
+
+		// The reply that refuses a request about a fight: NoRaid's, or 404 the request's log_no is
+		// no fight of the player; null with the player and the raid.
+		static JsonObject Refused(Request req, out User u, out Raid r)
+		{
+			JsonObject refused = NoRaid(req, out u, out r);
+			long userNo;
+			if (refused != null) return refused;
 			if (!r.Logs.TryGetValue(req.Str("log_no", ""), out userNo) || userNo != u.UserNo) return Server.Reply(404);
 			return null;
 		}

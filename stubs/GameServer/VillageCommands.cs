@@ -109,10 +109,9 @@ namespace GameServer
 		[Command(40010, Channel = Server.RAID)]
 		static JsonObject RaidInfo(Request req)
 		{
-			Raid r = req.State.RaidOf(req.Cmd);
-			if (req.SessionUser() == null) return Server.Reply(700);
-			if (r == null) return Server.Reply(402);
-			return Server.Ok(r.ToJson(req.State.Now));
+			User u;
+			Raid r;
+			return RaidCommands.NoRaid(req, out u, out r) ?? Server.Ok(r.ToJson(req.State.Now));
 		}
 
 		static int ApPrice(State s)
