@@ -61,6 +61,7 @@ public class ABManager : MonoBehaviour {
 		
 		public IEnumerator LoadAsset(string assetName) {
 			isDone = false;
+			error = null;
 			// Releases any previously loaded bundle first, so one loader holds at most one bundle.
 			Unload();
 
@@ -88,6 +89,7 @@ public class ABManager : MonoBehaviour {
 
 		public IEnumerator LoadAsset(string assetName, string type) {
 			isDone = false;
+			error = null;
 			Unload();
 			
 			string prefix = "file://";
