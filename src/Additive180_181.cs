@@ -49,14 +49,16 @@ public class Additive181:Additive
     //削除
     public override void Remove()
     {
-        // TP_SPEED is not restored here, so _value4 stays applied after removal.
+        // TP_SPEED is restored here along with the other stats.
         targetActor.additive.PHYSICS_ATTACK -= _value1;
         targetActor.additive.SKILL_ATTACK -= _value2;
         targetActor.additive.PHYSICS_DEF -= _value3;
+        targetActor.additive.TP_SPEED += _value4;
 
         _value1 = 0;
         _value2 = 0;
         _value3 = 0;
+        _value4 = 0;
 
         // Scale is undone by 1.5 while Add grew it by 1.25, so repeated cycles shrink the model.
         TweenScale.Begin(targetActor.gameObject, 1, targetActor.transform.localScale / 1.5f);
