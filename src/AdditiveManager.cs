@@ -185,6 +185,8 @@ public class AdditiveManager
 
 		{
 
+			if( _list[i].isRemove ) continue;
+
 			actors = _list[i].GetTarget();
 
 
@@ -219,6 +221,8 @@ public class AdditiveManager
 
 		{
 
+			if( _list[i].isRemove ) continue;
+
 			if( _list[i].AttackBefore(action) )
 
 			{
@@ -248,6 +252,8 @@ public class AdditiveManager
 		for( ; i<cnt; ++i )
 
 		{
+
+			if( _list[i].isRemove ) continue;
 
 			if( _list[i].GetDamage(target, ref dmg) )
 
@@ -313,6 +319,8 @@ public class AdditiveManager
 		for( ; i<cnt; ++i )
 
 		{
+
+			if( _list[i].isRemove ) continue;
 
 			if( _list[i].ModifyCri(target, cri) )
 
