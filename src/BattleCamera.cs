@@ -81,6 +81,7 @@ public class BattleCamera : MonoBehaviour
 		// kept so the camera depth does not change.
 		Vector3 diff = targetPos - base.transform.position;
 		diff *= .4f;
+		diff += base.transform.position;
 		diff.z = base.transform.position.z;
 		TweenPosition t = TweenPosition.Begin(this.gameObject, 0.3f, diff);
 		t.method = UITweener.Method.EaseOut;
@@ -92,9 +93,8 @@ public class BattleCamera : MonoBehaviour
 		this.curState = BattleCamera.STATE.ZoomIn;
 		this.stateTimer = 0f;
 		this.curZoomEffParam.srcFOV = this.camera.orthographicSize;
-		this.curZoomEffParam.destFOV = option.destFOV;
-		// option.destFOV is read before this check, so a null option fails earlier and this branch
-		// is never reached.
+		if (option != null) this.curZoomEffParam.destFOV = option.destFOV;
+		// A null option keeps the previous destFOV and uses the default timing below.
 		if (option == null) {
 			this.nextState = BattleCamera.STATE.ZoomHold;
 			this.curZoomEffParam.times[0] = .1f;
@@ -117,7 +117,7 @@ public class BattleCamera : MonoBehaviour
 		this.curState = BattleCamera.STATE.ZoomOut;
 		this.stateTimer = 0f;
 		this.curZoomEffParam.srcFOV = this.camera.orthographicSize;
-		this.curZoomEffParam.destFOV = option.destFOV;
+		if (option != null) this.curZoomEffParam.destFOV = option.destFOV;
 		if (option == null) {
 			this.nextState = BattleCamera.STATE.ZoomHold;
 			this.curZoomEffParam.times[0] = .1f;
