@@ -336,8 +336,8 @@ public class BattleMain : SceneManager, IBattleMain
 						enemyGuildBuff.SetActive(false);
 						return;						
 					}
-					// Unlike our side, the enemy container itself is never switched back on here.
-					// Only its slots are.
+					// As on our side, the enemy container is switched back on below only when at
+					// least one of its slots is shown.
 					enemyGuildBuff.SetActive(false);
 					enemyBuffType1.gameObject.SetActive(false);
 					enemyBuffType2.gameObject.SetActive(false);
@@ -370,6 +370,7 @@ public class BattleMain : SceneManager, IBattleMain
 						enemyBuffType5.gameObject.SetActive(true);
 						enemyBuffType5.txt.text = string.Format("{0}{1}",DataString.Get("GUILD_SLOT_LEVEL"),_core.clsEnmeyGuildBuff.bufLevel[4].ToString());
 					}						
+					enemyGuildBuff.SetActive(enemyBuffType1.gameObject.activeSelf || enemyBuffType2.gameObject.activeSelf || enemyBuffType3.gameObject.activeSelf || enemyBuffType4.gameObject.activeSelf || enemyBuffType5.gameObject.activeSelf);
 					enemyGuildBuff.GetComponent<UIGrid>().repositionNow = true;
 				}else{
 						enemyGuildBuff.SetActive(false);
