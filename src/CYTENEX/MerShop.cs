@@ -122,6 +122,13 @@ namespace CYTENEX
             int status = (int)res.output["status"];
             if (status != 200)
             {
+                if (isFirst)
+                {
+                    FadeIn();
+                    openMotion1.enabled = true;
+                    openMotion2.enabled = true;
+                    isFirst = false;
+                }
                 return;
             }
             JsonData banners = res.output["data"]["list"];
@@ -162,8 +169,8 @@ namespace CYTENEX
                     Popup.Show(DataString.Get("NO_BANNER"));
                 }
             }
-            // Cleared after every successful response, so only the first successful banner load
-            // does the opening fade.
+            // Cleared after every response handled here, so only the first banner load does the
+            // opening fade.
             isFirst = false;
 
         }
