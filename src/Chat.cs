@@ -455,7 +455,7 @@ public class Chat : MonoBehaviour
 		}
 		yield return new WaitForSeconds(5f);
 		
-		OnConnect(null);
+		OnConnect(retryChannelNo);
 	}
 	
 	void OnClose()
@@ -581,6 +581,7 @@ public class Chat : MonoBehaviour
 		}
 		
 		Debug.Log("OnConnect Send Query !! channelNo:" + channelNo);
+		retryChannelNo = channelNo;
 		
 		sendBtn.isEnabled = false;
 		channelBtn.isEnabled = false;
@@ -743,6 +744,7 @@ public class Chat : MonoBehaviour
 	public UIImageButton channelBtn;
 
 	int retryConnectCnt = 0;
+	int retryChannelNo = 0;
     int lastSendDT = 0;
 	void ResultConnect(Result res)
 	{
