@@ -40,20 +40,20 @@ public class DataString{
     public static string GetServerMsg(string s)
     {
         string[] ss = s.Split(new char[] { ',' });
-        string r = Get(s);
+        string r = Get(ss[0]);
         switch (ss.Length)
         {
             case 2:
-                r = string.Format(Get(s), ss[1]);
+                r = string.Format(Get(ss[0]), ss[1]);
                 break;
             case 3:
-                r = string.Format(Get(s), ss[1], ss[2]);
+                r = string.Format(Get(ss[0]), ss[1], ss[2]);
                 break;
             case 4:
-                r = string.Format(Get(s), ss[1], ss[2], ss[3]);
+                r = string.Format(Get(ss[0]), ss[1], ss[2], ss[3]);
                 break;
             case 5:
-                r = string.Format(Get(s), ss[1], ss[2], ss[3], ss[4]);
+                r = string.Format(Get(ss[0]), ss[1], ss[2], ss[3], ss[4]);
                 break;
             default:
                 break;
@@ -543,7 +543,7 @@ public class GameData : MonoBehaviour
             return 0.0f;
         }
         
-        return float.Parse(v);
+        return float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
     }
 
 

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -200,6 +201,24 @@ namespace Game.Tests
 
 			Assert.Empty(Engine.Exceptions);
 			Assert.Equal(0, Engine.ErrorCount);
+		}
+
+		[Fact]
+		public void LoadReadsTheTablesDecimalsOnADeviceThatWritesThemWithAComma()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+			try
+			{
+				BootWithCdn();
+				PatchToCache();
+				LoadData();
+				Assert.Equal(1.5f, GameData.Instance.mCutscene.Get(10103).invalue);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
