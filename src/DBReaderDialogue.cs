@@ -50,12 +50,12 @@ public class DBReaderDialogue : DBReader<DataDialogue>
 
             if (!textIDMapping.ContainsKey(form.id))
             {
-                // This only logs. The indexer below then throws KeyNotFoundException for the same
-                // id.
+                // This only logs; the row is kept with an empty textID, as in
+                // DBReaderStageDialogueData.
                 Debug.LogWarning("DBReaderDialogue is not exist form.id : " + form.id);
             }
 
-            form.textID = textIDMapping[form.id];
+            form.textID = textIDMapping.ContainsKey(form.id) ? textIDMapping[form.id] : string.Empty;
             form.entryType = GameData.GetInt(item, "entryType");
             form.emoticonName = GameData.GetValue(item, "emoticonName");
             // The integer column is cast directly to the enum, so its values must match Command's
