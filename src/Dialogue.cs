@@ -564,6 +564,7 @@ public class Dialogue : MonoBehaviour {
 	#region 출력방식 다른 패널에 카피해서 쓰는 방식
 	public void SetText(string text) {
 		curPage = 1;
+		mOffset = 0;
 		m_DivText = new List<string>();
 		UILabel pLable = targetDataContainer.LabelMent;
 
