@@ -88,7 +88,10 @@ public class DialogueCommander : MonoBehaviour {
 		GameObject shakeParent = GameObject.Find("shakeParent");
 
 		if (shakeParent != null) {
-			DestroyObject(shakeParent);
+			ShakeAnchor oldAnchor = shakeParent.GetComponent<ShakeAnchor>();
+			if (oldAnchor != null) {
+				DestroyImmediate(oldAnchor);
+			}
 		}
 		shakeParent = target_portraitGo;
 		shakeParent.name = "shakeParent";
