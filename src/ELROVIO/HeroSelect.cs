@@ -291,6 +291,7 @@ namespace ELROVIO {
 					skillIcons[count++].SetData(skill);
 				}
 			}
+			for (int i = count; i < skillIcons.Length; i++) skillIcons[i].SetData(null);
 		}
 		public void SetSpecialSkill()
 		{
@@ -305,6 +306,7 @@ namespace ELROVIO {
 					count++;
 				}
 			}
+			for (int i = count; i < specialSkillIcon.Length; i++) specialSkillIcon[i].SetData(null);
 			
 		}
         void RefreshByLimitBreak()
@@ -547,8 +549,8 @@ namespace ELROVIO {
 					child.GetComponent<UISprite>().atlas = mark_atlas;
 					child.GetComponent<UISprite>().spriteName = "common_page_mark_off";//off
 					// Page marks are placed 30 apart.
-					child.transform.localPosition = new Vector3(count * 30f, 0f, 0f);
 					child.transform.parent = page_mark_Grid.transform;
+					child.transform.localPosition = new Vector3(count * 30f, 0f, 0f);
 					child.transform.localScale = new Vector3(15f, 15f, 1f);
 					points[count] = child.GetComponent<UISprite>();
 				}
