@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using NGUI4ECOL;
 
@@ -27,20 +28,21 @@ public class EffectTool : MonoBehaviour {
 		setMap = false;
 		setActor = false;
 
-		SetMap ();
+		StartCoroutine(SetMap ());
 		SetActor ();
 		if (currentEffect != null) {
 			input.text = currentEffect.name;
 		}
 	}
-	private void SetMap() {
+	private IEnumerator SetMap() {
 		string path = Application.dataPath;
 		path += "/ToolResources/";
 		Debug.Log (path);		
 		if (mapName.Length == 0) {
-			return;
+			yield break;
 		}
 		WWW www = new WWW ("file://"+path+mapName);
+		yield return www;
 		map.mainTexture = www.texture;
 		// Places the map's top-left corner at (-400, 225) with an 800x450 scale, so the map spans
 		// a box centred on the panel origin.
@@ -93,7 +95,6 @@ public class EffectTool : MonoBehaviour {
 		avatar.mSpr = spr;
 		avatar.onTouchEvent = new avatarTouchEvent(onTouch);
 		StartCoroutine(avatar.makeAvatar(name));
-		DestroyImmediate (avatar.gameObject);
 		return go;
 		
 		
@@ -124,7 +125,7 @@ public class EffectTool : MonoBehaviour {
 	void Update() {
 		if (setMap) {
 			setMap = false;
-			SetMap();
+			StartCoroutine(SetMap());
 		}
 		if (setActor) {
 			setActor = false;
