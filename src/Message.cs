@@ -14,8 +14,8 @@ public class Message : SceneManager
     /// </summary>
     public static MessageForm[] msgList = null;
     /// <summary>
-    /// Parallel to msgList: slots[i] renders msgList[i]. Null until the list reply arrives, so
-    /// isHaveItem and the claim-all reply depend on it being filled first.
+    /// Parallel to msgList: slots[i] renders msgList[i]. Null until the list reply arrives;
+    /// isHaveItem then finds no item, so the claim-all reply is reached only once it is filled.
     /// </summary>
     private IXDARO.MessageSlot[] slots;
 
@@ -206,6 +206,8 @@ public class Message : SceneManager
     /// </summary>
     private bool isHaveItem()
     {
+        if (slots == null)
+            return false;
         foreach (IXDARO.MessageSlot slot in slots)
         {
             if (slot.data.itemInfoNo > 0)
