@@ -396,7 +396,7 @@ namespace NORVEMEX
 		
 		/// <summary>
 		/// A 404 means no player has that nickname: the result area is cleared and a popup names
-		/// the nickname. Other errors only clear the hero result.
+		/// the nickname. Other errors only clear the stored search results.
 		/// </summary>
 		void ResultFindFriend( Result res )
     	{
@@ -408,6 +408,7 @@ namespace NORVEMEX
 			{
 				Debug.LogError ("ResultFindFriend error : 404");
 				serchedFriend = null;
+				serchedMerFriend = null;
 				MakeDefaultFindFriend(false);
 				Popup.Show(DataString.Get("FRIEND_CANT_SERCH", "<>NICK<>", txtInput.text));
 				return;
@@ -416,6 +417,7 @@ namespace NORVEMEX
 			{
 				Debug.LogError ("ResultFindFriend error : " + status);
 				serchedFriend = null;
+				serchedMerFriend = null;
 				if(NetErrorManager.CheckCommonError(status)) return;
 			    Popup.Show(DataString.Get("NET_ERROR") + " ResultFindFriend  " + status.ToString() );
 			    return;
@@ -448,6 +450,7 @@ namespace NORVEMEX
 			// mercenary with mercenary_level.
 			if(mercenaryno == 0)
     		{
+				serchedMerFriend = null;
 				serchedFriend = new HeroInfo((SecInt)heroNo, GameData.Instance.mHeros.GetHero(heroInfoNo));
 				// The property sets the field just above, so this return only happens if the
 				// constructor result is null.
@@ -491,6 +494,7 @@ namespace NORVEMEX
 			}
 			else
 			{
+				serchedFriend = null;
 				serchedMerFriend = new MercenaryInfo( (SecInt)mercenaryno, GameData.Instance.mMercenaries.GetMercenary(mercinfono));
 				if(_serchedMerFriend == null) return;
 			

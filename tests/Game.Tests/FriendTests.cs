@@ -428,6 +428,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnInviteGoesToTheLastFoundPlayerThoughAnEarlierOneShowedAMercenary()
+		{
+			SeedPlayer();
+			GameServer.User shownByMercenary = server.State.AddPlayer("kakao-merc", "Tamer", 1002);
+			shownByMercenary.SelectedMercenaryNo = (int)server.State.AddMercenary(shownByMercenary, 411301, 3).MercenaryNo;
+			GameServer.User other = server.State.AddPlayer("kakao-other", "Stranger", 1002);
+			Friend friend = OpenFriend();
+			Tap(friend, "OnFriendRegist");
+			FriendRegist regist = friend.sceneRegist;
+
+			regist.txtInput.text = "Tamer";
+			Tap(regist, "FindFriend");
+			regist.txtInput.text = "Stranger";
+			Tap(regist, "FindFriend");
+			Tap(regist, "InviteFriend");
+			Assert.Equal("Strangerさんに友達申請を送りました。", TakePopup());
+			Assert.Null(OpenPopup());
+			Assert.Single(other.InviterNos);
+			Assert.Empty(shownByMercenary.InviterNos);
+			AssertNoExceptions();
+		}
+
+		[Fact]
 		public void RejectingAnInvitationAsksFirstAndAddsNoFriend()
 		{
 			SeedPlayer();
