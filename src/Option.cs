@@ -344,6 +344,7 @@ public class Option : MonoBehaviour {
 				btnLinePush.spriteName = "ui_lskill_btn_seton";
 			else
 				btnLinePush.spriteName = "ui_lskill_btn_setoff";
+			btnGCM.spriteName = btnLinePush.spriteName;
 		}
 	}
 
