@@ -172,6 +172,10 @@ public abstract class PlacementSlot : MonoBehaviour, ISelectable {
             _ismounted = false;
 
             GameInfo.Instance.mUserInfo.isdrag = false;
+            if (locationFormObj != null) {
+                SetLocActiveAvatar(locationFormObj, true);
+            }
+            locationFormObj = null;
             Ray ray = _main._myCamera.ScreenPointToRay(Input.mousePosition);
             if (Physics.Raycast(ray, out hit)) {
                 // Dropping back onto the slot itself cancels without placing.
