@@ -46,8 +46,8 @@ public class PopupItemUsed : PopupBase
 		if(item.mForm.dex != 0)      ment += "\n" + DataString.Get("DEX_UP_MENT",  "<>VALUE<>", item.mForm.dex);
 		
 		// Each line starts with "\n" and Substring(1) drops the first. An item with all stats zero
-		// leaves the string empty, and Substring(1) then throws.
-		return ment.Substring(1);
+		// leaves the string empty, which is returned as is.
+		return ment.Length > 0 ? ment.Substring(1) : ment;
 	}
 	
 	void Exit()
