@@ -81,6 +81,7 @@ public class PopupUpgradeGuildBuff : PopupBase
 		
 		_guild = guild;
 		_battleType = battleType;
+		orgGold = GameInfo.Instance.mUserInfo.mGold;
 		GetBuffGoldInfo();
 	}
 	
