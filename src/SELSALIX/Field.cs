@@ -844,6 +844,8 @@ namespace SELSALIX
 					{
 						if (f.fieldInfoNo == field.fieldInfoNo)
 						{
+							if (count + 1 >= fields.Count)
+								return false;
 							// Takes the field right after the current one in GetFields order; the
 							// world number comes from that same entry.
 							FieldData.lastFieldNo = fields[count + 1].fieldInfoNo;
