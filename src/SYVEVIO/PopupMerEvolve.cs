@@ -186,8 +186,8 @@ namespace SYVEVIO
                     }
                 }
                 Debug.Log( pair.Value.mForm.name + ": "+pair.Value.mMerNo);
-                // Only heroes of the same grade, other than the one being evolved, are offered as
-                // material.
+                // Heroes of the same grade, or tribe-96 heroes of any grade, other than the one
+                // being evolved, are offered as material.
                 if (pair.Value.mForm.grade == _mer.mForm.grade && pair.Value.mMerNo != _mer.mMerNo)
                 {
                     // The name is what the grid sorts on; Sort later overwrites it with a level or
@@ -195,7 +195,7 @@ namespace SYVEVIO
                     _slots.Add(InsertMerSlot(pair.Value, "AT_merSlot" + pair.Value.mForm.merInfoNo, isUsed));
                     
                     cnt++;
-                } else if(pair.Value.mMerNo != _mer.mMerNo && pair.Value.mForm.tribeType == 96 && pair.Value.mForm.grade == _mer.mForm.grade)
+                } else if(pair.Value.mMerNo != _mer.mMerNo && pair.Value.mForm.tribeType == 96)
                 {
                     _slots.Add(InsertMerSlot(pair.Value, "AT_merSlot" + pair.Value.mForm.merInfoNo, isUsed));
                     cnt++;
