@@ -791,13 +791,17 @@ public class SocialFriendHelper : MonoBehaviour {
 
 		onRankingList = successFunc;
 		onFailRankingList = failFunc;
-		InitRankingList();
 
 		StartCoroutine( _GetRankingList() );
 	}
 
 	IEnumerator _GetRankingList()
 	{
+		while( isWorking )
+		{
+			yield return null;
+		}
+		InitRankingList();
 		isWorking = true;
 		while( !isCompleteDownload && isWorking )
 		{
