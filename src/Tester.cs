@@ -139,7 +139,7 @@ public class Tester : MonoBehaviour
 		mSimIndex = 0;
 		mRunningCount = 0;
 		
-		for(int i = 0; i < mSimCount; ++i)
+		for(int i = 0; i < mSims.Count; ++i)
 		{
 			Sim sim = mSims[i];
 			
@@ -152,7 +152,7 @@ public class Tester : MonoBehaviour
 	
 	private void stopSims()
 	{
-		for(int i = 0; i < mSimCount; ++i)
+		for(int i = 0; i < mSims.Count; ++i)
 		{
 			Sim sim = mSims[i];
 			sim.Stop();
@@ -170,7 +170,7 @@ public class Tester : MonoBehaviour
 		// than all at once.
 		for(int k = 0; k < mSpeed; ++k)
 		{
-			if(mSimIndex >= mSimCount)
+			if(mSimIndex >= mSims.Count)
 			{
 				mSimIndex = 0;
 			}
