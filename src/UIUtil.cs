@@ -327,8 +327,8 @@ public class UIUtil {
 	}
 
 	public static int GetUnixTime() {
-		DateTime dateTime = System.DateTime.Now;
-		// DateTime.Now is local time, so the result is shifted by the device's UTC offset.
+		DateTime dateTime = System.DateTime.UtcNow;
+		// DateTime.UtcNow is UTC, so the result does not depend on the device's UTC offset.
 		int unixTicks = (int)(dateTime - new DateTime(1970, 01, 01)).TotalSeconds;
 		return unixTicks;
 	}
