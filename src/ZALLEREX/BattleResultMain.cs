@@ -460,9 +460,8 @@ namespace ZALLEREX
             // highest hero level.
             if (battleReward.herolLvUp && heroInfo.mLevel == GameInfo.Instance.mUserInfo.GetHighestHeroLevel())
             {
-                // At levels 10 and 20 this OKCANCEL popup is set up, but the switch below still
-                // runs. Level 10 then also shows USER_GUIDE10, and that popup has no clickOk
-                // callback.
+                // At levels 10 and 20 this OKCANCEL popup carries fn on cancel; at level 10,
+                // USER_GUIDE10 opens over it.
                 if (heroInfo.mLevel <= 20 && heroInfo.mLevel % 10 == 0)
                 {
                     userGuidePopup = Popup.Show(DataString.Get("USER_GUIDE5PER"), Popup.Type.OKCANCEL);
@@ -503,12 +502,13 @@ namespace ZALLEREX
                         userGuidePopup.clickCancel = fn;
                         return;
                     case 10:
-                        // Here fn is never attached, so closing this popup leaves the caller's
-                        // scene change undone.
+                        // fn is carried by the USER_GUIDE5PER popup under this one.
                         Popup.Show(DataString.Get("USER_GUIDE10"));
                         return;
                     case 11:
                         Popup.Show(DataString.Get("USER_GUIDE11")).clickOk = fn;
+                        return;
+                    case 20:
                         return;
                 }
             }

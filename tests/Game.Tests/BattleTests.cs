@@ -314,6 +314,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AtLevelTwentyTheSkillGuideHoldsTheWayOutUntilItIsAnswered()
+		{
+			SeedPlayer(19);
+			player.Heroes[0].Exp = GameServer.StageTables.TotalExp(server, 20) - 5;
+			EnterBattle(10101);
+			BattleResultMain result = RunToResult();
+			result.SendMessage("GoStep2", null);
+			Engine.RunSeconds(1f);
+			result.SendMessage("GoField", null);
+			Engine.RunSeconds(1f);
+			Popup guide = OpenPopup();
+			Assert.Equal(DataString.Get("USER_GUIDE5PER"), guide.txt.text);
+			Assert.Equal("battleResult", Engine.CurrentScene);
+			guide.CancelClick();
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "Field", 600));
+		}
+
+		[Fact]
 		public void ARecommendedFriendsHeroIsLoadedBeforeTheStartAndOfferedAnInviteAfter()
 		{
 			SeedPlayer();
