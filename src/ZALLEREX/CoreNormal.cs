@@ -314,7 +314,12 @@ public class CoreNormal : BattleCore {
 	IEnumerator PreloadMonster(LitJson.JsonData mons)
 	{
 		int len = mons.Count;
-		if(len == 0) yield break;
+		if(len == 0)
+		{
+			main.battleTime.ResumeTimeCountByNet(); 		// 핑 끝
+			completeStartBattle();
+			yield break;
+		}
 		
 		List<string> merlist = new List<string>();
 
