@@ -350,7 +350,7 @@ namespace ZALLEREX
             // Player info-bar index for mercenaries starts at 1. Index 0 is the hero and 5 is the
             // friend.
             int heroCnt = 1;
-            int cnt = list.Count;
+            int cnt = list.FindAll(x => !(x.dataMer != null && x.dataMer.canUse == false)).Count;
             List<FormMapLocation> locs;
 
             // For a player in the upper view this yields up/down, and for the lower view down/up.
@@ -401,7 +401,7 @@ namespace ZALLEREX
 
                 if (u.dataMer != null && u.dataMer.canUse == false)
                 {
-                    cnt--; continue;
+                    continue;
                 }
 
                 // If no slot matches, loc keeps the previous unit's slot, or stays null for the
@@ -592,7 +592,7 @@ namespace ZALLEREX
 
 
                 _main.actorListManager.addTurnList(actor);
-               // cnt was already reduced for each skipped unit, so the count reaches 0 exactly on
+               // cnt counts only units that are placed, so the count reaches 0 exactly on
                // the last placed actor and marks it for the callback.
                ShowEnterMotion(actor, --cnt == 0);
             }
