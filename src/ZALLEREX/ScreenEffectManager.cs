@@ -33,8 +33,14 @@ namespace ZALLEREX
 			
 			UITweener tween = TweenPosition.Begin(_chapter.gameObject, 0.1f, new Vector3(0, 0, _chapter.gameObject.transform.localPosition.z));
 			tween.onFinished = finishedMotionStart;
+			tween.enabled = false;
+			tween.delay = 0f;
+			tween.enabled = true;
 			
-			TweenAlpha.Begin(_chapter.gameObject, 0.1f, 1);
+			UITweener tweenAlpha = TweenAlpha.Begin(_chapter.gameObject, 0.1f, 1);
+			tweenAlpha.enabled = false;
+			tweenAlpha.delay = 0f;
+			tweenAlpha.enabled = true;
 		}
 		
 		/// <summary>
@@ -56,17 +62,18 @@ namespace ZALLEREX
 		}
 		
 		/// <summary>
-		/// The callback is cleared after running so it fires once per cut-in; a caller must set it
+		/// The callback is cleared before running so it fires once per cut-in; a caller must set it
 		/// again for the next one.
 		/// </summary>
 		private void finishedMotion(UITweener tween)
 		{
-			if( onSkillEffFinished != null )
-			{
-				onSkillEffFinished();
-				onSkillEffFinished = null;
-			}
+			skillEffFinished callback = onSkillEffFinished;
+			onSkillEffFinished = null;
 			_chapter.gameObject.SetActive(false);
+			if( callback != null )
+			{
+				callback();
+			}
 		}
 	}
 }
