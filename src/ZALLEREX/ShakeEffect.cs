@@ -28,6 +28,9 @@ namespace ZALLEREX{
 			_dealyDs = 0f;
 			_durationDs = 0f;
 			_skipVlaueDs = 0;
+			if(_isStarted && target != null){
+				target.transform.localPosition = _defPos;
+			}
 			_isStarted = true;
 			if(target == null){
 				target = gameObject;
