@@ -650,8 +650,8 @@ namespace ZALLEREX {
 				}
 				break;
 			case 2: //列
-				// Random.Range throws if findActors is empty, so ranges 2, 3 and 8 rely on at
-				// least one candidate being found.
+				// With no candidate found, ranges 2, 3 and 8 leave the list empty.
+				if(findActors.Count == 0) { break; }
 				int listIndex = Random.Range(0, findActors.Count);
 				IActor listActor = findActors[listIndex];
 				foreach(IActor cur in findActors) {
@@ -661,6 +661,7 @@ namespace ZALLEREX {
 				}
 				break;
 			case 3: //列をタゲった横一列
+				if(findActors.Count == 0) { break; }
 				int rowIndex = Random.Range(0, findActors.Count);
 				IActor rowActor = findActors[rowIndex];
 				foreach(IActor cur in findActors) {
@@ -710,6 +711,7 @@ namespace ZALLEREX {
 				}
 				break;
 			case 8:
+				if(findActors.Count == 0) { break; }
 				int id = Random.Range(0, findActors.Count);
 				calcActors.Add(findActors[id]);
 				break;
@@ -761,8 +763,11 @@ namespace ZALLEREX {
 				}
 				break;
 			case 7:
+				int opposite = _currentActor.location.i;
+				if(opposite == 0) { opposite = 2; }
+				else if(opposite == 2) { opposite = 0; }
 				foreach(IActor cur in actors) {
-					if(cur.location.i == _currentActor.location.i && !cur.isDead) {
+					if(cur.location.i == opposite && !cur.isDead) {
 						firstSize++;
 					}
 				}
