@@ -135,12 +135,12 @@ public class thumbnailLoader : MonoBehaviour {
 
 		if( faceSprList.Count > 0){
 			for(int i=faceSprList.Count-1; i>=0; i--){
-				Object.DestroyObject(faceSprList[i]);
+				if( faceSprList[i] != null ) Object.DestroyObject(faceSprList[i].gameObject);
 				faceSprList[i] = null;
 			}
 			faceSprList.Clear();
 		}
-		Object.DestroyObject(etmIcons);
+		if( etmIcons != null ) Object.DestroyObject(etmIcons.gameObject);
 		etmIcons = null;
 		
 		Resources.UnloadUnusedAssets();
