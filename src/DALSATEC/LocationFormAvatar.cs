@@ -153,6 +153,7 @@ namespace DALSATEC
 					// shown again before the drop is resolved.
 					if(locationFormObj != null)
 						SetLocActiveAvatar(locationFormObj,true);
+					locationFormObj = null;
 
 					Ray ray = _main._myCamera.ScreenPointToRay(Input.mousePosition);
 
