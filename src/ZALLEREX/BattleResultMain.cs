@@ -744,10 +744,12 @@ namespace ZALLEREX
                     int index = 0;
                     foreach (DataFormField fieldInfo in fieldList)
                     {
-                        // lastFieldNo moves on to the field after the stored one. If the stored
-                        // field is the last one in the list, index + 1 falls outside the list.
+                        // lastFieldNo moves on to the field after the stored one; the last field
+                        // in the list has none and keeps it.
                         if (fieldInfo.fieldInfoNo == FieldData.lastFieldNo)
                         {
+                            if (index + 1 >= fieldList.Count)
+                                return;
                             FieldData.lastFieldNo = fieldList[index + 1].fieldInfoNo;
                             FieldData.lastWorldNo = fieldList[index + 1].worldNo;
                             return;
