@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Achievements (J26) and daily missions (J27), both reached from the village, and the goal rules
+	/// Achievements and daily missions, both reached from the village, and the goal rules
 	/// they rest on (DataAchieve, the village badge).
 	/// </summary>
 	public class AchieveTests
@@ -68,7 +68,7 @@ namespace Game.Tests
 			Assert.Equal(0, Engine.ErrorCount);
 		}
 
-		// ---- J26: achievements ----
+		// ---- achievements ----
 
 		[Fact]
 		public void AchievementsOpenFromTheVillageAndAClaimCreditsTheReward()
@@ -209,7 +209,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J27: daily missions ----
+		// ---- daily missions ----
 
 		[Fact]
 		public void QuestsOpenFromTheVillageAndADailyMissionIsClaimed()

@@ -11,7 +11,7 @@ using ZALLEREX_SHOP;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Normal stage battles (issue J18) and their result screen (J19): the placement scene's battle
+	/// Normal stage battles and their result screen: the placement scene's battle
 	/// button into battleMain, the waves fought by the turn gauges, the rewards of the clear, the
 	/// result screen and the way back to the field; then the rules the fights rest on.
 	/// </summary>
@@ -133,7 +133,7 @@ namespace Game.Tests
 			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
 		}
 
-		// ---- J18: a normal stage battle ----
+		// ---- a normal stage battle ----
 
 		[Fact]
 		public void StageBattleIsWonToTheResultScreenWithRewardsCredited()
@@ -186,7 +186,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J19: the result screen and the way back ----
+		// ---- the result screen and the way back ----
 
 		[Fact]
 		public void ResultScreenSpinsToTheRewardAndLeadsBackToTheField()

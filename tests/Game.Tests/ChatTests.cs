@@ -7,8 +7,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The chat (issue J31: the chat server's channels, the village chat bar, the channel tabs) and the
-	/// village banners (J34: the banner list and where a banner's link leads).
+	/// The chat (the chat server's channels, the village chat bar, the channel tabs) and the
+	/// village banners (the banner list and where a banner's link leads).
 	/// </summary>
 	public class ChatTests
 	{
@@ -63,7 +63,7 @@ namespace Game.Tests
 			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
 		}
 
-		// ---- J31: chat ----
+		// ---- chat ----
 
 		[Fact]
 		public void InTheVillageTheChatConnectsAndLinesShowInTheBarAndThePanel()
@@ -248,7 +248,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J34: banners ----
+		// ---- banners ----
 
 		[Fact]
 		public void ABannerInTheVillageOpensItsSceneOrWebPage()

@@ -10,8 +10,8 @@ using ZALLEREX_SHOP;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The world map and its stages (J15), the battle preparation with the party placement (J16)
-	/// and the battle item shop (J17), on the way from the village to the battle.
+	/// The world map and its stages, the battle preparation with the party placement
+	/// and the battle item shop, on the way from the village to the battle.
 	/// </summary>
 	public class FieldTests
 	{
@@ -133,7 +133,7 @@ namespace Game.Tests
 			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
 		}
 
-		// ---- J15: the world map ----
+		// ---- the world map ----
 
 		[Fact]
 		public void PickingAStageOnTheMapPlaysItsDialogueThenOpensThePlacement()
@@ -238,7 +238,7 @@ namespace Game.Tests
 			}
 		}
 
-		// ---- J16: the battle preparation ----
+		// ---- the battle preparation ----
 
 		[Fact]
 		public void AutoPlacementSetsThePartyWithAHelperThenTheShopLeadsToTheBattle()
@@ -291,7 +291,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J17: the battle item shop ----
+		// ---- the battle item shop ----
 
 		[Fact]
 		public void BuyingABattleItemAndSlottingAPotionTakeThemIntoTheBattle()

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Friends and invitations with AP gifts (J24), and the mailbox (J25), both reached from the
+	/// Friends and invitations with AP gifts, and the mailbox, both reached from the
 	/// village.
 	/// </summary>
 	public class FriendTests
@@ -112,7 +112,7 @@ namespace Game.Tests
 			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
 		}
 
-		// ---- J24: friends and invitations, AP gifts ----
+		// ---- friends and invitations, AP gifts ----
 
 		[Fact]
 		public void SearchAPlayerByNickAndInviteThem()
@@ -232,7 +232,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J24: the rules under friends and gifts ----
+		// ---- the rules under friends and gifts ----
 
 		[Fact]
 		public void FriendDeletesAreLimitedToFivePerDayCountedOnlyWhenTheServerAgrees()
@@ -476,7 +476,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J24: LINE friends ----
+		// ---- LINE friends ----
 
 		[Fact]
 		public void LineFriendsWhoPlayAreListedApartAndTheOthersCanBeInvitedForRewards()
@@ -596,7 +596,7 @@ namespace Game.Tests
 			}
 		}
 
-		// ---- J25: the mailbox ----
+		// ---- the mailbox ----
 
 		[Fact]
 		public void OpenTheMailboxAndClaimOneThenAll()

@@ -9,8 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The mercenary shop (J10: hires for honor, gold, stars and coupons, the free draws, the star
-	/// draw's candidates, the banners) and the monster book (J11: the collection and its group
+	/// The mercenary shop (hires for honor, gold, stars and coupons, the free draws, the star
+	/// draw's candidates, the banners) and the monster book (the collection and its group
 	/// rewards).
 	/// </summary>
 	public class MerShopTests
@@ -99,7 +99,7 @@ namespace Game.Tests
 			Assert.True(Engine.Exceptions.Count == 0, string.Join(" > ", Engine.SceneHistory) + "\n" + string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
 		}
 
-		// ---- J10: the mercenary shop ----
+		// ---- the mercenary shop ----
 
 		[Fact]
 		public void GoldHireAddsAMercenaryAndSpendsGold()
@@ -266,7 +266,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J10: the rules the hires rest on ----
+		// ---- the rules the hires rest on ----
 
 		[Fact]
 		public void StarHireSpendsStarsAndTheNextInARowCostsTheContinuePrice()
@@ -491,7 +491,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J11: the monster book ----
+		// ---- the monster book ----
 
 		/// <summary>Group 1 (slimes, 411301 and 411302) complete, group 2 (golems) begun.</summary>
 		void SeedCollection()

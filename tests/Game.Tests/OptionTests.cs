@@ -8,9 +8,9 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The option popup opened from the village (J28: sound, push, LINE messages, web pages,
+	/// The option popup opened from the village (sound, push, LINE messages, web pages,
 	/// password, logout, unregister, recommend code, balance) and the coupon and collection-event
-	/// popups (J33).
+	/// popups.
 	/// </summary>
 	public class OptionTests
 	{
@@ -97,7 +97,7 @@ namespace Game.Tests
 			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
 		}
 
-		// ---- J28: options ----
+		// ---- options ----
 
 		[Fact]
 		public void SoundSwitchedOffStaysOffWhenTheOptionsOpenAgain()
@@ -319,7 +319,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J33: coupon and collection events ----
+		// ---- coupon and collection events ----
 
 		[Fact]
 		public void RedeemACouponAndTheItemIsCredited()

@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The colosseum (J20) and the boss raid (J21, J22) reached from the village.
+	/// The colosseum and the boss raid reached from the village.
 	/// </summary>
 	public class PvpTests
 	{

@@ -7,9 +7,9 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The action tutorial (J29) that leads a new player through the village, three scripted
+	/// The action tutorial that leads a new player through the village, three scripted
 	/// battles, the inn and the mercenary shop, and the page tutorials; story and stage dialogue
-	/// and cut-scenes (J30). Then the rules they rest on: the saved step and its resume, steps that
+	/// and cut-scenes. Then the rules they rest on: the saved step and its resume, steps that
 	/// may be passed over, the end reported to the server, the once-only stage dialogue.
 	/// </summary>
 	public class TutorialTests
@@ -93,7 +93,7 @@ namespace Game.Tests
 			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
 		}
 
-		// ---- J29 job 1: a new player's action tutorial ----
+		// ---- a new player's action tutorial ----
 
 		/// <summary>
 		/// The player does what the tutorial shows, a tap every half second: through the dialogue,
@@ -182,7 +182,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J30 job 2: story dialogue ----
+		// ---- story dialogue ----
 
 		[Fact]
 		public void TheGuidesStoryDialogueTypesEachLineWithItsSpeakersAndItsEndMovesTheTutorialOn()
@@ -236,7 +236,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J30 job 3: stage dialogue ----
+		// ---- stage dialogue ----
 
 		/// <summary>On the world map the player taps the stage and its battle button.</summary>
 		static void TapStageBattle(int stageNo)
@@ -290,7 +290,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J30 job 4: cut-scenes ----
+		// ---- cut-scenes ----
 
 		/// <summary>
 		/// The player has won the battle of the stage: the result screen holds the clear the
@@ -359,7 +359,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J29: the rules the tutorial rests on ----
+		// ---- the rules the tutorial rests on ----
 
 		[Fact]
 		public void ARestartResumesTheSavedStepWhoseMarkedButtonLeadsIntoTheNextStep()
@@ -469,7 +469,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J29: the page tutorials ----
+		// ---- the page tutorials ----
 
 		[Fact]
 		public void TheHelpButtonShowsTheScenesPagesOneByOneAndClosesAfterTheLast()
@@ -488,7 +488,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- J30: the world story ----
+		// ---- the world story ----
 
 		[Fact]
 		public void AWorldsStoryOpensFromItsMapWithItsTitleAndTextAndCloses()

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The village hub (issue 6): the screen and its buttons, the badges, the top bar with the AP
+	/// The village hub: the screen and its buttons, the badges, the top bar with the AP
 	/// refill, and the notices.
 	/// </summary>
 	public class VillageTests
