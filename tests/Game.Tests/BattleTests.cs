@@ -128,6 +128,16 @@ namespace Game.Tests
 			return UnityEngine.Object.FindObjectsOfType<Popup>().FirstOrDefault(p => !p.isClosed);
 		}
 
+		/// <summary>The result's next and field buttons; returns the popup they leave open.</summary>
+		static Popup LeaveForTheField(BattleResultMain result)
+		{
+			result.SendMessage("GoStep2", null);
+			Engine.RunSeconds(1f);
+			result.SendMessage("GoField", null);
+			Engine.RunSeconds(1f);
+			return OpenPopup();
+		}
+
 		static void AssertNoExceptions()
 		{
 			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
@@ -302,11 +312,7 @@ namespace Game.Tests
 			Assert.Equal(30, player.Ap);
 
 			// leaving shows the guide of the new level first
-			result.SendMessage("GoStep2", null);
-			Engine.RunSeconds(1f);
-			result.SendMessage("GoField", null);
-			Engine.RunSeconds(1f);
-			Popup guide = OpenPopup();
+			Popup guide = LeaveForTheField(result);
 			Assert.Equal(DataString.Get("USER_GUIDE11"), guide.txt.text);
 			Assert.Equal("battleResult", Engine.CurrentScene);
 			guide.OkClick();
@@ -320,11 +326,7 @@ namespace Game.Tests
 			player.Heroes[0].Exp = GameServer.StageTables.TotalExp(server, 20) - 5;
 			EnterBattle(10101);
 			BattleResultMain result = RunToResult();
-			result.SendMessage("GoStep2", null);
-			Engine.RunSeconds(1f);
-			result.SendMessage("GoField", null);
-			Engine.RunSeconds(1f);
-			Popup guide = OpenPopup();
+			Popup guide = LeaveForTheField(result);
 			Assert.Equal(DataString.Get("USER_GUIDE5PER"), guide.txt.text);
 			Assert.Equal("battleResult", Engine.CurrentScene);
 			guide.CancelClick();
