@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The guild (job 23): making a guild, finding and joining one, the master's work on join
+	/// The guild: making a guild, finding and joining one, the master's work on join
 	/// requests, members and the sub-master, giving gold to the guild and growing its buffs.
 	/// </summary>
 	public class GuildTests
@@ -66,7 +66,7 @@ namespace Game.Tests
 			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
 		}
 
-		// ---- job: make a guild ----
+		// ---- make a guild ----
 
 		[Fact]
 		public void PlayerMakesAGuildFromTheVillageAndSeesItAsTheirs()
@@ -154,7 +154,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- job: find and join another player's guild, then cancel ----
+		// ---- find and join another player's guild, then cancel ----
 
 		[Fact]
 		public void PlayerFindsAGuildAsksToJoinAndCancels()
@@ -216,7 +216,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- job: the master accepts a player waiting to join ----
+		// ---- the master accepts a player waiting to join ----
 
 		[Fact]
 		public void MasterAcceptsAPlayerWaitingToJoin()
@@ -268,7 +268,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- job: give gold to the guild and grow a buff ----
+		// ---- give gold to the guild and grow a buff ----
 
 		[Fact]
 		public void MemberGivesGoldToTheGuildAndGrowsABuff()

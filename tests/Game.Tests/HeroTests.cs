@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Hero management (job 8): the hero screen reached from the village; choosing the
+	/// Hero management: the hero screen reached from the village; choosing the
 	/// representative hero, buying a hero with stars, hero skills, the leader skills and limit
 	/// breaks.
 	/// </summary>
@@ -73,7 +73,7 @@ namespace Game.Tests
 			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
 		}
 
-		// ---- job: choose the representative hero and go back to the village ----
+		// ---- choose the representative hero and go back to the village ----
 
 		[Fact]
 		public void ChosenHeroBecomesTheRepresentativeOnTheWayBackToTheVillage()
@@ -128,7 +128,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- job: buy a hero with stars ----
+		// ---- buy a hero with stars ----
 
 		[Fact]
 		public void HeroNotOwnedIsBoughtWithStarsAndComesWithItsSkillsToLearn()
@@ -174,7 +174,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- job: hero skills, learned and raised with gold ----
+		// ---- hero skills, learned and raised with gold ----
 
 		/// <summary>The hero's skill screen, from the hero screen's button.</summary>
 		static SceneSkillSet OpenSkills(HeroSelect screen)
@@ -346,7 +346,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- job: limit break and its reset ----
+		// ---- limit break and its reset ----
 
 		/// <summary>The limit-break screen of the hero shown, from its button on the hero screen.</summary>
 		static PopupLimitBreakItem OpenLimitBreak(HeroSelect screen)

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The inn (job 9): the mercenary list and what is done to a mercenary there: level up by
+	/// The inn: the mercenary list and what is done to a mercenary there: level up by
 	/// feeding, evolve, dismiss, merge into essence, stat and LP items, revival, skill up, the
 	/// representative, more slots; then the rules they rest on.
 	/// </summary>
@@ -118,7 +118,7 @@ namespace Game.Tests
 			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
 		}
 
-		// ---- the jobs ----
+		// ---- what the inn does ----
 
 		[Fact]
 		public void InnListsTheMercenariesWithTheirSlotCount()

@@ -68,7 +68,7 @@ namespace Game.Tests
 			return w.ToString();
 		}
 
-		// ---- job 1: protocol test scene ----
+		// ---- protocol test scene ----
 
 		[Fact]
 		public void ProtocolSceneLogsInAndShowsReplies()
@@ -101,7 +101,7 @@ namespace Game.Tests
 			Assert.DoesNotContain(server.Requests, r => r.Reply == null);
 		}
 
-		// ---- job 2: load tester ----
+		// ---- load tester ----
 
 		[Fact]
 		public void LoadTesterRunsTwoClientsAndCountsStatuses()
@@ -172,7 +172,7 @@ namespace Game.Tests
 			Assert.Empty(Engine.Exceptions);
 		}
 
-		// ---- job 3: scene change with shop-list preload ----
+		// ---- scene change with shop-list preload ----
 
 		[Fact]
 		public void LoadLevelPreloadsShopListThroughSceneLoader()
@@ -194,7 +194,7 @@ namespace Game.Tests
 			Assert.Empty(Engine.Exceptions);
 		}
 
-		// ---- job 4: server error routing ----
+		// ---- server error routing ----
 
 		[Fact]
 		public void ClosedSessionReplyShowsPopupAndOkRestarts()

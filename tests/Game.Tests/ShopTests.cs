@@ -8,8 +8,8 @@ using ZALVAZO;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The item shop with the inventory (job 12), the cash shop with the store purchase (job 13)
-	/// and the starter packages (job 14).
+	/// The item shop with the inventory, the cash shop with the store purchase
+	/// and the starter packages.
 	/// </summary>
 	public class ShopTests
 	{
@@ -78,7 +78,7 @@ namespace Game.Tests
 			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
 		}
 
-		// ---- job 12: the item shop and the inventory ----
+		// ---- the item shop and the inventory ----
 
 		[Fact]
 		public void ItemBoughtWithGoldShowsInTheInventory()
@@ -328,7 +328,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- job 13: the cash shop and the store purchase ----
+		// ---- the cash shop and the store purchase ----
 
 		/// <summary>The village's cash shop button; the star list is shown.</summary>
 		PopupCashShop OpenCashShop()
@@ -407,7 +407,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- job 14: the starter packages ----
+		// ---- the starter packages ----
 
 		/// <summary>
 		/// The first village visit after the tutorial: the tutorial gift, whose OK offers the

@@ -56,7 +56,7 @@ namespace Game.Tests
 			Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Select(e => e.Message + e.StackTrace)));
 		}
 
-		// ---- job 1: the village and its buttons ----
+		// ---- the village and its buttons ----
 
 		[Fact]
 		public void VillageOpensAndEachButtonOpensItsScreen()
@@ -126,7 +126,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- job 2: badges ----
+		// ---- badges ----
 
 		[Fact]
 		public void BadgesShowNewMailInvitationsMercenariesAndEventMessages()
@@ -265,7 +265,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- job 3: the top bar ----
+		// ---- the top bar ----
 
 		[Fact]
 		public void TopBarShowsTheAccountAndRefillsApWithStars()
@@ -362,7 +362,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		// ---- job 4: notices ----
+		// ---- notices ----
 
 		[Fact]
 		public void NoticesShowOneAfterAnother()
