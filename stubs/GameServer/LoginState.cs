@@ -79,7 +79,7 @@ namespace GameServer
 
 	public partial class User
 	{
-		/// <summary>Password of "play continue" (request 305), as the client sends it (SHA-256 text); null = none set.</summary>
+		/// <summary>Password of "play continue" (request 305), as the client sends it (Base64 of SHA-256); null = none set.</summary>
 		public string Password;
 		public int LastConnect;
 		/// <summary>Server tutorial step (request 9000).</summary>

@@ -234,8 +234,6 @@ namespace GameServer
 			return Server.Ok(new JsonObject { ["package_type"] = type, ["payment"] = u.PackagesBought.Contains(type) ? 1 : 0 });
 		}
 
-		// Takes cnt of item: 404 when the player has none, 400 for a count below 1 or above the
-		// one held; the item leaves the inventory at 0.
 		// Uses item_cnt of a currency item: its value per item goes to the currency that add raises
 		// and returns, answered under key with the item's count left.
 		static JsonObject UseForCurrency(Request req, User u, Item item, string key, Func<int, int> add)
@@ -247,6 +245,8 @@ namespace GameServer
 			return Server.Ok(new JsonObject { [key] = total, ["item_cnt"] = item.Count });
 		}
 
+		// Takes cnt of item: 404 when the player has none, 400 for a count below 1 or above the
+		// one held; the item leaves the inventory at 0.
 		static JsonObject Take(User u, Item item, int cnt)
 		{
 			if (item == null) return Server.Reply(404);

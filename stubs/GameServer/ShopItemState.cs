@@ -29,7 +29,7 @@ namespace GameServer
 		/// <summary>mercenary_info_no that mercenary boxes give, one after another (request 3610).</summary>
 		public readonly List<int> MerBoxMercenaries = new List<int> { 411301 };
 		public int NextMerBoxMercenary;
-		/// <summary>Store receipts (billing_code) accepted by requests 3540 and 100030; one is taken once.</summary>
+		/// <summary>Store receipts (billing_code) accepted by request 3540; one is taken once.</summary>
 		public readonly List<string> Receipts = new List<string>();
 
 		/// <summary>The row of product_code in any shop list (null if none).</summary>

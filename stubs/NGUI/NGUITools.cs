@@ -114,7 +114,7 @@ public static class NGUITools
 		return comp;
 	}
 
-	/// Path of go in the hierarchy, e.g. "UI Root\Camera\Panel".
+	/// Path of obj in the hierarchy, e.g. "UI Root\Camera\Panel".
 	public static string GetHierarchy (GameObject obj)
 	{
 		string path = obj.name;

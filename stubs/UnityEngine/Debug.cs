@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public sealed class Debug
 	{
-		// Set false to keep the output quiet (tests); warnings and errors are still counted by Engine.
+		// Set false to keep the output quiet (tests); errors are still counted by Engine (ErrorCount).
 		public static bool Enabled = true;
 
 		public static bool isDebugBuild { get { return true; } }

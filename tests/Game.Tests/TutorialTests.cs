@@ -364,7 +364,7 @@ namespace Game.Tests
 		[Fact]
 		public void ARestartResumesTheSavedStepWhoseMarkedButtonLeadsIntoTheNextStep()
 		{
-			// Back from the first battle: its first clear gave the Iron Golem, the capture a Slime.
+			// Back from the first battle: its first clear gave the Iron Golem, the capture a Fire Imp.
 			SeedPlayer();
 			server.State.AddMercenary(player, 29801);
 			server.State.AddMercenary(player, 53005);
