@@ -543,7 +543,7 @@ namespace Game.Tests
 				Assert.False(friend.rewardList[0].base_bg.activeSelf);
 				Assert.True(friend.rewardList[1].base_bg.activeSelf);
 				// The first reward (an AP potion) came with the first invite.
-				Assert.Equal(1, GameInfo.Instance.mUserInfo.GetItemByItemType(11).mCount);
+				Assert.Equal(1, GameInfo.Instance.mUserInfo.GetItemByItemType(Types.ITEM_TYPE_AP).mCount);
 
 				// An invited friend cannot be asked again.
 				invites[0].InviteFriend();
@@ -619,13 +619,13 @@ namespace Game.Tests
 
 			Tap(rows[0], "OnReceive");
 			Assert.Equal("APポーションを2個受け取りました。", TakePopup());
-			Assert.Equal(2, GameInfo.Instance.mUserInfo.GetItemByItemType(11).mCount);
+			Assert.Equal(2, GameInfo.Instance.mUserInfo.GetItemByItemType(Types.ITEM_TYPE_AP).mCount);
 			Assert.Equal("btn_accept_dis", rows[0].btnBg.spriteName);
 			Assert.False(rows[0].itemBox.activeSelf);
 
 			Tap(message, "ReciveItemAll");
 			Assert.Equal("すべてのアイテムを受け取りました。", TakePopup());
-			Assert.Equal(3, GameInfo.Instance.mUserInfo.GetItemByItemType(11).mCount);
+			Assert.Equal(3, GameInfo.Instance.mUserInfo.GetItemByItemType(Types.ITEM_TYPE_AP).mCount);
 			Assert.Equal(5, GameInfo.Instance.mUserInfo.GetItemByItemType(Types.ITEM_TYPE_POINT).mCount);
 			Assert.All(rows, r => Assert.Equal("btn_accept_dis", r.btnBg.spriteName));
 			Assert.Equal("btn_all_accept_dis", message.allReceiveBtn.spriteName);

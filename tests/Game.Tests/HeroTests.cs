@@ -342,7 +342,7 @@ namespace Game.Tests
 			Engine.RunSeconds(0.5f);
 			Assert.Equal("これ以上能力を上げられません。", OpenPopup().txt.text);
 			Assert.Equal(1, hero.Added.Str);
-			Assert.Equal(1, GameInfo.Instance.mUserInfo.GetItemByItemType(3).mCount);
+			Assert.Equal(1, GameInfo.Instance.mUserInfo.GetItemByItemType(Types.ITEM_TYPE_STAT_UPGRADE).mCount);
 			AssertNoExceptions();
 		}
 
@@ -382,7 +382,7 @@ namespace Game.Tests
 			Assert.Equal(10010, sent.Int("item_info_no"));
 			Assert.Single(hero.LimitBreaks);
 			Assert.Equal(5000, GameInfo.Instance.mUserInfo.mGold);
-			Assert.Equal(1, GameInfo.Instance.mUserInfo.GetItemByItemType(22).mCount);
+			Assert.Equal(1, GameInfo.Instance.mUserInfo.GetItemByItemType(Types.ITEM_TYPE_LB).mCount);
 			Assert.Equal("限界突破に成功しました！", OpenPopup().txt.text);
 			Assert.Equal((int.Parse(str) + 3).ToString(), screen.statStr.txtValue.text);
 			Assert.Equal("+3", screen.statStr.txtLB.text);

@@ -320,8 +320,8 @@ namespace Game.Tests
 			Assert.False(pick.gameObject.activeSelf);
 			Assert.Empty(SlotsUnder(synth.grid).Where(s => s.mer.mForm.merInfoNo == 19986));
 			UserInfo user = GameInfo.Instance.mUserInfo;
-			Assert.Equal(1, user.GetItemByItemType(22).mCount);
-			Assert.Equal(1, user.GetItemByItemType(23).mCount);
+			Assert.Equal(1, user.GetItemByItemType(Types.ITEM_TYPE_LB).mCount);
+			Assert.Equal(1, user.GetItemByItemType(Types.ITEM_TYPE_LB_SCROLL).mCount);
 			Assert.Equal(7000, user.mGold);
 			Tap(synth, "Exit");
 			Assert.False(synth.gameObject.activeSelf);
@@ -389,7 +389,7 @@ namespace Game.Tests
 			PopupSaying("スライムのLPが6になりました。");
 			Assert.False(lp.gameObject.activeSelf);
 			Assert.Equal(6, inn.currentSlot.mer.mLp);
-			Assert.Equal(1, GameInfo.Instance.mUserInfo.GetItemByItemType(12).mCount);
+			Assert.Equal(1, GameInfo.Instance.mUserInfo.GetItemByItemType(Types.ITEM_TYPE_LP).mCount);
 			AssertNoExceptions();
 		}
 

@@ -159,7 +159,7 @@ namespace Game.Tests
 		public void FriendCouponHiresUntilTheLastCouponIsGone()
 		{
 			SeedPlayer();
-			server.State.AddItem(player, 10701, 2);
+			server.State.AddItem(player, GameServer.State.FriendCouponInfoNo, 2);
 			MerShop shop = EnterShop();
 			Assert.True(Element("Button_Firend_coupon").activeSelf);
 			Assert.False(Element("Button_friend").activeSelf);
@@ -170,7 +170,7 @@ namespace Game.Tests
 			Engine.RunSeconds(0.5f);
 			Confirm("フレンド召喚券を1枚使って傭兵を雇いますか？");
 			Assert.Equal(1, Sent(665));
-			Assert.Equal(1, player.Items.Single(i => i.ItemInfoNo == 10701).Count);
+			Assert.Equal(1, player.Items.Single(i => i.ItemInfoNo == GameServer.State.FriendCouponInfoNo).Count);
 			Assert.Single(player.Mercenaries);
 			Assert.Single(GameInfo.Instance.mUserInfo.mMercenaries);
 			Assert.Equal("フレンド召喚券 x1", Element("friendcouponInfoLabel").GetComponent<UILabel>().text);
@@ -183,8 +183,8 @@ namespace Game.Tests
 			Engine.RunSeconds(0.5f);
 			Confirm("フレンド召喚券を1枚使って傭兵を雇いますか？");
 			Assert.Equal(2, Sent(665));
-			Assert.DoesNotContain(player.Items, i => i.ItemInfoNo == 10701);
-			Assert.Null(GameInfo.Instance.mUserInfo.GetItemByItemInfoNo(10701));
+			Assert.DoesNotContain(player.Items, i => i.ItemInfoNo == GameServer.State.FriendCouponInfoNo);
+			Assert.Null(GameInfo.Instance.mUserInfo.GetItemByItemInfoNo(GameServer.State.FriendCouponInfoNo));
 			Assert.Equal(2, GameInfo.Instance.mUserInfo.mMercenaries.Count);
 			Assert.False(Element("Button_Firend_coupon").activeSelf);
 			Assert.True(Element("Button_friend").activeSelf);
@@ -203,7 +203,7 @@ namespace Game.Tests
 		{
 			SeedPlayer();
 			player.Star = 0;
-			server.State.AddItem(player, 10702, 1);
+			server.State.AddItem(player, GameServer.State.StarCouponInfoNo, 1);
 			server.State.GachaMercenaries.Add(39976);
 			MerShop shop = EnterShop();
 			Assert.True(Element("Button_rare_coupon").activeSelf);
@@ -213,7 +213,7 @@ namespace Game.Tests
 			Engine.RunSeconds(0.5f);
 			Confirm("スター召喚券を1枚使ってレア傭兵を雇いますか？");
 			Assert.Equal(1, Sent(675));
-			Assert.DoesNotContain(player.Items, i => i.ItemInfoNo == 10702);
+			Assert.DoesNotContain(player.Items, i => i.ItemInfoNo == GameServer.State.StarCouponInfoNo);
 			Assert.Equal(39976, GameInfo.Instance.mUserInfo.mMercenaries.Values.Single().mMerInfoNo);
 			Assert.True(shop.effRare.gameObject.activeSelf);
 			Assert.False(shop.effRare.goBuyContinue.activeSelf);
@@ -314,7 +314,7 @@ namespace Game.Tests
 		public void HonorHireSpendsHonorAndItsRepeatWantsThirtyAgain()
 		{
 			SeedPlayer();
-			server.State.AddItem(player, 11001, 40);
+			server.State.AddItem(player, GameServer.State.HonorItemInfoNo, 40);
 			MerShop shop = EnterShop();
 			UserInfo user = GameInfo.Instance.mUserInfo;
 			Assert.Equal("名誉30", shop.txtHonorNeed.text);
@@ -324,7 +324,7 @@ namespace Game.Tests
 			Engine.RunSeconds(0.5f);
 			Confirm("傭兵を雇いますか？");
 			Assert.Equal(1, Sent(667));
-			Assert.Equal(10, player.Items.Single(i => i.ItemInfoNo == 11001).Count);
+			Assert.Equal(10, player.Items.Single(i => i.ItemInfoNo == GameServer.State.HonorItemInfoNo).Count);
 			Assert.Equal(10, user.mHonor);
 			Assert.Single(user.mMercenaries);
 			Assert.True(shop.effNormal.retryBtn.activeSelf);
@@ -345,7 +345,7 @@ namespace Game.Tests
 			player.Gold = 100;
 			player.MercenaryCnt = 1;
 			server.State.AddMercenary(player, 411301);
-			server.State.AddItem(player, 11001, 30);
+			server.State.AddItem(player, GameServer.State.HonorItemInfoNo, 30);
 			MerShop shop = EnterShop();
 			UserInfo user = GameInfo.Instance.mUserInfo;
 

@@ -147,7 +147,7 @@ namespace Game.Tests
 			// The event messages come one after another; the item came with the first.
 			Popup popup = OpenPopup();
 			Assert.Equal("Friendly：Welcome back（APポーション x2）", popup.txt.text);
-			Assert.Equal(2, GameInfo.Instance.mUserInfo.GetItemByItemType(11).mCount);
+			Assert.Equal(2, GameInfo.Instance.mUserInfo.GetItemByItemType(Types.ITEM_TYPE_AP).mCount);
 			popup.OkClick();
 			Engine.RunSeconds(0.5f);
 			popup = OpenPopup();
@@ -260,7 +260,7 @@ namespace Game.Tests
 			Assert.Equal(1, Sent(9030));
 			popup = OpenPopup();
 			Assert.Equal("チュートリアルのプレゼントが届きました！\n(APポーション x3、ポイントチケット x1)", popup.txt.text);
-			Assert.Equal(3, GameInfo.Instance.mUserInfo.GetItemByItemType(11).mCount);
+			Assert.Equal(3, GameInfo.Instance.mUserInfo.GetItemByItemType(Types.ITEM_TYPE_AP).mCount);
 			Assert.False(GameInfo.mStartShowHelper);
 			AssertNoExceptions();
 		}
