@@ -12,7 +12,7 @@ public static class NGUITools
 	/// Adds a copy of prefab under parent, at the parent's origin with unit scale.
 	public static GameObject AddChild (GameObject parent, GameObject prefab)
 	{
-		return PutUnder(parent, Object.Instantiate(prefab) as GameObject);
+		return PutUnder(parent, Object.Instantiate(prefab));
 	}
 
 	static GameObject PutUnder (GameObject parent, GameObject go)

@@ -71,8 +71,8 @@ public class UIDraggablePanel : IgnoreTimeScale
 	public void MoveAbsolute (Vector3 absolute)
 	{
 		RememberStart();
-		Vector3 a = cachedTransform.localPosition - mStartPos;
-		MoveRelative(absolute - a);
+		Vector3 offset = cachedTransform.localPosition - mStartPos;
+		MoveRelative(absolute - offset);
 	}
 
 	/// Scrolls back to the start position.
