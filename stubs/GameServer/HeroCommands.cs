@@ -65,21 +65,21 @@ namespace GameServer
 			int cnt = req.Int("item_cnt", 1);
 			if (hero == null || item == null || cnt < 1 || item.Count < cnt) return Server.Reply(404);
 			Dictionary<string, string> form = TableRows.Get(req.Server, "item_info").Find("item_info_no", item.ItemInfoNo);
-			HeroStats a = hero.Added.Copy();
-			a.Hp += cnt * TableRows.Int(form, "max_hp");
-			a.Sp += cnt * TableRows.Int(form, "recover_sp");
-			a.Str += cnt * TableRows.Int(form, "str");
-			a.Def += cnt * TableRows.Int(form, "def");
-			a.Intel += cnt * (TableRows.Int(form, "int") + TableRows.Int(form, "item_info.int"));
-			a.Dex += cnt * TableRows.Int(form, "dex");
-			a.Spd += cnt * TableRows.Int(form, "spd");
+			HeroStats after = hero.Added.Copy();
+			after.Hp += cnt * TableRows.Int(form, "max_hp");
+			after.Sp += cnt * TableRows.Int(form, "recover_sp");
+			after.Str += cnt * TableRows.Int(form, "str");
+			after.Def += cnt * TableRows.Int(form, "def");
+			after.Intel += cnt * (TableRows.Int(form, "int") + TableRows.Int(form, "item_info.int"));
+			after.Dex += cnt * TableRows.Int(form, "dex");
+			after.Spd += cnt * TableRows.Int(form, "spd");
 			int max = s.HeroStatUpMax;
-			if (a.Hp > max || a.Sp > max || a.Str > max || a.Def > max || a.Intel > max || a.Dex > max || a.Spd > max)
+			if (after.Hp > max || after.Sp > max || after.Str > max || after.Def > max || after.Intel > max || after.Dex > max || after.Spd > max)
 				return Server.Reply(407);
 			item.Count -= cnt;
 			if (item.Count == 0) u.Items.Remove(item);
-			hero.Added.Hp = a.Hp; hero.Added.Sp = a.Sp; hero.Added.Str = a.Str; hero.Added.Def = a.Def;
-			hero.Added.Intel = a.Intel; hero.Added.Dex = a.Dex; hero.Added.Spd = a.Spd;
+			hero.Added.Hp = after.Hp; hero.Added.Sp = after.Sp; hero.Added.Str = after.Str; hero.Added.Def = after.Def;
+			hero.Added.Intel = after.Intel; hero.Added.Dex = after.Dex; hero.Added.Spd = after.Spd;
 			return Server.Ok(new JsonObject { ["stat"] = hero.Added.ToJson() });
 		}
 
