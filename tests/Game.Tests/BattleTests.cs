@@ -237,7 +237,7 @@ namespace Game.Tests
 		public void AStartTheServerRefusesShowsWhyAndGoesBackToTheField()
 		{
 			SeedPlayer();
-			BattleMain main = EnterBattle(10101, () => player.Ap = 2, false);
+			EnterBattle(10101, () => player.Ap = 2, false);
 			Engine.RunSeconds(1f);
 
 			Assert.Equal(401, Sent(3040)[0].Reply["status"].GetValue<int>());

@@ -415,7 +415,7 @@ namespace Game.Tests
 		/// </summary>
 		PopupLineStarterPack OfferStarterPack()
 		{
-			Villiage village = Boot.Village();
+			Boot.Village();
 			GameInfo.mStartShowHelper = true;
 			Engine.LoadScene("village");
 			Engine.RunSeconds(1f);
