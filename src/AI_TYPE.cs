@@ -3,5 +3,5 @@
 /// </summary>
 public enum AI_TYPE
 {
-	FRIENDLY = 1,		// 힐계열 : 아군에게 쓰는 스킬
+	FRIENDLY = Types.SKILL_AI_TYPE_HEAL,		// 힐계열 : 아군에게 쓰는 스킬
 }

@@ -99,7 +99,7 @@ public class ActorStatCalculator
 	/// </summary>
 	private static DataFormGuildBuff GetGuildBuff(GuildInfo.GuildBuff buff, int battleType)
 	{
-		if (buff == null || battleType < 1 || battleType > 5) {
+		if (buff == null || battleType < BattleType.ATTACK || battleType > BattleType.SPATTACK) {
 			return null;
 		}
 		int level = buff.bufLevel[battleType - 1];

@@ -5,11 +5,11 @@
 public static class BattleType
 {
 	public const int NONE = 0;
-	public const int ATTACK = 1;
-	public const int DEFENCE = 2;
-	public const int RECOVARY = 3;
-	public const int SUPPORT = 4;
-	public const int SPATTACK = 5;
+	public const int ATTACK = Types.BATTLE_TYPE_ATTACK;
+	public const int DEFENCE = Types.BATTLE_TYPE_DEFENCE;
+	public const int RECOVARY = Types.BATTLE_TYPE_RECOVARY;
+	public const int SUPPORT = Types.BATTLE_TYPE_SUPPORT;
+	public const int SPATTACK = Types.BATTLE_TYPE_SPECIAL;
 
 	public const int AGI = SUPPORT;
 	public const int INT = SPATTACK;

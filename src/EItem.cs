@@ -5,6 +5,6 @@ public class EItem
 {
 	public enum Type
 	{
-		PASSIVE = 1,	// Types.ITEM_TYPE_BATTLE_PASSIVE
+		PASSIVE = Types.ITEM_TYPE_BATTLE_PASSIVE,
 	}
 }

@@ -3,5 +3,5 @@
 /// </summary>
 public enum FIELD_IMPLEMENT
 {
-	PVP = 6,		// 콜로세움 필드 (FIELD_TYPE.COLOSSEUM)
+	PVP = FIELD_TYPE.COLOSSEUM,		// 콜로세움 필드
 }

@@ -8,9 +8,9 @@ public class FieldUtil
 	/// </summary>
 	public enum eFieldType
 	{
-		MAIN = 1,
-		DAILY = 2,
-		Special = 3,
+		MAIN = Types.FIELD_TYPE_NORMAL,
+		DAILY = Types.FIELD_TYPE_DAILY,
+		Special = Types.FIELD_TYPE_SPECIAL,
 	}
 
 	/// <summary>

@@ -5,5 +5,5 @@
 public static class TribeType
 {
 	public const int NONE = 0;
-	public const int SWORD = 99;
+	public const int SWORD = MercenaryTribeType.limited_named;
 }
