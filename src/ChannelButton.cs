@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One chat channel tab. mTabState is the Chat.TapState value of the tab; the chat window sends
-/// OnSelectTab with this object and marks the current tab through SetSelect.
+/// One chat channel tab. mTabState is the Chat.TapState value of the tab; a tap sends OnSelectTab
+/// with this object to the chat window, which marks the current tab through SetSelect.
 /// </summary>
 public class ChannelButton : MonoBehaviour
 {

@@ -265,7 +265,7 @@ public class GameInfo : MonoBehaviour
 	}
 
 	/// <summary>
-	/// iPads have a 4:3 screen; the flag is kept for the layout.
+	/// Notes whether the device is an iPad (4:3 screen) and logs it; nothing reads the flag.
 	/// </summary>
 	public void checkIPad()
 	{
