@@ -124,9 +124,7 @@ namespace CYTENEX
             {
                 if (isFirst)
                 {
-                    FadeIn();
-                    openMotion1.enabled = true;
-                    openMotion2.enabled = true;
+                    OpenScene();
                     isFirst = false;
                 }
                 return;
@@ -158,9 +156,7 @@ namespace CYTENEX
             // came back.
             if (isFirst)
             {
-                FadeIn();
-                openMotion1.enabled = true;
-                openMotion2.enabled = true;
+                OpenScene();
             }
             else
             {
@@ -173,6 +169,16 @@ namespace CYTENEX
             // opening fade.
             isFirst = false;
 
+        }
+
+        /// <summary>
+        /// The opening of the first banner load: the scene fades in and the open motions play.
+        /// </summary>
+        void OpenScene()
+        {
+            FadeIn();
+            openMotion1.enabled = true;
+            openMotion2.enabled = true;
         }
 
         void RefreshCouponeBtn()
