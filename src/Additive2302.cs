@@ -9,14 +9,14 @@ public class Additive2302 :Additive
 	public override void Add()
 	{
 		isBuff = true;
-		// Uses the base heal power, and lowers HEAL_POWER even though it is marked as a buff.
+		// The bonus is a percent of HEAL_POWER_BASE, as in Additive111.
 		_value = (int)(targetActor.HEAL_POWER_BASE * addValue * 0.01f);
-        targetActor.additive.HEAL_POWER -= (SecInt)_value;
+        targetActor.additive.HEAL_POWER += (SecInt)_value;
     }
 
 	public override void Remove()
 	{
-        targetActor.additive.HEAL_POWER += (SecInt)_value;
+        targetActor.additive.HEAL_POWER -= (SecInt)_value;
         _value = 0;
     }
 }

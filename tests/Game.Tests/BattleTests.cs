@@ -515,6 +515,11 @@ namespace Game.Tests
 			npc.additive.RunTurnBefore();
 			Assert.Equal(hp - 2 * (npc.HP_MAX / 10), npc.HP);
 
+			// a heal buff raises heal power by its share of the base (Additive2302: +20%)
+			hero.HEAL_POWER = 100;
+			Assert.True(hero.additive.Add(Additive.GetAdditive(2302, 2, 20, 1, 100, hero, hero, true)));
+			Assert.Equal(120, hero.HEAL_POWER);
+
 			Assert.Equal(50, hero.DoDamage(50, false, false, hero.avatar.ACT_DAMAGED, npc, "0"));
 			Assert.True(hero.additive.Add(Additive.GetAdditive(32, 2, 0, 1, 100, hero, hero, true)));
 			Assert.Equal(0, hero.DoDamage(50, false, false, hero.avatar.ACT_DAMAGED, npc, "0"));
