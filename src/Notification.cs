@@ -86,6 +86,8 @@ public class Notification : MonoBehaviour
 		{
 			Message currentMessage = messageList.Dequeue();
 			labelMessage.text = currentMessage.message;
+			// The exit of the message before may have turned the camera off while this one waited.
+			renderCamera.enabled = true;
 			
 			Debug.Log("Notification:[" + currentMessage.message + "]");
 			

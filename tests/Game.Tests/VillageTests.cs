@@ -383,6 +383,10 @@ namespace Game.Tests
 			Assert.True(notices.camera.enabled);
 			Assert.True(Engine.RunUntil(() => !notices.camera.enabled, 150));
 			Assert.Equal("Double EXP weekend", notices.labelMessage.text);
+			// One more while the queue still waits out its poll is shown too.
+			notices.AddMessage("Raid boss appeared", 0);
+			Assert.True(Engine.RunUntil(() => notices.labelMessage.text == "Raid boss appeared", 150));
+			Assert.True(notices.camera.enabled);
 			AssertNoExceptions();
 		}
 	}
