@@ -84,13 +84,13 @@ public class PlacementSlotMer : PlacementSlot {
 
         if (isMounted == true) {
             if (goDone != null) {
-                if (isSelected == true) {
-                    imgBg.spriteName = "mer_ui_list_select_bg";
-                } else {
-                    imgBg.spriteName = "mer_ui_list_bg";
-                }
+                goDone.SetActive(true);
             } 
-            goDone.SetActive(true);
+            if (isSelected == true) {
+                imgBg.spriteName = "mer_ui_list_select_bg";
+            } else {
+                imgBg.spriteName = "mer_ui_list_bg";
+            }
         } else {
             if (goDone != null) {
                goDone.SetActive(false);
