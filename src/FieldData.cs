@@ -52,10 +52,9 @@ public class FieldData
     /// </summary>
     public void SetHighField()
     {
-        // Fills the field and world only while highestFieldNo is still 0, so later calls never
-        // move them forward. If the stage lookup finds nothing, both stay 0 and a later call tries
-        // again.
-        if (highestFieldNo == 0)
+        // Fills the field and world from the highest cleared stage, so a call after a clear moves
+        // them forward. If the stage lookup finds nothing, both keep their values.
+        if (highestStageNo > 0)
         {
 			Debug.Log(highestStageNo);
 			var dataFormStage = GameData.Instance.mStages.GetStage(highestStageNo);

@@ -387,6 +387,16 @@ namespace Game.Tests
 			Assert.True(progress.IsOpenField(GameData.Instance.mField.Get(1002)));
 			Assert.False(progress.IsOpenField(GameData.Instance.mField.Get(2001)));
 			Assert.Equal(10103, progress.highestStageNo);
+			Assert.Equal(1001, progress.highestFieldNo);
+
+			// A clear in the next field moves the highest field on at the next visit.
+			server.State.ClearStage(player, 10201, 3);
+			Engine.LoadScene("village");
+			Engine.RunSeconds(1f);
+			UnityEngine.Object.FindObjectOfType<Villiage>().gameObject.SendMessage("GoToField");
+			Assert.True(Engine.RunUntil(() => Engine.CurrentScene == "Field", 300));
+			Engine.RunSeconds(1f);
+			Assert.Equal(1002, progress.highestFieldNo);
 			AssertNoExceptions();
 		}
 
