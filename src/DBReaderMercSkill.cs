@@ -19,8 +19,7 @@ public class DBReaderMercSkill : DBReader<DataMercSkill>
 		var dataStream = loader.ExtracT<TextAsset>( "MercSkill" );
 
 		Dictionary<string, Dictionary<string, string>> dictionary = new Dictionary<string, Dictionary<string, string>>();
-		// Rows are keyed by mer_no, so a later row with the same mer_no replaces an earlier one in
-		// this dictionary.
+		// LoadBytes keys the rows by their position, so each of a mercenary's skill rows is read.
 		GameData.LoadBytes(dataStream, "mer_no", ref dictionary);
 
 		foreach (Dictionary<string, string> item in dictionary.Values)
