@@ -156,9 +156,11 @@ public class AchieveSlot : MonoBehaviour
 			return;
 		}
 		
-		// Local state is updated only after a 200 response, so a failed claim can be retried.
+		// Local state is updated only after a 200 response, so a failed claim can be retried. It is
+		// drawn before CompleteRecieve, whose rebuild may give this slot another achievement.
 		_isCanComplete = false;
 		_data.isComplete = true;
+		MakeCompleteVisual();
 		
 		// A reward item waits for the popup's OK, which goes through PopupOk and BoastInit, before
 		// the receive chain continues. Without an item, the chain continues at once.
@@ -183,8 +185,6 @@ public class AchieveSlot : MonoBehaviour
 		{
 			main.CompleteRecieve();
 		}
-		
-		MakeCompleteVisual();
 	}
 	#endregion
 	#region event functions

@@ -131,10 +131,11 @@ namespace VELTATO
 					return;
 				}
 			}
-			// Local state is marked complete before CompleteRecieve, because the rebuild reads
-			// these flags.
+			// Local state is marked complete and drawn before CompleteRecieve, because the rebuild
+			// reads these flags and may give this slot another quest.
 			_isCanComplete = false;
 			_data.isComplete = true;
+			MakeCompleteVisual();
 			if (((IDictionary)res.output ["data"]).Contains("item")) {
 				int item_no = (int)res.output["data"]["item"]["item_no"];
 				int item_info_no = (int)res.output["data"]["item"]["item_info_no"];
@@ -149,7 +150,6 @@ namespace VELTATO
 			} else {
 				main.CompleteRecieve();
 			}
-			MakeCompleteVisual();
 		}
 
 		void OnClickItem(GameObject go)

@@ -243,6 +243,24 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
+		[Fact]
+		public void ReceiveAllOfMissionsWithNoItemLeavesTheNextMissionsRowUnfinished()
+		{
+			SeedPlayer().AchieveCounts["gift_send"] = 1;
+			player.AchieveCounts["ap_recovery"] = 1;
+			Quest quest = Open<Quest>("GoToQuest", "quest");
+			Assert.Null(Slot<QuestSlot>(quest.grid, 9));
+
+			// Both replies carry no item, so the rows are rebuilt at once after the last one.
+			quest.SendMessage("AllRecive", quest.btnAllRecieve.gameObject);
+			Engine.RunSeconds(1f);
+			Assert.Equal(new[] { 8, 10 }, Sent(8020).Select(r => r.Int("achieve_info_no")));
+			QuestSlot next = Slot<QuestSlot>(quest.grid, 9);
+			Assert.Equal("1/5", next.txtPer.text);
+			Assert.False(next.clearMark2.activeSelf);
+			AssertNoExceptions();
+		}
+
 		// ---- the rules ----
 
 		[Fact]
