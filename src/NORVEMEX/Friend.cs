@@ -33,6 +33,7 @@ private int _sendingIndex;
 private int _sendingCount;
 private int _nowSendingState;
 private FriendSlot _currentAutoSendSlot;
+private LineFriendSlot _currentAutoSendLineSlot;
 private List<FriendSlot> _slots = new List<FriendSlot>();
 
 
@@ -217,19 +218,23 @@ void Update ()
 	}
 	else if(_nowSendingState == 2)
 	{
-		// _currentAutoSendSlot is always set by SendGiftToAll before the state becomes 2.
-		if(_currentAutoSendSlot.AutoSendState == 0)
+		// SendGiftToAll sets the current slot of the tab before the state becomes 2.
+		int autoSendState = (_currentAutoSendLineSlot != null) ? _currentAutoSendLineSlot.AutoSendState : _currentAutoSendSlot.AutoSendState;
+		if(autoSendState == 0)
 		{
 			_sendingIndex++;
 			_nowSendingState = 1;
 		}
-		else if(_currentAutoSendSlot.AutoSendState == -1)
+		else if(autoSendState == -1)
 		{
 			ScreenLock.Instance.UnLock();
 			Popup.Show(DataString.Get("AUTOSEND_ERROR"));
-			// After an error the button is recomputed from the slots, so slots that can still send
-			// keep it enabled.
-			RefreshAutoSend();
+			// After an error the button is recomputed from the tab's slots, so slots that can
+			// still send keep it enabled.
+			if (_currentAutoSendLineSlot != null)
+				RefreshLineAutoSend();
+			else
+				RefreshAutoSend();
 			_nowSendingState = 0;
 		}
 	}
@@ -708,15 +713,34 @@ public void OnSendGiftToAll()
 		// whether it can actually send.
 		friendSlot.AutoSendState = 1;
 	}
+	foreach(LineFriendSlot lineSlot in _lineslots)
+		lineSlot.AutoSendState = 1;
 
 	_sendingIndex = 0;
 	_sendingCount = 0;
 	_nowSendingState = 1;
 	_currentAutoSendSlot = null;
+	_currentAutoSendLineSlot = null;
 }
 
 public bool SendGiftToAll()
 {
+	// The platform tab sends to its own rows, by which RefreshLineAutoSend enabled the button.
+	if (currentState == FriendState.State_Line)
+	{
+		if (_sendingIndex >= _lineslots.Count)
+			return false;
+		_currentAutoSendLineSlot = _lineslots[_sendingIndex];
+		if (_currentAutoSendLineSlot.SendAP4Auto() == false)
+		{
+			_sendingIndex++;
+			return true;
+		}
+		_sendingCount++;
+		_nowSendingState = 2;
+		return true;
+	}
+
 	if(_sendingIndex >= _slots.Count)
 		return false;
 

@@ -230,9 +230,9 @@ namespace NORVEMEX
 		
 		#region auto
 		/// <summary>
-		/// Automatic send for hero rows only: it reads _friend without a null check. It never locks
-		/// the screen or shows popups. It returns false without a request when the gift is on
-		/// cooldown, and resets the state to 0.
+		/// Automatic send for hero and mercenary rows, as SendAP. It never locks the screen or shows
+		/// popups. It returns false without a request when the gift is on cooldown, and resets the
+		/// state to 0.
 		/// </summary>
 		public bool SendAP4Auto()
 		{
@@ -244,7 +244,10 @@ namespace NORVEMEX
 			
 			JsonWriter jw = NetUtil.GetDefaultJsonWriter(7030);
 			jw.WritePropertyName("recv_user_no");
-			jw.Write(_friend.mUserNo);
+			if( _merfriend != null )
+				jw.Write(_merfriend.mUserNo);
+			else if( _friend != null )
+				jw.Write(_friend.mUserNo);
 			jw.WritePropertyName("friend_type");
 			jw.Write("2");
 			jw.WriteObjectEnd();
@@ -262,7 +265,10 @@ namespace NORVEMEX
 				_autoSendState = -1;
 				return;
 			}
-			_friend.apSendRemainSec = (int)res.output["data"]["last_send_dt"];
+			if( _merfriend != null )
+				_merfriend.apSendRemainSec = (int)res.output["data"]["last_send_dt"];
+			else if( _friend != null )
+				_friend.apSendRemainSec = (int)res.output["data"]["last_send_dt"];
 			int itemNo = (int)res.output["data"]["item_no"];
 			int itemInfoNo = (int)res.output["data"]["item_info_no"];
 			int addCnt = (int)res.output["data"]["add_cnt"];

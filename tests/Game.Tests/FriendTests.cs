@@ -507,6 +507,12 @@ namespace Game.Tests
 				Assert.Equal("LINEの友達にAPを送りました。お礼にポイントチケットを1個もらいました。", TakePopup());
 				Assert.Equal(10003, linda.Mails.Single().ItemInfoNo);
 				Assert.False(lindaSlot.IsApSendable);
+				// Sending to all on the LINE tab sends to its other friends.
+				Assert.True(friend.autoSendBtn.isEnabled);
+				friend.OnSendGiftToAll();
+				Engine.RunSeconds(1f);
+				Assert.Equal("1人にAPを送りました。", TakePopup());
+				Assert.Single(lou.Mails);
 
 				// An in-game friendship with a LINE friend is ended: they are only in the LINE list.
 				friend.SetIngame();
