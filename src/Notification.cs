@@ -70,10 +70,11 @@ public class Notification : MonoBehaviour
 		msg.duration = duration;
 		messageList.Enqueue(msg);
 		
-		// Only one display coroutine runs; new messages just join the queue.
+		// The camera is turned on with every message, as an exit may have turned it off while the
+		// queue still waited. Only one display coroutine runs; new messages just join the queue.
+		renderCamera.enabled = true;
 		if (!isRunning)
 		{
-			renderCamera.enabled = true;
 			StartCoroutine(ShowMessage());
 		}
 	}
@@ -86,8 +87,6 @@ public class Notification : MonoBehaviour
 		{
 			Message currentMessage = messageList.Dequeue();
 			labelMessage.text = currentMessage.message;
-			// The exit of the message before may have turned the camera off while this one waited.
-			renderCamera.enabled = true;
 			
 			Debug.Log("Notification:[" + currentMessage.message + "]");
 			
